@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using ProtoMsg;
 using TableTool;
-using HotFix_Project.Data;
 using HotFix_Project.Manager;
-using HotFix_Project.Scene;
 using UnityEngine;
 
 namespace HotFix_Project.Activity

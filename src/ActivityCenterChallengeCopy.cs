@@ -1,4 +1,3 @@
-using HotFix_Project.Operation;
 using ProtoMsg;
 using System;
 

@@ -49,7 +49,7 @@ namespace HotFix_Project.Activity {
             // Recomputes at most once per server day; the MinValue start forces the first call
             // through.
             if (ActivityUtils.DayDiff(serverTime, mLastRefreshTime) != 0) {
-                var ytd = ActivityUtils.ParseYyyymmdd((uint)Data.YTD);
+                var ytd = ActivityUtils.ParseYyyymmdd(Data.YTD);
                 var diff = ActivityUtils.DayDiff(serverTime, ytd);
                 mDay = ytd.Day;
                 if (diff == 0) {

@@ -1,9 +1,7 @@
 using System;
 using ProtoMsg;
 using TableTool;
-using HotFix_Project.Data;
 using HotFix_Project.Manager;
-using HotFix_Project.Scene;
 
 namespace HotFix_Project.Activity
 {

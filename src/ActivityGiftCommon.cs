@@ -1,5 +1,4 @@
 using HotFix_Project.Manager;
-using HotFix_Project.NoviceNest;
 using ProtoBuf;
 using ProtoMsg;
 using System;

@@ -1,5 +1,4 @@
 using HotFix_Project.Manager;
-using HotFix_Project.Summer;
 using ProtoMsg;
 using System;
 using System.Collections.Generic;

@@ -1,5 +1,4 @@
 using System;
-using GameUi;
 using ProtoBuf;
 using ProtoMsg;
 using UnityEngine;
@@ -136,7 +135,7 @@ namespace HotFix_Project.Activity
 
             this.Refresh();
             // The head panel refresh is skipped when that panel is not present.
-            GameUi.GameUi.Instance.GetPanel<PageHead>()?.RefreshActivity();
+            GameUi.Instance.GetPanel<PageHead>()?.RefreshActivity();
         }
 
         /// <summary>

@@ -37,12 +37,12 @@ namespace HotFix_Project.Activity
                 action?.Invoke(mData.Data.GoodsID, null, null);
             };
 
-            // Reward is "id,count" pairs joined by '|'; the lists are not cleared first, so a
+            // Reward is "id#count" pairs joined by '|'; the lists are not cleared first, so a
             // second InitData appends duplicates.
             var rewardSplits = mData.Data.Reward.Split('|');
             for (var k = 0; k < rewardSplits.Length; k++)
             {
-                var split = ActivityUtils.Split(rewardSplits[k]);
+                var split = ActivityUtils.Split(rewardSplits[k], '#');
                 mRewards.Add(split[0]);
                 mCounts.Add(split[1]);
                 RewardLists.Add(new Item()
@@ -53,7 +53,7 @@ namespace HotFix_Project.Activity
             }
 
             // NewPrice splits into currency item id and amount.
-            var newPrice = ActivityUtils.Split(mData.Data.NewPrice);
+            var newPrice = ActivityUtils.Split(mData.Data.NewPrice, '#');
             CostCurrency = newPrice[0];
             Currency.UISetProp(newPrice[0]);
             mPrice.text = newPrice[1];

@@ -25,7 +25,7 @@ namespace HotFix_Project.Activity
             string[] rewardSplits = mData.Data.Reward.Split('|');
             for (var k = 0; k < rewardSplits.Length; k++)
             {
-                var split = ActivityUtils.Split(rewardSplits[k]);
+                var split = ActivityUtils.Split(rewardSplits[k], '#');
                 mRewards.Add(split[0]);
                 mCounts.Add(split[1]);
             }

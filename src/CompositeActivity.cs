@@ -168,7 +168,7 @@ namespace HotFix_Project.Activity
 
         public Dictionary<int, CompositeActivityTask> Tasks = new Dictionary<int, CompositeActivityTask>();
 
-        public TimePhase timePhase = TimePhase.NotStarted;
+        public TimePhase timePhase = TimePhase.Unopen;
 
         public void Prepare(int currDay)
         {

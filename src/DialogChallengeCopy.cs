@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
-using HotFix_Project.Handler;
 using HotFix_Project.Manager;
 using ProtoMsg;
 

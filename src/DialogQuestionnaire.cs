@@ -36,7 +36,7 @@ namespace HotFix_Project.Activity
             ActivityUtils.ShowItemTips(mItemImg.gameObject, pMail[0], pMail[1]);
             this.mItemTxt.text = pMail[1];
 
-            ActivityUtils.UpdatePopup((BrimeTor.EUI.PopupType)this.mActivity.Data.Popup, this.mActivity.GetType(), this.mActivity.Data.Version);
+            ActivityUtils.UpdatePopup((PopupType)this.mActivity.Data.Popup, this.mActivity.GetType(), this.mActivity.Data.Version);
         }
 
         private void QuestionnaireHandle(UIBtn btn)

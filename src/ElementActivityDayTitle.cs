@@ -3,7 +3,6 @@ using ProtoMsg;
 using UnityEngine.Events;
 using UnityEngine.UI;
 using UnityEngine;
-using HotFix_Project.Quest;
 
 namespace HotFix_Project.Activity
 {

@@ -2,7 +2,6 @@ namespace HotFix_Project.Activity
 {
     using System;
     using UnityEngine;
-    using HotFix_Project.Quest;
     using HotFix_Project.Manager;
     using ProtoMsg;
     using UnityEngine.Events;

@@ -5,7 +5,6 @@ namespace HotFix_Project.Activity
     using LuaInterface;
     using HotFix_Project.Manager;
     using ProtoMsg;
-    using HotFix_Project.Reminder;
 
     /// <summary>
     /// Composite activity task row that claims by activity, day, table and sequence.

@@ -1,4 +1,5 @@
 using UnityEngine;
+using HotFix_Project.Manager;
 
 namespace HotFix_Project.Activity
 {

@@ -1,5 +1,6 @@
 using System;
 using UnityEngine;
+using HotFix_Project.Manager;
 
 namespace HotFix_Project.Activity
 {

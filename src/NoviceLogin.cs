@@ -341,9 +341,9 @@ namespace HotFix_Project.Activity
             {
                 mNoviceLogin.OnRefresh -= OnRefresh;
             }
-            if (ActivityManager.Instance != null)
+            if (Hf_ActivityManager.Instance != null)
             {
-                ActivityManager.Instance.NextAdvertisement();
+                Hf_ActivityManager.Instance.NextAdvertisement();
             }
             if (GameUi.Instance != null)
             {

@@ -72,7 +72,7 @@ namespace HotFix_Project.Activity
             for (int i = 0; i < rewardsStr.Length; i++)
             {
                 var item = CreateListitem<ItemPvEAutoFight>(BuyContainer);
-                var reward = ActivityUtils.Split(rewardsStr[i]);
+                var reward = ActivityUtils.Split(rewardsStr[i], '#');
                 if (reward[0] == 2)
                 {
                     item.InitData(reward[0], reward[1] + wordPrice);

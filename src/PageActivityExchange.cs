@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using HotFix_Project.Manager;
 
 namespace HotFix_Project.Activity
 {
@@ -125,10 +126,10 @@ namespace HotFix_Project.Activity
             mActivity.DropItem.OnRefresh = null;
             mActivity.OnRefresh = null;
 
-			if (ActivityManager.Instance != null)
+			if (Hf_ActivityManager.Instance != null)
 			{
 				// Closing this page lets the next queued advertisement show.
-				ActivityManager.Instance.NextAdvertisement();
+				Hf_ActivityManager.Instance.NextAdvertisement();
 			}
 			if (GameUi.Instance != null)
 			{

@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using UnityEngine.UI;
+using HotFix_Project.Manager;
 
 namespace HotFix_Project.Activity
 {
@@ -114,10 +115,10 @@ namespace HotFix_Project.Activity
             mActivity.DropItem.OnRefresh = null;
             mActivity.OnRefresh = null;
 
-			if (ActivityManager.Instance != null)
+			if (Hf_ActivityManager.Instance != null)
 			{
 				// Lets the advertisement queue advance.
-				ActivityManager.Instance.NextAdvertisement();
+				Hf_ActivityManager.Instance.NextAdvertisement();
 			}
 			if (GameUi.Instance != null)
 			{

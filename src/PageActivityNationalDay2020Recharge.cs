@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
+using HotFix_Project.Manager;
 
 namespace HotFix_Project.Activity
 {

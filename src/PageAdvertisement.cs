@@ -2,6 +2,7 @@ using ProtoMsg;
 using UnityEngine;
 using UnityEngine.UI;
 using View;
+using HotFix_Project.Manager;
 
 namespace HotFix_Project.Activity
 {
@@ -41,7 +42,7 @@ namespace HotFix_Project.Activity
             // Opening the activity clears the queue, so OnClose's NextAdvertisement has nothing
             // further to show.
             GameCore.Instance.PushState(eGameState.Activity, mActivity);
-            ActivityManager.Instance.ClearAdvertisement();
+            Hf_ActivityManager.Instance.ClearAdvertisement();
         }
 
         private void InitData(ActivityCenterActivity activity)
@@ -54,9 +55,9 @@ namespace HotFix_Project.Activity
 
         protected override void OnClose()
         {
-            if (ActivityManager.Instance != null)
+            if (Hf_ActivityManager.Instance != null)
             {
-                ActivityManager.Instance.NextAdvertisement();
+                Hf_ActivityManager.Instance.NextAdvertisement();
             }
         }
     }

@@ -401,7 +401,7 @@ namespace HotFix_Project.Activity
                 CompositeActivityTask task = tasks[i].Value;
 
                 // Sale tasks use their own list item, which takes no activity reference.
-                if ((int)Hf_ActivityManager.ActivityType.SaleActivity == task.Data.ApiName)
+                if ((int)ActivityType.SaleActivity == task.Data.ApiName)
                 {
                    var element = CreateListitem<ElementCompositeSaleActivity>(mScrollRect.content.gameObject);
                    element.InitData(task, paging.timePhase);

@@ -42,7 +42,7 @@ namespace HotFix_Project.Activity
             if (mActivity == null )
                 return;
 
-            ActivityUtils.UpdatePopup((BrimeTor.EUI.PopupType)mActivity.Data.Popup,mActivity.GetType(),mActivity.Data.Version);
+            ActivityUtils.UpdatePopup((PopupType)mActivity.Data.Popup,mActivity.GetType(),mActivity.Data.Version);
             
             Time.text = ActivityUtils.GetActivityTime(mActivity.Time.strDate, mActivity.Time.strTime, (int)mActivity.Time.uiDay);
 

@@ -132,7 +132,7 @@ namespace HotFix_Project.Activity
                 }
                 if (item != null && mActivity.Progress.Progress >= item.Data.Progress && !item.Gained)
                 {
-                    mActivity.Progress.GainReward((long)item.Data.Progress);
+                    mActivity.Progress.GainReward(item.Data.Progress);
                 }
             });
         }

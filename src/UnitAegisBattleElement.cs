@@ -1,4 +1,3 @@
-using HotFix_Project.TableDataExtension;
 using ProtoMsg;
 
 namespace HotFix_Project.Activity

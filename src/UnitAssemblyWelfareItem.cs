@@ -1,4 +1,3 @@
-using HotFix_Project.Consortia;
 using HotFix_Project.Manager;
 using ProtoMsg;
 using System;

@@ -8,7 +8,6 @@ using ProtoMsg;
 using UnityEngine;
 using UnityEngine.UI;
 using PageActiveQuestReward = ActiveQuestReward.PageActiveQuestReward;
-using ItemManager = Manager.ItemManager;
 using System.Linq;
 using System.Reflection;
 using HotFix_Project.Activity;

@@ -1,4 +1,3 @@
-using GameUi;
 using ILRuntime.Reflection;
 using UnityEngine;
 
@@ -37,12 +36,12 @@ namespace HotFix_Project
         /// </summary>
         public static WidgetHandler CreatePanel<T>(object param = null, bool isTopCanvas = false)
         {
-            return GameUi.GameUi.Instance.CreatePanel(typeof(T).FullName, param, isTopCanvas);
+            return GameUi.Instance.CreatePanel(typeof(T).FullName, param, isTopCanvas);
         }
 
         public static WidgetHandler CreatePanel(string panelName, object param=null, bool isTopCanvas = false)
         {
-            return GameUi.GameUi.Instance.CreatePanel(panelName, param, isTopCanvas);
+            return GameUi.Instance.CreatePanel(panelName, param, isTopCanvas);
         }
 
         /// <summary>
@@ -50,7 +49,7 @@ namespace HotFix_Project
         /// </summary>
         public static void ILCreatePanel(string panelName, object param = null, bool isTopCanvas = false)
         {
-            GameUi.GameUi.Instance.CreatePanel(panelName, param, isTopCanvas);
+            GameUi.Instance.CreatePanel(panelName, param, isTopCanvas);
         }
     }
 }

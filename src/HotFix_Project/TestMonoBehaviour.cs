@@ -17,7 +17,7 @@ namespace HotFix_Project
     {
         public static void RunTest(GameObject go)
         {
-            go.AddComponent<SomeMonoBehaviour>();
+            go.AddComponent<SomeMonoBehaviour2>();
         }
 
         public static void RunTest2(GameObject go)

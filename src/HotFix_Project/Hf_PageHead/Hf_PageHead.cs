@@ -1,4 +1,3 @@
-using GameUi;
 using HotFix_Project.Activity;
 using HotFix_Project.Manager;
 using UnityEngine;
@@ -42,7 +41,7 @@ namespace HotFix_Project.Hf_PageHead
             // next refresh.
             if (mPagehead == null)
             {
-                mPagehead = GameUi.GameUi.Instance.GetPanel<PageHead>();
+                mPagehead = GameUi.Instance.GetPanel<PageHead>();
             }
             RefreshFirstRecharge();
         }

@@ -1,8 +1,8 @@
 using System.Collections;
 using ProtoBuf;
 using ProtoMsg;
-using GameNet;
-using GameUi;
+using static GameNet;
+using HotFix_Project.Activity;
 using HotFix_Project.Manager;
 using UnityEngine;
 
@@ -131,127 +131,127 @@ namespace HotFix_Project.Hf_RequestManager
             }
             
             //限时礼包 限时天降礼包
-            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModuleId.TimeGiftBag,
+            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModule.TimeGiftBag,
                 Hf_ActivityManager.Instance.TimeGiftBag != null
                     ? Hf_ActivityManager.Instance.TimeGiftBag
                     : Hf_ActivityManager.Instance.NewTimeGiftBag))
             {
-                yield return SendActivityLoadProto((uint) ActivityModuleId.TimeGiftBag);
+                yield return SendActivityLoadProto((uint) ActivityModule.TimeGiftBag);
             }
 
             //首次充值
-            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModuleId.FirstRecharge,
+            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModule.FirstRecharge,
                 Hf_ActivityManager.Instance.FirstRecharge))
             {
-                yield return SendActivityLoadProto((uint) ActivityModuleId.FirstRecharge);
+                yield return SendActivityLoadProto((uint) ActivityModule.FirstRecharge);
             }
 
             //每日充值
-            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModuleId.EverydayRecharge,
+            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModule.EverydayRecharge,
                 Hf_ActivityManager.Instance.EverydayRecharge))
             {
-                yield return SendActivityLoadProto((uint) ActivityModuleId.EverydayRecharge);
+                yield return SendActivityLoadProto((uint) ActivityModule.EverydayRecharge);
             }
 
             //充值兑换
-            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModuleId.RechargeExchange,
+            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModule.RechargeExchange,
                 Hf_ActivityManager.Instance.RechargeExchange))
             {
-                yield return SendActivityLoadProto((uint) ActivityModuleId.RechargeExchange);
+                yield return SendActivityLoadProto((uint) ActivityModule.RechargeExchange);
             }
 
             //累充礼包  新期恒天
-            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModuleId.Accumulation,
+            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModule.Accumulation,
                 Hf_ActivityManager.Instance.Accumulation))
             {
-                yield return SendActivityLoadProto((uint) ActivityModuleId.Accumulation);
+                yield return SendActivityLoadProto((uint) ActivityModule.Accumulation);
             }
 
             //限时供应周
-            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModuleId.TimeSupply,
+            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModule.TimeSupply,
                 Hf_ActivityManager.Instance.TimeSupply))
             {
-                yield return SendActivityLoadProto((uint) ActivityModuleId.TimeSupply);
+                yield return SendActivityLoadProto((uint) ActivityModule.TimeSupply);
             }
 
             //活动关卡
-            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModuleId.ActivityPveCopy,
+            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModule.CommonPVECopy,
                 Hf_ActivityManager.Instance.ActivityCommonPVECopy))
             {
-                yield return SendActivityLoadProto((uint) ActivityModuleId.ActivityPveCopy);
+                yield return SendActivityLoadProto((uint) ActivityModule.CommonPVECopy);
             }
 
             //PvE活动
-            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModuleId.ActivityPve,
+            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModule.ActivityPvE,
                 Hf_ActivityManager.Instance.ActivityPvE))
             {
-                yield return SendActivityLoadProto((uint) ActivityModuleId.ActivityPve);
+                yield return SendActivityLoadProto((uint) ActivityModule.ActivityPvE);
             }
             
             //究极战斗
-            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModuleId.CombatAction,
+            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModule.BattleAction,
                 Hf_ActivityManager.Instance.CombatAction))
             {
-                yield return SendActivityLoadProto((uint) ActivityModuleId.CombatAction);
+                yield return SendActivityLoadProto((uint) ActivityModule.BattleAction);
             }
 
 			//荣耀之战
-			if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModuleId.CombatAction,
+			if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModule.BattleAction,
 				Hf_ActivityManager.Instance.GloriousBattle))
 			{
-				yield return SendActivityLoadProto((uint)ActivityModuleId.CombatAction);
+				yield return SendActivityLoadProto((uint)ActivityModule.BattleAction);
 			}
 
             //无畏要塞
-            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModuleId.AegisHome,
+            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModule.Aegis,
                 Hf_ActivityManager.Instance.ActivityAegisHome))
             {
-                yield return SendActivityLoadProto((uint) ActivityModuleId.AegisHome);
+                yield return SendActivityLoadProto((uint) ActivityModule.Aegis);
             }
             
             //开服时间获取是异步的 所以要等开服获取成功
             Hf_ActivityManager.Instance.LoadOpenServer();
             
             //种子计划
-            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModuleId.SeedPlan,
+            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModule.Seed,
                 Hf_ActivityManager.Instance.ActivitySeedHome))
             {
-                yield return SendActivityLoadProto((uint) ActivityModuleId.SeedPlan);
+                yield return SendActivityLoadProto((uint) ActivityModule.Seed);
             }
 
             //词条
-			if (Hf_ActivityManager.Instance.RefreshActivityObject((int)ActivityModuleId.TypeNationalDay,
+			if (Hf_ActivityManager.Instance.RefreshActivityObject((int)ActivityModule.NationalDay2020,
 				Hf_ActivityManager.Instance.NationalDay2020))
 			{
-				yield return SendActivityLoadProto((uint)ActivityModuleId.TypeNationalDay);
+				yield return SendActivityLoadProto((uint)ActivityModule.NationalDay2020);
 			}
 
             //精英小队
-            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModuleId.GameTeam,
+            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModule.GameTeam,
                 Hf_ActivityManager.Instance.GameTeamHome))
             {
-                yield return SendActivityLoadProto((uint) ActivityModuleId.GameTeam);
+                yield return SendActivityLoadProto((uint) ActivityModule.GameTeam);
             }
 
             //老带新活动
-            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModuleId.InviteFriendHome,
+            if (Hf_ActivityManager.Instance.RefreshActivityObject((int) ActivityModule.InviteFriend,
                 Hf_ActivityManager.Instance.InviteFriendHome))
             {
-                yield return SendActivityLoadProto((uint) ActivityModuleId.InviteFriendHome);
+                yield return SendActivityLoadProto((uint) ActivityModule.InviteFriend);
             }
 
             //组装福利
-            if (Hf_ActivityManager.Instance.RefreshActivityObject((int)ActivityModuleId.AssemblyWelfare,
+            if (Hf_ActivityManager.Instance.RefreshActivityObject((int)ActivityModule.ActivityCenterAssemblyWelfare,
                 Hf_ActivityManager.Instance.AssemblyWelfare))
             {
-                yield return SendActivityLoadProto((uint)ActivityModuleId.AssemblyWelfare);
+                yield return SendActivityLoadProto((uint)ActivityModule.ActivityCenterAssemblyWelfare);
             }
 
             //闯关挑战
-            if (Hf_ActivityManager.Instance.RefreshActivityObject((int)ActivityModuleId.ChallengeCopy,
+            if (Hf_ActivityManager.Instance.RefreshActivityObject((int)ActivityModule.ChallengeCopy,
                 Hf_ActivityManager.Instance.ChallengeCopy))
             {
-                yield return SendActivityLoadProto((uint)ActivityModuleId.ChallengeCopy);
+                yield return SendActivityLoadProto((uint)ActivityModule.ChallengeCopy);
             }
 
             // Reached only when none of the requests awaited directly in this method failed.

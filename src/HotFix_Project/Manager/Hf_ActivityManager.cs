@@ -3,11 +3,10 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Text;
-using GameNet;
+using static GameNet;
 using UnityEngine;
 using ProtoBuf;
 using ProtoMsg;
-using GameCore;
 
 namespace HotFix_Project.Manager
 {

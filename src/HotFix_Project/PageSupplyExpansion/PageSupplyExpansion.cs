@@ -1,4 +1,3 @@
-using GameUi;
 using HotFix_Project.Manager;
 using UnityEngine;
 
@@ -45,12 +44,12 @@ namespace HotFix_Project.PageSupplyExpansion
             if (Instance.mSupplyJump.Data.JumpType == 2)
             {
                 // The panel is used without a null check, so PageSupply must already be open.
-                var sup = GameUi.GameUi.Instance.GetPanel<PageSupply>();
+                var sup = GameUi.Instance.GetPanel<PageSupply>();
                 sup.ILRuntimeDoLimitTimeSupply();
             }
             else
             {
-                var sup = GameUi.GameUi.Instance.GetPanel<PageSupply>();
+                var sup = GameUi.Instance.GetPanel<PageSupply>();
                 sup.ILRuntimeDoSupply();
             }
         }
@@ -65,7 +64,7 @@ namespace HotFix_Project.PageSupplyExpansion
         private static void CheckGundamBox()
         {
             if (SupplyManager.Instance.SupplyBox.Count > 0)
-                GameUi.GameUi.Instance.CreatePanel<DialogSupplyTreasureBox>(null, true);
+                GameUi.Instance.CreatePanel<DialogSupplyTreasureBox>(null, true);
         }
     }
 }
