@@ -42,6 +42,7 @@ public static class ClientHost
         GameNet.Main.ResetStandIn();
         ClientManagers.ResetStandIn();
         TableLoader.ResetStandIn();
+        GameServer.ResetStandIn();
     }
 
     /// <summary>Forgets every frame action, coroutine and timed call.</summary>
