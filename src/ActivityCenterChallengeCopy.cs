@@ -1,5 +1,6 @@
 using ProtoMsg;
 using System;
+using HotFix_Project.Manager;
 
 namespace HotFix_Project.Activity
 {
@@ -36,9 +37,13 @@ namespace HotFix_Project.Activity
 
 			if (nextChallenge != null)
 			{
-				// Switches this activity's id to the next stage's activity id as a side effect of
-				// the check.
+				// Switches this activity to the next stage's activity id, its challenges and its
+				// time, as a side effect of the check.
 				ActivityId = nextChallenge.ActivityID;
+				Challenge.InitChallenges(ModuleId, ActivityId);
+				var time = Hf_ActivityManager.Instance.GetCommonTimeList()?.Find(t => t.uiModuleID == ModuleId && t.uiActivityID == ActivityId);
+				if (time != null)
+					Time = time;
 				
 				return true;
 			}

@@ -25,6 +25,7 @@ namespace HotFix_Project.Activity
 
         private void InitMainData()
         {
+            MainData = new ActivitySurveyItemCommonData { Data = Hf_ActivityManager.Instance.GetQuestionnaire(ModuleId, ActivityId, GroupId), GroupId = GroupId };
         }
 
         internal void OnLoadData(List<MsgGame_Question> vecSign)
@@ -33,8 +34,6 @@ namespace HotFix_Project.Activity
             {
                 if (val.uiGroupID == GroupId)
                 {
-                    // MainData is never assigned in this type, so it has to be set before any load
-                    // or push arrives.
                     MainData.Gained = val.bGained;
                 }
             });

@@ -328,6 +328,7 @@ namespace HotFix_Project.Activity
             var TimePhase = ActivityUtils.GetTimePhase(_DayDiff, 0, (int)val.Time.uiLastDay);
 
             var ActivityCenterConfig = (ActivityConfig)val.Data.ActivityType;
+            mActivityConfig = ActivityCenterConfig;
 
             // Exactly one content root is meant to be visible per activity type. Each toggle
             // compares against the same type, so switching tabs hides the previous page.
@@ -669,6 +670,13 @@ namespace HotFix_Project.Activity
             var length = rewardItems[rewardItems.Count - 1].data.Condition;
             var maxWidth = mFoundationProgressLine.gameObject.UIRectTransform().rect.width;
             var unitWidth = maxWidth / length;
+            // Every tier but the last (the big reward) is placed on the welfare line at its Condition.
+            for (int i = 0; i < rewardItems.Count - 1; i++)
+            {
+                var item = CreateItem<ElementActivityCenterFoundationItem>(mWelfareLine);
+                item.InitData(rewardItems[i], reward.GainedId, reward.TotalCount);
+                item.transform.anchoredPosition = new Vector2(unitWidth * rewardItems[i].data.Condition, 0);
+            }
             // The glow effect shows only when the shared total has reached the target and the big
             // reward is still unclaimed.
             mWelfareBigRewardEffect.SetActive(reward.TotalCount >= length && !reward.BigRewardGained);
@@ -780,7 +788,7 @@ namespace HotFix_Project.Activity
         {
             if (Invitation == null) return;
 
-            // Reward items are refreshed in place rather than rebuilt.
+            // On the invite tab the reward items are rebuilt from the invitation's goods.
             mInvitationNum.text = Invitation.CodeUseCount;
             mUseInvitateionCode.IsValid = !Invitation.UseCode;
             FriendManager.Instance.UpdateFriendApplyTip();
@@ -790,6 +798,8 @@ namespace HotFix_Project.Activity
             if (mActivityConfig == ActivityConfig.Invite)
             {
                 ClearItem();
+                Invitation.NewGoods.ForEach((FriendInvitationGoods goods) => { var item = CreateItem<ElementFriendInvitationRewardItem>(mNewRewardContent); item.InitData(goods); mNewGoods.Add(item); });
+                Invitation.OldGoods.ForEach((FriendInvitationGoods goods) => { var item = CreateItem<ElementFriendInvitationRewardItem>(mOldRewardContent); item.InitData(goods); mOldGoods.Add(item); });
             }
 
             if (mNewGoods.Count > 0)

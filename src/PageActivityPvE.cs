@@ -68,7 +68,7 @@ namespace HotFix_Project.Activity
                 ActivityGiftCommonData data1 = mActivity.Exchange.Datas[i];
                 if (data1.MeetRequirement)
                 {
-                    var e = CreateListitem<ElementPvEExchange>(HaloContent, null);
+                    var e = CreateListitem<ElementPvEExchange>(HaloContent);
                     e.InitData(data1, (id, success, failed) => 
                     {
                         mActivity.Exchange.ExchangeGift(id, success, failed);

@@ -363,16 +363,16 @@ namespace HotFix_Project.Activity
         public ActivityProgressGiftCommon PassProgress1 = new ActivityProgressGiftCommon();
         public ActivityProgressGiftCommon PassProgress2 = new ActivityProgressGiftCommon();
 
-        public ActivityLotteryCommon Lottery = null;
-        public ActivityProgressGiftCommon LotteryProgress = null;
-        public ActivityCDRewardCommon LotteryCDReward = null;
-        public ActivityGiftCommon LotteryGift = null;
+        public ActivityLotteryCommon Lottery = new ActivityLotteryCommon();
+        public ActivityProgressGiftCommon LotteryProgress = new ActivityProgressGiftCommon();
+        public ActivityCDRewardCommon LotteryCDReward = new ActivityCDRewardCommon();
+        public ActivityGiftCommon LotteryGift = new ActivityGiftCommon();
 
         public ActivityChallengeCommon Challenge = new ActivityChallengeCommon();
         public ActivityGiftCommon Gift = new ActivityGiftCommon();
 
-        public ActivityProgressGiftCommon GiftProgress;
-        public ActivityPurchaseCommon GiftPurchase;
+        public ActivityProgressGiftCommon GiftProgress = new ActivityProgressGiftCommon();
+        public ActivityPurchaseCommon GiftPurchase = new ActivityPurchaseCommon();
         public ActivityPurchaseCommon GiftPackagePurchase = null;
 
         public override void InitData()
@@ -384,18 +384,22 @@ namespace HotFix_Project.Activity
             Purchase.Init(ModuleId, ActivityId, 1);
             PassProgress1.Init(ModuleId, ActivityId, 4);
             PassProgress2.Init(ModuleId, ActivityId, 5);
-            // GroupId is read before GiftMission.Init runs in RefreshInit, so this check sees
-            // whatever group id the mission already holds, not one set by this call.
-            if (GiftMission.GroupId != 6)
-            {
-                GiftPackagePurchase = new ActivityPurchaseCommon();
-                GiftPackagePurchase.Init(ModuleId, ActivityId, 3);
-            }
+            Lottery.Init(ModuleId, ActivityId, 0);
+            LotteryProgress.Init(ModuleId, ActivityId, 1);
+            LotteryCDReward.Init(ModuleId, ActivityId, 0);
+            LotteryGift.Init(ModuleId, ActivityId, 1);
+            GiftProgress.Init(ModuleId, ActivityId, 2);
+            GiftPurchase.Init(ModuleId, ActivityId, 2);
 
             Challenge.Init(ModuleId, ActivityId, 0);
             Gift.Init(ModuleId, ActivityId, 0);
 
             RefreshInit();
+            if (GiftMission.GroupId != 6)
+            {
+                GiftPackagePurchase = new ActivityPurchaseCommon();
+                GiftPackagePurchase.Init(ModuleId, ActivityId, 3);
+            }
         }
 
         public void RefreshInit()
@@ -423,6 +427,10 @@ namespace HotFix_Project.Activity
                 Purchase.OnLoadData(data.vecPurchase);
                 PassProgress1.OnLoadData(data.vecProgress);
                 PassProgress2.OnLoadData(data.vecProgress);
+                Lottery.OnLoadData(data.vecLottery);
+                LotteryProgress.OnLoadData(data.vecProgress);
+                LotteryCDReward.OnLoadData(data.vecDispatch);
+                LotteryGift.OnLoadData(data.vecMarket);
                 if (GiftProgress != null)
                     GiftProgress.OnLoadData(data.vecProgress);
                 if (GiftPurchase != null)
@@ -473,6 +481,8 @@ namespace HotFix_Project.Activity
                 PassProgress2.SetDataFromServerPush(data, groupId);
             else if (GiftProgress != null && groupId == GiftProgress.GroupId)
                 GiftProgress.SetDataFromServerPush(data, groupId);
+            else if (groupId == LotteryProgress.GroupId)
+                LotteryProgress.SetDataFromServerPush(data, groupId);
         }
 
         protected override void UpdateChallenge(byte[] data, int groupId = 0)
@@ -486,6 +496,19 @@ namespace HotFix_Project.Activity
             base.UpdateGifts(data, groupId);
 
             Gift.SetDataFromServerPush(data, groupId);
+            LotteryGift.SetDataFromServerPush(data, groupId);
+        }
+
+        protected override void UpdateLottery(byte[] data, int groupId = 0)
+        {
+            base.UpdateLottery(data, groupId);
+            Lottery.SetDataFromServerPush(data, groupId);
+        }
+
+        protected override void UpdateDispatch(byte[] data, int groupId = 0)
+        {
+            base.UpdateDispatch(data, groupId);
+            LotteryCDReward.SetDataFromServerPush(data, groupId);
         }
 
         public override int GetBonusCount()

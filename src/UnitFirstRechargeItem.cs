@@ -168,6 +168,7 @@ namespace HotFix_Project.Activity
                 }
                 // 预览角标
                 previewIcons[i].SetActive(TmpItemInfo.SpecialTips == 1);
+                previewIcons[i].UIOnClick(RewardPreview);
                 //额外声明的角标
                 if (string.IsNullOrEmpty(TmpItemInfo.CornerIcon))
                 {

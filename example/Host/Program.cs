@@ -40,6 +40,8 @@ public static class Program
         HeadManager.RefreshActivity();
         Hf_PageHome.ILRefreshActivity();
         GameCore.Instance.CurrentState = eGameState.MainCity;
+        Hf_ActivityManager.Instance.VIPDays = PlayerManager.Instance.VipDays;
+        Hf_ActivityManager.Instance.SVIPDays = PlayerManager.Instance.SVipDays;
         Hf_ActivityManager.InitAdvertisement();
         ClientHost.AddFrameAction(Hf_ActivityManager.Update);
         ClientHost.RunFrame();
@@ -58,28 +60,32 @@ public static class Program
     /// <summary>Plays one input line; false on quit.</summary>
     public static bool Play(string line, TextWriter output)
     {
-        var words = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
+        // Node names hold spaces ("关闭 节点"): a node is the rest of the line, or all but the typed word.
+        var words = line.Trim().Split(' ', 2, StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0)
             return true;
+        var rest = words.Length == 2 ? words[1].Trim() : "";
+        var cut = rest.LastIndexOf(' ');
         switch (words[0])
         {
-            case "tap" when words.Length == 2:
-                output.WriteLine(UiDriver.Tap(words[1]) ? "tapped " + words[1] : "no node " + words[1]);
+            case "tap" when rest != "":
+                output.WriteLine(UiDriver.Tap(rest) ? "tapped " + rest : "no node " + rest);
                 ClientHost.Pass(1);
                 return true;
-            case "type" when words.Length == 3:
-                output.WriteLine(UiDriver.Type(words[1], words[2]) ? "typed into " + words[1] : "no input " + words[1]);
+            case "type" when cut > 0:
+                var node = rest.Substring(0, cut).TrimEnd();
+                output.WriteLine(UiDriver.Type(node, rest.Substring(cut + 1)) ? "typed into " + node : "no input " + node);
                 return true;
-            case "wait" when words.Length == 2 && double.TryParse(words[1], out var seconds):
+            case "wait" when double.TryParse(rest, out var seconds):
                 ClientHost.Pass(seconds);
                 output.WriteLine("now " + ClientHost.Now.ToString("yyyy-MM-dd HH:mm:ss"));
                 return true;
-            case "show" when words.Length == 1:
+            case "show" when rest == "":
                 output.WriteLine(UiDriver.Dump());
                 foreach (var tip in UiDriver.TakeTips())
                     output.WriteLine("tip: " + tip);
                 return true;
-            case "quit" when words.Length == 1:
+            case "quit" when rest == "":
                 return false;
         }
         output.WriteLine(Usage);

@@ -33,7 +33,7 @@ public static partial class GameServer
         GameNet.Main.Server = Answer;
         var p = Current.Player;
         var pm = PlayerManager.Instance;
-        pm.AccId = p.AccId; pm.Uid = p.Uid; pm.RoleId = p.RoleId; pm.Name = p.Name; pm.Level = p.Level;
+        pm.AccId = p.AccId; pm.Uid = p.Uid; pm.RoleId = p.RoleId; pm.Name = p.Name; pm.Level = p.Level; pm.VipDays = p.VipDays; pm.SVipDays = p.SVipDays;
         pm.CreateTime = p.CreateTime == null ? 0 : Sec(Date(p.CreateTime));
         pm.Gundams.Clear(); pm.Gundams.UnionWith(p.Units);
         PilotManager.Instance.Pilots.Clear(); PilotManager.Instance.Pilots.UnionWith(p.Pilots);
@@ -84,7 +84,8 @@ public static partial class GameServer
         [K(MsgModule.MsgModuleGame, Kind.HfActivityTimeCs)] = b => new MsgGame_Load_ActivityTime_SC { vecTime = Current.ActivityTimes },
         [K(MsgModule.MsgModuleGame, Kind.GameLoadActivity)] = b => LoadActivity(D<MsgGame_Load_Activity_CS>(b).uiModuleID),
         [K(MsgModule.MsgModuleGame, Kind.ComponentCall_CS)] = b => Call(D<MsgGame_Call_CS>(b)),
-        [K(MsgModule.MsgModuleActivity, Act.LoadStartTimeCs)] = b => new Msg_Activity_LoadStartTime_SC { vecActivity = Current.StartTimes },
+        // A state whose start-time list is null ("StartTimes": null) has none to give: the load fails.
+        [K(MsgModule.MsgModuleActivity, Act.LoadStartTimeCs)] = b => { Check(Current.StartTimes != null, ResultCode.Failed); return new Msg_Activity_LoadStartTime_SC { vecActivity = Current.StartTimes }; },
         [K(MsgModule.MsgModuleActivity, Act.LoadNoviceSignCs)] = b => LoadNovice(),
         [K(MsgModule.MsgModuleActivity, Act.GainLoginedSign)] = GainNovice,
         [K(MsgModule.MsgModuleActivity, Act.LoadSignTaskCs)] = b => LoadSignTask(),
@@ -460,8 +461,11 @@ public static partial class GameServer
         var change = changes.Find(r => r.PurchaseNum == goods.Count + 1) ?? changes.LastOrDefault();
         Take(Items(change != null ? change.Price : row.NewPrice));
         goods.Count++;
-        Grant(Items(row.Reward));
+        var given = Grant(Items(row.Reward));
         Push(p, Kind.GiftBoxLoad, new MsgGame_Update_Market_PUSH { oMarket = Market(p) });
+        // Energy goods: the activity's copies whose energy item was given are pushed with their new energy.
+        foreach (var m in Rows<TableActivityChallengeMain.tData>(p.Module, p.Activity).Where(m => given.Exists(g => g.uiID == m.PropID)))
+            Push(PartOf(p.Module, p.Activity, m.GroupID), Kind.ChallengeLoad, new MsgGame_Update_Copy_PUSH { oCopy = Copy(PartOf(p.Module, p.Activity, m.GroupID)) });
         return new MsgGame_Buy_Market_SC();
     }
 
@@ -581,6 +585,7 @@ public static partial class GameServer
     {
         Check(!p.SurveyGained, ResultCode.AlreadyGained);
         p.SurveyGained = true;
+        Grant(Items(Rows<TableActivityQuestionnaire.tData>(p).FirstOrDefault()?.Reward));
         Push(p, Kind.SurveyLoad, new MsgGame_Update_Question_PUSH { oData = Question(p) });
         return null;
     }
@@ -839,7 +844,13 @@ public static partial class GameServer
     // ---------------------------------------------------------------- friends, rank, records
 
     static object InviteAward() => new Msg_GetFriendInviteAward_SC
-        { self_invite_code = Current.Invite.SelfCode, other_invite_code = Current.Invite.OtherCode, used_count = Current.Invite.UsedCount };
+    {
+        self_invite_code = Current.Invite.SelfCode, other_invite_code = Current.Invite.OtherCode, used_count = Current.Invite.UsedCount,
+        new_award = Current.Invite.Awards.Where(a => !a.Old).Select(Award).ToList(), old_award = Current.Invite.Awards.Where(a => a.Old).Select(Award).ToList(),
+    };
+
+    static Msg_GetFriendInviteAward_SC_award_Item Award(InviteTier a) =>
+        new Msg_GetFriendInviteAward_SC_award_Item { condition = a.Condition, value = a.Value, num = a.Num, gained_num = a.GainedNum };
 
     static object UseInviteCode(byte[] b)
     {

@@ -103,7 +103,9 @@ public static partial class GameServer
     /// <summary>A composite activity: reached (RewardCount) and gained target rewards, and its tasks.</summary>
     public class CompositeState { public int Id; public uint GainedCount, RewardCount; public List<CompositeTaskState> Tasks = new List<CompositeTaskState>(); }
     public class CompositeTaskState { public uint Day, Table, Seq, Count; public bool Completed, Gained; }
-    public class InviteState { public string SelfCode = "", OtherCode = ""; public uint UsedCount; }
+    /// <summary>The centre's friend invitation: codes, how often the own code was used, and the reward tiers reached (Old: inviter's tiers).</summary>
+    public class InviteState { public string SelfCode = "", OtherCode = ""; public uint UsedCount; public List<InviteTier> Awards = new List<InviteTier>(); }
+    public class InviteTier { public bool Old; public uint Condition, Value; public int Num, GainedNum; }
     public class Inviter { public string Name = ""; public uint Area; }
     public class ArenaState { public uint Rank, Score; public List<PlayerRankData> Top = new List<PlayerRankData>(); }
 }

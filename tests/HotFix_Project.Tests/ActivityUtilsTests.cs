@@ -1,6 +1,3 @@
-using HotFix_Project.Activity;
-using Xunit;
-
 namespace HotFix_Project.Tests
 {
     public class ActivityUtilsTests
@@ -10,7 +7,7 @@ namespace HotFix_Project.Tests
         {
             Assert.Equal(new[] { 1001, 5 }, ActivityUtils.Split("1001#5", '#'));
             Assert.Equal(new[] { 7 }, ActivityUtils.Split("7"));
-            Assert.Throws<System.ArgumentException>(() => ActivityUtils.Split("1||2"));
+            Assert.Throws<ArgumentException>(() => ActivityUtils.Split("1||2"));
         }
 
         [Fact]

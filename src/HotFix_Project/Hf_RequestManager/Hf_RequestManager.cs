@@ -254,6 +254,12 @@ namespace HotFix_Project.Hf_RequestManager
                 yield return SendActivityLoadProto((uint)ActivityModule.ChallengeCopy);
             }
 
+            if (Hf_ActivityManager.Instance.RefreshActivityObject((int)ActivityModule.Questionnaire,
+                Hf_ActivityManager.Instance.Questionnaire))
+            {
+                yield return SendActivityLoadProto((uint)ActivityModule.Questionnaire);
+            }
+
             // Reached only when none of the requests awaited directly in this method failed.
             ILRuntimeUtils.Log("活动: 请求活动数据结束");
         }

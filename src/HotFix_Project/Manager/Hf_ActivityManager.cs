@@ -742,6 +742,10 @@ namespace HotFix_Project.Manager
                 {
                     mAdActivities.Add(InviteFriendHome, typeof(PageInviteFriendHome));
                 }
+                if (Questionnaire != null && ActivityUtils.IsPopup((PopupType)Questionnaire.Data.Popup, Questionnaire.GetType(), Questionnaire.Data.Version))
+                {
+                    mAdActivities.Add(Questionnaire, typeof(DialogQuestionnaire));
+                }
                 if (CombatAction != null && ActivityUtils.IsPopup((PopupType)CombatAction.Data.Popup, CombatAction.GetType(), CombatAction.Data.Version))
                 {
                     mAdActivities.Add(CombatAction, typeof(PageActivityExchange2));
@@ -1119,12 +1123,26 @@ namespace HotFix_Project.Manager
                     ActivityPvE = null;
                     break;
                 case ActivityModule.Aegis:
-                    CloseActivity<PageAegisHome>();
-                    CloseActivity<PageActivityAegisSign>();
-                    CloseActivity<PageAegisBattle>();
-                    CloseActivity<PageAegisCopy>();
-                    CloseActivity<PageAegisPass>();
-                    ActivityAegisHome = null;
+                    // Aegis and Christmas 2020 share the module, so only the expired one is ended.
+                    if (ActivityAegisHome != null && !ActivityUtils.IsValidActivity(ActivityAegisHome.Time))
+                    {
+                        CloseActivity<PageAegisHome>();
+                        CloseActivity<PageActivityAegisSign>();
+                        CloseActivity<PageAegisBattle>();
+                        CloseActivity<PageAegisCopy>();
+                        CloseActivity<PageAegisPass>();
+                        ActivityAegisHome = null;
+                    }
+                    else if (ActivityChristmas2020 != null && !ActivityUtils.IsValidActivity(ActivityChristmas2020.Time))
+                    {
+                        CloseActivity<PageChristmas2020Home>();
+                        CloseActivity<PageChristmas2020Sign>();
+                        CloseActivity<PageChristmas2020Battle>();
+                        CloseActivity<PageChristmas2020Copy>();
+                        CloseActivity<PageChristmas2020Pass>();
+                        CloseActivity<PageChristmas2020BestKing>();
+                        ActivityChristmas2020 = null;
+                    }
                     break;
                 case ActivityModule.ActivityCenterAssemblyWelfare:
                     AssemblyWelfare = null;
@@ -1211,14 +1229,14 @@ namespace HotFix_Project.Manager
 
         private BaseActivity GetBaseActivity(int moduleId)
         {
-            BaseActivity baseActivity = null;
+            BaseActivity result = null;
             var timeList = GetCommonTimeList();
             if (timeList != null)
             {
                 // Every valid time entry for the module is visited. Because each case only builds
                 // an object when its property is still null, the first matching entry with
-                // main-table data is the one that gets used. BattleAction is the exception and can
-                // create both objects across two entries.
+                // main-table data is the one that gets used. BattleAction and Aegis are the exceptions
+                // and can each create both of their objects across two entries.
                 foreach (MsgGame_ActivityTime time in timeList)
                 {
                     if (!ActivityUtils.IsValidActivity(time))
@@ -1230,6 +1248,7 @@ namespace HotFix_Project.Manager
                         // only created when its ModuleID and ActivityID pair is configured.
                         if (mainTable_table == null)
                             continue;
+                        BaseActivity baseActivity = null;
                         switch ((ActivityModule)moduleId)
                         {
                             case ActivityModule.FirstRecharge:
@@ -1244,6 +1263,27 @@ namespace HotFix_Project.Manager
                                 {
                                     TimeSupply = new ActivityTimeSupply();
                                     baseActivity = TimeSupply;
+                                }
+                                break;
+                            case ActivityModule.TimeGiftBag:
+                                // Activity id 1 goes to TimeGiftBag and any other id to
+                                // NewTimeGiftBag, the same split as OnLoadActivityReceived and
+                                // DistributProto.
+                                if (time.uiActivityID == 1)
+                                {
+                                    if (TimeGiftBag == null)
+                                    {
+                                        TimeGiftBag = new ActivityTimeGiftBag();
+                                        baseActivity = TimeGiftBag;
+                                    }
+                                }
+                                else
+                                {
+                                    if (NewTimeGiftBag == null)
+                                    {
+                                        NewTimeGiftBag = new ActivityTimeGiftBag();
+                                        baseActivity = NewTimeGiftBag;
+                                    }
                                 }
                                 break;
                             case ActivityModule.EverydayRecharge:
@@ -1282,10 +1322,20 @@ namespace HotFix_Project.Manager
                                 }
                                 break;
                             case ActivityModule.Aegis:
-                                if (ActivityAegisHome == null)
+                                // Aegis hosts Christmas 2020 too (same load message): odd ids go to
+                                // ActivityAegisHome, even ids to ActivityChristmas2020, as in DistributProto.
+                                if (time.uiActivityID % 2 == 1)
                                 {
-                                    ActivityAegisHome = new ActivityAegisHome();
-                                    baseActivity = ActivityAegisHome;
+                                    if (ActivityAegisHome == null)
+                                    {
+                                        ActivityAegisHome = new ActivityAegisHome();
+                                        baseActivity = ActivityAegisHome;
+                                    }
+                                }
+                                else if (ActivityChristmas2020 == null)
+                                {
+                                    ActivityChristmas2020 = new ActivityChristmas2020();
+                                    baseActivity = ActivityChristmas2020;
                                 }
                                 break;
                             case ActivityModule.ActivityCenterAssemblyWelfare:
@@ -1369,11 +1419,12 @@ namespace HotFix_Project.Manager
                             baseActivity.ModuleId = (int)time.uiModuleID;
                             baseActivity.ActivityId = (int)time.uiActivityID;
                             baseActivity.InitData();
+                            result = baseActivity;
                         }
                     }
                 }
             }
-            return baseActivity;
+            return result;
         }
 
         #region 掉落道具系统
@@ -1469,6 +1520,13 @@ namespace HotFix_Project.Manager
             if (!ActivityCenterApiText.mData.ContainsKey(apiId))
                 return null;
             return ActivityCenterApiText.mData[apiId];
+        }
+        public TableActivityQuestionnaire.tData GetQuestionnaire(int moduleId, int activityId, int groupId)
+        {
+            foreach (var item in mQuestionnaire.mData.Values)
+                if (item.ModuleID == moduleId && item.ActivityID == activityId && item.GroupID == groupId)
+                    return item;
+            return null;
         }
         private TableMonthSignInPrice.tData GetMonthSignInPrice(string ytd)
         {
@@ -2082,6 +2140,10 @@ namespace HotFix_Project.Manager
             {
                 yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.TimeGiftBag }, OnLoadActivityReceived);
             }
+            if (RefreshActivityObject((int)ActivityModule.FirstRecharge, FirstRecharge) || ResetActivity(FirstRecharge))
+            {
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.FirstRecharge }, OnLoadActivityReceived);
+            }
             if (RefreshActivityObject((int)ActivityModule.EverydayRecharge, EverydayRecharge) || ResetActivity(EverydayRecharge))
             {
                 yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.EverydayRecharge }, OnLoadActivityReceived);
@@ -2110,6 +2172,10 @@ namespace HotFix_Project.Manager
                 yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.ActivityPvE }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.Aegis, ActivityAegisHome) || ResetActivity(ActivityAegisHome))
+            {
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.Aegis }, OnLoadActivityReceived);
+            }
+            if (RefreshActivityObject((int)ActivityModule.Aegis, ActivityChristmas2020) || ResetActivity(ActivityChristmas2020))
             {
                 yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.Aegis }, OnLoadActivityReceived);
             }
@@ -2152,7 +2218,7 @@ namespace HotFix_Project.Manager
             }
             // Drop-item counts are reloaded at most once per local day. mDropItemLastDateTime
             // starts at DateTime.MinValue, so the first pass always loads them.
-            if (ActivityUtils.DayDiff(System.DateTime.Now, mDropItemLastDateTime) > 0)
+            if (ActivityUtils.DayDiff(mDropItemLastDateTime, System.DateTime.Now) > 0)
             {
                 yield return SendLoadDropItemInCenter();
             }
@@ -2227,8 +2293,17 @@ namespace HotFix_Project.Manager
                         ActivityPvE.Refresh();
                         break;
                     case ActivityModule.Aegis:
-                        ActivityAegisHome.OnLoad(vo.oHead[index].oData, activityId);
-                        ActivityAegisHome.Refresh();
+                        // Same parity split as GetBaseActivity: even ids are Christmas 2020.
+                        if (vo.oHead[index].uiActivityID % 2 == 1)
+                        {
+                            ActivityAegisHome.OnLoad(vo.oHead[index].oData, activityId);
+                            ActivityAegisHome.Refresh();
+                        }
+                        else
+                        {
+                            ActivityChristmas2020.OnLoad(vo.oHead[index].oData, activityId);
+                            ActivityChristmas2020.Refresh();
+                        }
                         break;
                     case ActivityModule.ActivityCenterAssemblyWelfare:
                         AssemblyWelfare.OnLoad(vo.oHead[index].oData, activityId);
@@ -2254,11 +2329,15 @@ namespace HotFix_Project.Manager
                         GameTeamHome.OnLoad(vo.oHead[index].oData, activityId);
                         GameTeamHome.Refresh();
                         break;
+                    case ActivityModule.Questionnaire:
+                        Questionnaire.OnLoad(vo.oHead[index].oData, activityId);
+                        Questionnaire.Refresh();
+                        break;
                     case ActivityModule.BattleAction:
-                        // Here the split is on activity id 1 rather than on parity, so any id
-                        // other than 1 goes to GloriousBattle. Each target is null-checked because
-                        // either one may not exist.
-                        if (vo.oHead[index].uiActivityID == 1)
+                        // Same parity split as GetBaseActivity: odd ids go to CombatAction, even
+                        // ones to GloriousBattle. Each target is null-checked because either one
+                        // may not exist.
+                        if (vo.oHead[index].uiActivityID % 2 == 1)
                         {
                             if (CombatAction != null)
                             {
@@ -2291,8 +2370,8 @@ namespace HotFix_Project.Manager
                     baseActivity = TimeSupply;
                     break;
                 case ActivityModule.TimeGiftBag:
-                    // TimeGiftBag is accepted as a module here but maps to no object, so its
-                    // pushes are ignored and do not reach the default error log.
+                    // Activity id 1 is TimeGiftBag and any other id NewTimeGiftBag.
+                    baseActivity = activityId == 1 ? TimeGiftBag : NewTimeGiftBag;
                     break;
                 case ActivityModule.EverydayRecharge:
                     baseActivity = EverydayRecharge;
@@ -2310,7 +2389,10 @@ namespace HotFix_Project.Manager
                     baseActivity = ActivityPvE;
                     break;
                 case ActivityModule.Aegis:
-                    baseActivity = ActivityAegisHome;
+                    if (activityId % 2 == 1)
+                        baseActivity = ActivityAegisHome;
+                    else
+                        baseActivity = ActivityChristmas2020;
                     break;
                 case ActivityModule.NationalDay2020:
                     baseActivity = NationalDay2020;
@@ -2347,8 +2429,6 @@ namespace HotFix_Project.Manager
             }
             // A push is forwarded only when it matches the activity id currently held for the
             // module. Pushes for an older or different activity of the same module are dropped.
-            // TimeGiftBag pushes are never forwarded because baseActivity stays null for that
-            // case.
             if (baseActivity != null && baseActivity.ActivityId == activityId)
             {
                 baseActivity.DistributProto(protoId, data, groupId);
@@ -2400,6 +2480,7 @@ namespace HotFix_Project.Manager
             {
                 Items = items
             };
+            GameUi.Instance.CreatePanel<DialogActivityGianReward>(data, true);
         }
 
 
@@ -2484,6 +2565,10 @@ namespace HotFix_Project.Manager
             {
                 yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.TimeGiftBag }, OnLoadActivityReceived);
             }
+            if (RefreshActivityObject((int)ActivityModule.FirstRecharge, FirstRecharge) || ResetActivity(FirstRecharge))
+            {
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.FirstRecharge }, OnLoadActivityReceived);
+            }
             if (RefreshActivityObject((int)ActivityModule.EverydayRecharge, EverydayRecharge) || ResetActivity(EverydayRecharge))
             {
                 yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.EverydayRecharge }, OnLoadActivityReceived);
@@ -2509,6 +2594,10 @@ namespace HotFix_Project.Manager
                 yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.ActivityPvE }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.Aegis, ActivityAegisHome) || ResetActivity(ActivityAegisHome))
+            {
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.Aegis }, OnLoadActivityReceived);
+            }
+            if (RefreshActivityObject((int)ActivityModule.Aegis, ActivityChristmas2020) || ResetActivity(ActivityChristmas2020))
             {
                 yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.Aegis }, OnLoadActivityReceived);
             }
@@ -2544,7 +2633,7 @@ namespace HotFix_Project.Manager
             {
                 yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.GameTeam }, OnLoadActivityReceived);
             }
-            if (ActivityUtils.DayDiff(System.DateTime.Now, mDropItemLastDateTime) > 0)
+            if (ActivityUtils.DayDiff(mDropItemLastDateTime, System.DateTime.Now) > 0)
             {
                 yield return SendLoadDropItemInCenter();
             }

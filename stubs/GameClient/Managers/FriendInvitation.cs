@@ -47,6 +47,15 @@ public class FriendInvitation
     public EInviteCodeAwardType type;
     public Action OnFresh;
 
+    /// <summary>The reward tiers come from the client's table (data/tables/TableFriendInvitation.json; Old marks an inviter's tier).</summary>
+    public FriendInvitation()
+    {
+        foreach (var row in TableLoader.Rows<TierRow>("TableFriendInvitation"))
+            (row.Old ? OldGoods : NewGoods).Add(new FriendInvitationGoods { Data = { Condition = row.Condition, Price = row.Price } });
+    }
+
+    class TierRow { public bool Old; public uint Condition, Price; }
+
     public void Refresh()
     {
         if (OnFresh != null)

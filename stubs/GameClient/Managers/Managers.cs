@@ -46,6 +46,8 @@ public class PlayerManager
     /// <summary>Role creation time, in seconds counted like CurServerSecond.</summary>
     public long CreateTime;
     public int Level = 1;
+    /// <summary>Days left of the player's VIP and SVIP.</summary>
+    public int VipDays, SVipDays;
     public string Name = "";
     /// <summary>Hours east of UTC of the server zone; the client reads seconds from 1970-01-01 at this hour.</summary>
     public int TimeZone = Constants.ChineseTimeZone;

@@ -19,7 +19,8 @@ public static class SdkManager
     public static readonly List<string> CopiedTexts = new List<string>();
     static Action mPaymentCallback;
 
-    /// <summary>Records the order; the billing answer comes on the next frame and calls onSuccess only when paid.</summary>
+    /// <summary>Records the order; the billing answer comes on the next frame and, only when paid, reports the product
+    /// to the server stand-in and calls onSuccess.</summary>
     public static void Payment(int areaNo, int areaPlat, long roleId, string roleName, int productId, string productName, int serverId, int price, Action onSuccess)
     {
         Payments.Add(new PaymentRecord { AreaNo = areaNo, AreaPlat = areaPlat, RoleId = roleId, RoleName = roleName, ProductId = productId, ProductName = productName, ServerId = serverId, Price = price });
@@ -29,7 +30,10 @@ public static class SdkManager
         {
             var callback = mPaymentCallback;
             mPaymentCallback = null;
-            if (paid) callback?.Invoke();
+            if (!paid) return;
+            // The payment service tells the game server of the paid product, which counts it and pushes it.
+            GameServer.Paid(productId);
+            callback?.Invoke();
         }, 0);
     }
 

@@ -255,6 +255,8 @@ namespace ProtoMsg
         [ProtoMember(4)] public List<MsgGame_Progress> vecProgress = new List<MsgGame_Progress>();
         [ProtoMember(5)] public List<MsgGame_Purchase> vecPurchase = new List<MsgGame_Purchase>();
         [ProtoMember(6)] public List<MsgGame_Sign> vecSign = new List<MsgGame_Sign>();
+        [ProtoMember(7)] public List<MsgGame_Lottery> vecLottery = new List<MsgGame_Lottery>();
+        [ProtoMember(8)] public List<MsgGame_Dispatch> vecDispatch = new List<MsgGame_Dispatch>();
     }
     [ProtoContract] public class MsgGameActivity_Survey { [ProtoMember(1)] public List<MsgGame_Question> vecQuestion = new List<MsgGame_Question>(); }
     [ProtoContract] public class MsgGameActivity_TeamTask

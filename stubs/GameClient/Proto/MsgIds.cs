@@ -3,9 +3,6 @@
 // Sub-ids of the component call (MsgGame_Call_CS.uiMsgID) lie in one range with the literals src sends
 // (progress 19, mission 22, sign 32, invite code 48, share 50, survey 60), grouped by component.
 
-namespace ProtoMsg.Message { internal static class MessageNamespace { } }
-namespace MessageMsg { internal static class MessageMsgNamespace { } }
-
 namespace ProtoMsg
 {
     public enum ResultCode

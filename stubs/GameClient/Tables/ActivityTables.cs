@@ -72,10 +72,10 @@ public class TableActivityCDRewardReward : TableRows<TableActivityCDRewardReward
 public class TableActivityFriendShare : TableRows<TableActivityFriendShare.tData>
 { public class tData { public int ModuleID, ActivityID, ShareCodeLevel, InputCodeLevel; public string ShareBanner, ShareText; } }
 
-/// <summary>Read by the client but no field of it is used.</summary>
-public class TableActivityQuestionnaire : TableRows<TableActivityQuestionnaire.tData> { public class tData { } }
+/// <summary>The questionnaire's survey rows (its reward), by module, activity and group.</summary>
+public class TableActivityQuestionnaire : TableRows<TableActivityQuestionnaire.tData> { public class tData : TableActivitySurvey.tData { public int ModuleID, ActivityID, GroupID; } }
 
-/// <summary>Row type only: the code never loads this table.</summary>
+/// <summary>Row type only: its rows are the questionnaire table's.</summary>
 public class TableActivitySurvey { public class tData { public string Reward; } }
 
 // Activity centre. ApiText rows are looked up by a task's ApiName, i.e. by position.

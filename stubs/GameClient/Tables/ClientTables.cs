@@ -61,7 +61,3 @@ namespace ProtoTable
     }
     public class UnitTable { }
 }
-
-// Namespaces the code names in `using` and takes nothing from.
-namespace Table { public static class NamespaceMark { } }
-namespace TableTool { public static class NamespaceMark { } }

@@ -108,6 +108,7 @@ public class UIToggles : MonoBehaviour
     {
         if (mStarted) return;
         mStarted = true;
+        if (mButtons == null) Rebuild();
         if (BtnPressed == null && !string.IsNullOrEmpty(DefaulftPress)) Toggle(DefaulftPress);
     }
 }

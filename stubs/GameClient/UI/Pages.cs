@@ -107,8 +107,11 @@ public class PageHome : WidgetHandler
     [UiBind("Entry")] UIBtn mEntry;
     [UiBind("EntryTip")] GameObject mEntryTip;
     [UiBind("ActivityCenterTip")] UIText mCenterTip;
+    [UiBind("ActivityCenter")] UIBtn mCenter;
     public Action EntryAction;
     public int ActivityCenterTipCount;
+
+    protected override void OnStart() => mCenter.OnClick = _ => GameCore.Instance.PushState(eGameState.Activity, null);
 
     public UIImage EntryImage => mEntry.GetComponent<UIImage>();
     public bool ShowEntry => mEntry.gameObject.activeSelf;
@@ -193,9 +196,15 @@ namespace ActiveQuestReward
     public class PageActiveQuestReward : ClientPanel { }
 }
 
-public class PageVIPRechargeTip : ClientPanel { }
-public class DialogSupplyTreasureBox : ClientPanel { }
-public class DialogGradeUpReward : ClientPanel { }
+/// <summary>A client pop-up of the login queue: its close shows the next one.</summary>
+public class ClientPopup : ClientPanel
+{
+    protected override void OnClose() => GameUi.CallHotFix("HotFix_Project.Manager.Hf_ActivityManager", "ILNextAdvertisement");
+}
+
+public class PageVIPRechargeTip : ClientPopup { }
+public class DialogSupplyTreasureBox : ClientPopup { }
+public class DialogGradeUpReward : ClientPopup { }
 
 /// <summary>The supply shop; the hot-update code asks it to run its (limited-time) supply.</summary>
 public class PageSupply : ClientPanel

@@ -154,6 +154,7 @@ public class GameUi
         Instance = new GameUi();
         Tips.Clear();
         ArraySizes.Clear();
+        sPrefabs = null;
     }
 
     public T GetPanel<T>() where T : WidgetHandler
@@ -230,9 +231,35 @@ public class GameUi
                 if (f.FieldType == typeof(UIAnimEvent))
                     foreach (var c in root.transform.Children)
                         if (name != c.name && name.StartsWith(c.name) && (at == root.transform || c.name.Length > at.name.Length)) at = c;
-                f.SetValue(h, Make(f.FieldType, at.Find(name).gameObject, h));
+                if (Prefabs().Parents.TryGetValue(t.Name + "/" + name, out var slot)) at = at.Find(slot);
+                var node = at.Find(name).gameObject;
+                if (Prefabs().Buttons.TryGetValue(t.Name + "/" + name, out var buttons))
+                    foreach (var button in buttons) node.transform.Find(button).gameObject.AddComponent<UIBtn>();
+                var value = Make(f.FieldType, node, h);
+                if (value is UIText text && text.text == null && Prefabs().Texts.TryGetValue(t.Name + "/" + name, out var laid)) text.text = laid;
+                f.SetValue(h, value);
             }
         }
+    }
+
+    /// <summary>What a prefab lays out that the code reads without binding it (data/prefabs.json, keys "Class/node"): the
+    /// text of a node (some are read as formats), the buttons a node holds (by name), and the slot node a bound node sits in.</summary>
+    public class PrefabLayout
+    {
+        public Dictionary<string, string> Texts = new Dictionary<string, string>();
+        public Dictionary<string, string[]> Buttons = new Dictionary<string, string[]>();
+        public Dictionary<string, string> Parents = new Dictionary<string, string>();
+    }
+    static PrefabLayout sPrefabs;
+
+    static PrefabLayout Prefabs()
+    {
+        if (sPrefabs == null)
+        {
+            var path = ClientHost.DataPath("prefabs.json");
+            sPrefabs = System.IO.File.Exists(path) ? System.Text.Json.JsonSerializer.Deserialize<PrefabLayout>(System.IO.File.ReadAllText(path), new System.Text.Json.JsonSerializerOptions { IncludeFields = true }) : new PrefabLayout();
+        }
+        return sPrefabs;
     }
 
     static object Make(Type ft, GameObject node, UiHandler owner)
