@@ -90,9 +90,13 @@ namespace HotFix_Project.Tests
                 var times = state["ActivityTimes"].AsArray();
                 times.Remove(TimeOf(state, 2));
                 times.Remove(TimeOf(state, 11));
+                times.Remove(TimeOf(state, 1));
+                times.Add(Time(1, 1, "2024-12-30", "10:02:00", 3));    // gift bag 1 ends 10:02 too
                 times.Add(Time(2, 201, "2024-12-30", "10:02:00", 3));  // ends 2025-01-02 10:02
                 times.Add(Time(11, 201, "2025-01-02", "10:03:00", 31)); // starts 10:03
             })));
+            Hf.ClearAdvertisement(); // no later pop-up opens when the first gift bag page closes
+            Assert.Same(Hf.TimeGiftBag, Panel<PageTimeGiftBag>().mParam);
             GameUi.Instance.CreatePanel<PageEverydayRecharge>(Hf.EverydayRecharge);
             Assert.Null(Hf.FirstRecharge);
 
@@ -101,6 +105,9 @@ namespace HotFix_Project.Tests
             ClientHost.Pass(60);
             Assert.Null(Panel<PageEverydayRecharge>());
             Assert.Null(Hf.EverydayRecharge);
+            Assert.Null(Hf.TimeGiftBag);
+            Assert.Null(Panel<PageTimeGiftBag>());
+            Assert.NotNull(Hf.NewTimeGiftBag);
             Assert.Equal(201, Hf.FirstRecharge.ActivityId);
             Assert.True(UiDriver.Tap("PageHead/首充"));
         }

@@ -1116,6 +1116,14 @@ namespace HotFix_Project.Manager
                     CloseActivity<PageActivityTimeSupply>();
                     TimeSupply = null;
                     break;
+                case ActivityModule.TimeGiftBag:
+                    // Both gift bags share the module and the page; only the expired one is ended.
+                    if (TimeGiftBag != null && !ActivityUtils.IsValidActivity(TimeGiftBag.Time))
+                        TimeGiftBag = null;
+                    else
+                        NewTimeGiftBag = null;
+                    CloseActivity<PageTimeGiftBag>();
+                    break;
                 case ActivityModule.ActivityPvE:
                     CloseActivity<DialogActivityPvE>();
                     CloseActivity<DialogChallengeConfirm>();
