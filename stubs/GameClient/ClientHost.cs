@@ -22,8 +22,6 @@ public static class ClientHost
     /// <summary>The one clock of the client and the server stand-in.</summary>
     public static DateTime Now = DateTime.Now;
 
-    public static long Frame;
-
     static readonly List<Action> mFrameActions = new List<Action>();
     static readonly List<Routine> mRoutines = new List<Routine>();
     static readonly List<Timer> mTimers = new List<Timer>();
@@ -51,7 +49,6 @@ public static class ClientHost
         mFrameActions.Clear();
         mRoutines.Clear();
         mTimers.Clear();
-        Frame = 0;
     }
 
     /// <summary>Runs the action once every frame until removed.</summary>
@@ -68,7 +65,6 @@ public static class ClientHost
     /// <summary>Advances the clock one frame and runs what is due in it.</summary>
     public static void RunFrame()
     {
-        Frame++;
         Now = Now.AddSeconds(FrameSeconds);
         foreach (var action in mFrameActions.ToArray())
             action();

@@ -210,9 +210,7 @@ public static partial class GameServer
     }
 
     /// <summary>Items of "id#count|id#count", each count times n.</summary>
-    static Cost Items(string text, long n = 1) =>
-        (text ?? "").Split('|', StringSplitOptions.RemoveEmptyEntries).Select(s => s.Split('#'))
-            .Select(v => (int.Parse(v[0]), (v.Length > 1 ? long.Parse(v[1]) : 1) * n)).ToList();
+    static Cost Items(string text, long n = 1) => Utils.GetReward(text).Select(i => ((int)i.uiId, i.uiCount * n)).ToList();
 
     static Cost Pairs(long n, params int[] idCount)
     {
