@@ -47,7 +47,7 @@ public static class Program
         ClientHost.RunFrame();
     }
 
-    /// <summary>The host's shutdown (H11).</summary>
+    /// <summary>The host's shutdown.</summary>
     public static void Shutdown()
     {
         ClientHost.RemoveFrameAction(Hf_ActivityManager.Update);

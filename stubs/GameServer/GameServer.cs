@@ -99,7 +99,7 @@ public static partial class GameServer
         [K(MsgModule.MsgModuleActivity, Act.Msg_Activity_BuyFundation)] = BuyFoundation,
         [K(MsgModule.MsgModuleActivity, Act.Msg_GainedFundation)] = GainFoundation,
         [K(MsgModule.MsgModuleActivity, Act.EGameActivityCS_LoadDropItemInCenter)] = b => new Msg_Activity_LoadDropItemInCenter_SC { vecDropItem = Current.Centre.DropItems },
-        [K(MsgModule.MsgModuleActivity, Act.Activity_Open_CS)] = b => { Current.Opens++; return null; },
+        [K(MsgModule.MsgModuleActivity, Act.Activity_Open_CS)] = b => null,
         [K(MsgModule.MsgModuleActivity, Act.EGameActivityCS_TouchInterface)] = Touch,
         [K(MsgModule.MsgModuleActivity, MsgModule_Develop.MsgId.EMsgId_Share_Info_CS)] = ShareGlory,
         [K(MsgModule.Friend, MsgModule_Friend.MsgId.Msg_GetFriendInviteAward)] = b => InviteAward(),
@@ -129,7 +129,7 @@ public static partial class GameServer
     {
         if (!Handlers.TryGetValue((module, id), out var handler))
             return new ServerReply { Code = ResultCode.InvalidRequest };
-        try { return new ServerReply { Code = ResultCode.Success, Data = Bytes(handler(body)) }; }
+        try { return new ServerReply { Code = ResultCode.Success, Data = GameNet.ToBytes(handler(body)) }; }
         catch (Refused r) { return new ServerReply { Code = r.Code }; }
     }
 
@@ -137,34 +137,25 @@ public static partial class GameServer
     {
         Check(Calls.TryGetValue((int)call.uiMsgID, out var handler), ResultCode.InvalidRequest);
         Check(Open((int)call.uiModuleID, (int)call.uiActivityID) != null, ResultCode.NotInTime);
-        return new MsgGame_Call_SC { oData = Bytes(handler(call.oData, PartOf((int)call.uiModuleID, (int)call.uiActivityID, (int)call.uiGroupID))) };
+        return new MsgGame_Call_SC { oData = GameNet.ToBytes(handler(call.oData, PartOf((int)call.uiModuleID, (int)call.uiActivityID, (int)call.uiGroupID))) };
     }
 
     static T D<T>(byte[] data) => GameNet.Deserialize<T>(data);
 
-    static byte[] Bytes(object msg)
-    {
-        using (var ms = new MemoryStream())
-        {
-            if (msg != null) Serializer.NonGeneric.Serialize(ms, msg);
-            return ms.ToArray();
-        }
-    }
-
     static void Push(Part p, Kind kind, object msg) =>
-        GameNet.Main.DeliverPush((int)MsgModule.MsgModuleGame, (int)Kind.MsgGameComponentSC_Component_Update, Bytes(new MsgGame_Update_PUSH
+        GameNet.Main.DeliverPush((int)MsgModule.MsgModuleGame, (int)Kind.MsgGameComponentSC_Component_Update, GameNet.ToBytes(new MsgGame_Update_PUSH
         {
-            uiModuleID = (uint)p.Module, uiActivityID = (uint)p.Activity, uiGroupID = (uint)p.Group, uiMsgID = (uint)kind, oData = Bytes(msg),
+            uiModuleID = (uint)p.Module, uiActivityID = (uint)p.Activity, uiGroupID = (uint)p.Group, uiMsgID = (uint)kind, oData = GameNet.ToBytes(msg),
         }));
 
-    static void PushActivity(Act id, object msg) => GameNet.Main.DeliverPush((int)MsgModule.MsgModuleActivity, (int)id, Bytes(msg));
+    static void PushActivity(Act id, object msg) => GameNet.Main.DeliverPush((int)MsgModule.MsgModuleActivity, (int)id, GameNet.ToBytes(msg));
 
     // ---------------------------------------------------------------- time, tables, items
 
     static DateTime Now => ClientHost.Now;
     static long Sec(DateTime time) => PlayerManager.ToServerSecond(time);
 
-    static DateTime Date(string s) => DateTime.ParseExact(s.Trim(), new[] { "yyyy-MM-dd HH:mm:ss", "yyyy-MM-dd", "yyyyMMdd" }, CultureInfo.InvariantCulture, DateTimeStyles.None);
+    static DateTime Date(string s) => DateTime.ParseExact(s.Trim(), Utils.DateFormats, CultureInfo.InvariantCulture, DateTimeStyles.None);
     static DateTime Date(string date, string time) => Date(date).Add(string.IsNullOrEmpty(time) ? TimeSpan.Zero : TimeSpan.Parse(time, CultureInfo.InvariantCulture));
     static DateTime Opened => Current.OpenServerTime == null ? DateTime.MinValue : Date(Current.OpenServerTime);
     static DateTime Created => Current.Player.CreateTime == null ? DateTime.MinValue : Date(Current.Player.CreateTime).Date;
@@ -368,7 +359,7 @@ public static partial class GameServer
                 if (f.GetValue(msg) is IList list && Kinds.TryGetValue(f.FieldType.GetGenericArguments()[0], out var kind))
                     foreach (var g in kind.Groups(m, a))
                         list.Add(kind.Build(PartOf(m, a, g)));
-            sc.oHead.Add(new MsgGame_Load_Activity_SC_oHead_Item { uiModuleID = module, uiActivityID = (uint)a, oData = Bytes(msg) });
+            sc.oHead.Add(new MsgGame_Load_Activity_SC_oHead_Item { uiModuleID = module, uiActivityID = (uint)a, oData = GameNet.ToBytes(msg) });
         }
         return sc;
     }

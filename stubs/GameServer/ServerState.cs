@@ -26,8 +26,7 @@ public static partial class GameServer
         /// <summary>Codes of other players the server knows: code → inviter.</summary>
         public Dictionary<string, Inviter> InviteCodes = new Dictionary<string, Inviter>();
         public ArenaState Arena = new ArenaState();
-        /// <summary>Recorded at run time: opened activity pages, touches ("type,id1,id2,version"), shares.</summary>
-        public int Opens;
+        /// <summary>Recorded at run time: touches ("type,id1,id2,version"), shares.</summary>
         public List<string> Touches = new List<string>();
         public List<string> Shares = new List<string>();
     }

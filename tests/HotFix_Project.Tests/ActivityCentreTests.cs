@@ -1,6 +1,6 @@
 namespace HotFix_Project.Tests
 {
-    /// <summary>The activity centre (P39–P48), opened as the client opens it: GameCore.PushState(Activity, ...).</summary>
+    /// <summary>The activity centre's jobs, opened as the client opens it: GameCore.PushState(Activity, ...).</summary>
     public class ActivityCentreTests : IDisposable
     {
         public void Dispose() => Program.Shutdown();

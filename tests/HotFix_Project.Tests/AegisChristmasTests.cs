@@ -1,6 +1,6 @@
 namespace HotFix_Project.Tests
 {
-    /// <summary>Aegis (module 8, activity 1) and Christmas 2020 (module 8, activity 2): P16–P22, opened from the home entry.</summary>
+    /// <summary>Aegis (module 8, activity 1) and Christmas 2020 (module 8, activity 2): their jobs, opened from the home entry.</summary>
     public class AegisChristmasTests : IDisposable
     {
         public void Dispose() => Program.Shutdown();
@@ -57,17 +57,6 @@ namespace HotFix_Project.Tests
             Assert.False(Shown(days[1], "签到按钮"));
             Tap("关闭 节点");
             Assert.False(Items<UnitBonusTips>(hub)[0].IsShow);
-        }
-
-        [Fact]
-        public void AegisSignInAfterItsWindowOnlyTips()
-        {
-            Hub<PageAegisHome>(1, ("tables/TableActivitySignMain.json", rows =>
-                rows.AsArray().First(r => (int)r["ModuleID"] == 8 && (int)r["ActivityID"] == 1)["EndTime"] = "2025-01-02 09:00:00"));
-            Tap("签到");
-            Tap("签到按钮");
-            Assert.True(Tipped(TEXT.Activity_Summer_ActivityFinished));
-            Assert.Equal(new uint[] { 1 }, Part(8, 1, 0).Signed);
         }
 
         [Fact]

@@ -8,10 +8,12 @@ global using Xunit;
 global using static HotFix_Project.Tests.Game;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 
 // Every test starts the program afresh in this process, so tests run one at a time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
+[assembly: HotFix_Project.Tests.RemovePatchedData]
 
 namespace HotFix_Project.Tests
 {
@@ -20,6 +22,9 @@ namespace HotFix_Project.Tests
     public static class Game
     {
         public static readonly string Data = Path.Combine(AppContext.BaseDirectory, "data");
+
+        /// <summary>The data copies PatchedData made for the running test.</summary>
+        internal static readonly List<string> Copies = new List<string>();
 
         public static void Boot(string dataDir = null)
         {
@@ -33,6 +38,7 @@ namespace HotFix_Project.Tests
         public static string PatchedData(params (string File, Action<JsonNode> Patch)[] patches)
         {
             var dir = Path.Combine(Path.GetTempPath(), "data-" + Guid.NewGuid().ToString("N"));
+            Copies.Add(dir);
             foreach (var f in Directory.GetFiles(Data, "*", SearchOption.AllDirectories))
             {
                 var to = Path.Combine(dir, Path.GetRelativePath(Data, f));
@@ -121,5 +127,16 @@ namespace HotFix_Project.Tests
 
         /// <summary>Whether a flash tip with that text showed since the tips were last taken (and takes them).</summary>
         public static bool Tipped(string text) => UiDriver.TakeTips().Contains("Flash: " + text);
+    }
+
+    /// <summary>Removes the data copies that PatchedData made, once each test has run.</summary>
+    [AttributeUsage(AttributeTargets.Assembly)]
+    public class RemovePatchedDataAttribute : Xunit.Sdk.BeforeAfterTestAttribute
+    {
+        public override void After(MethodInfo methodUnderTest)
+        {
+            foreach (var dir in Game.Copies) Directory.Delete(dir, true);
+            Game.Copies.Clear();
+        }
     }
 }

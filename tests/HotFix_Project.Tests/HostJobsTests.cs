@@ -6,7 +6,7 @@ using Supply = HotFix_Project.PageSupplyExpansion.PageSupplyExpansion;
 
 namespace HotFix_Project.Tests
 {
-    /// <summary>The host's jobs H1–H11: the start as Program.Boot does it, the timed refresh, pushes, pop-ups and shutdown.</summary>
+    /// <summary>The host's jobs: the start as Program.Boot does it, the timed refresh, pushes, pop-ups and shutdown.</summary>
     public class HostJobsTests : IDisposable
     {
         public void Dispose() => Program.Shutdown();
@@ -125,21 +125,12 @@ namespace HotFix_Project.Tests
             // The same push for another activity of the module is not applied.
             var mission = new MsgGame_Update_Mission_PUSH { oMissonMgr = new MsgGame_MissionMgr() };
             mission.oMissonMgr.vecMission.Add(new MsgGame_Mission { uiTaskID = 2, uiCount = 60, bCompleted = true, bGained = true });
-            GameNet.Main.DeliverPush((int)MsgModule.MsgModuleGame, (int)MsgGameComponent.MsgId.MsgGameComponentSC_Component_Update, Bytes(new MsgGame_Update_PUSH
+            GameNet.Main.DeliverPush((int)MsgModule.MsgModuleGame, (int)MsgGameComponent.MsgId.MsgGameComponentSC_Component_Update, GameNet.ToBytes(new MsgGame_Update_PUSH
             {
-                uiModuleID = 2, uiActivityID = 202, uiMsgID = (uint)MsgGameComponent.MsgId.MisstionLoad, oData = Bytes(mission),
+                uiModuleID = 2, uiActivityID = 202, uiMsgID = (uint)MsgGameComponent.MsgId.MisstionLoad, oData = GameNet.ToBytes(mission),
             }));
             ClientHost.Pass(1);
             Assert.False(Hf.EverydayRecharge.Mission.Datas.First(d => d.Data.TaskID == 2).Gained);
-        }
-
-        static byte[] Bytes(object msg)
-        {
-            using (var ms = new MemoryStream())
-            {
-                ProtoBuf.Serializer.NonGeneric.Serialize(ms, msg);
-                return ms.ToArray();
-            }
         }
 
         [Fact]

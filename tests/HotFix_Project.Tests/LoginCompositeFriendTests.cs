@@ -1,6 +1,6 @@
 namespace HotFix_Project.Tests
 {
-    /// <summary>Novice login, composite activity, game team, invite friend and questionnaire (P49–P58).</summary>
+    /// <summary>Novice login, composite activity, game team, invite friend and questionnaire.</summary>
     public class LoginCompositeFriendTests : IDisposable
     {
         public void Dispose() => Program.Shutdown();

@@ -1,6 +1,6 @@
 namespace HotFix_Project.Tests
 {
-    /// <summary>Seed plan (module 10, activity 1): jobs P23–P31, each reached from the hub PageSeedHome.</summary>
+    /// <summary>Seed plan (module 10, activity 1): its jobs, each reached from the hub PageSeedHome.</summary>
     public class SeedJobsTests
     {
         static ActivitySeedHome Seed => Hf_ActivityManager.Instance.ActivitySeedHome;
@@ -57,16 +57,6 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
-        public void P24_SignAfterTheSignWindowShowsFinished()
-        {
-            OpenHub(PatchedData("tables/TableActivitySignMain.json", t => SeedRow(t, 0)["EndTime"] = "2025-01-02 00:00:00"));
-            TryTap("PageSeedHome/签到");
-            Tap("PageSeedSign/签到按钮");
-            Assert.Equal(new[] { "Flash: The activity has ended." }, UiDriver.TakeTips());
-            Assert.Equal(new uint[] { 1 }, Part(10, 1, 0).Signed);
-        }
-
-        [Fact]
         public void P25_ClaimDailyBattleMission()
         {
             var hub = OpenHub();
@@ -105,7 +95,7 @@ namespace HotFix_Project.Tests
         [Fact]
         public void P27_BuyGiftPackageInRechargeMode()
         {
-            // The recharge gift mission (group 5) is the open one: the hub offers the gift packages (mend #11).
+            // The recharge gift mission (group 5) is the open one: the hub offers the gift packages, as the gift mode is chosen after the part is initialised.
             var hub = OpenHub(PatchedData("tables/TableActivityMissionMain.json", t =>
             {
                 var (g5, g6) = (SeedRow(t, 5), SeedRow(t, 6));

@@ -142,8 +142,7 @@ public class FriendManager
 {
     public static FriendManager Instance = new FriendManager();
     public FriendInvitation Invitation = new FriendInvitation();
-    public int ApplyTipUpdates;
-    public void UpdateFriendApplyTip() => ApplyTipUpdates++;
+    public void UpdateFriendApplyTip() { }
 }
 
 public class HomeManager

@@ -54,7 +54,7 @@ public static class DebugUtils
 
 public static class Utils
 {
-    static readonly string[] DateFormats = { "yyyy-MM-dd HH:mm:ss", "yyyyMMdd HH:mm:ss", "yyyy/MM/dd HH:mm:ss", "yyyy-MM-dd", "yyyyMMdd" };
+    internal static readonly string[] DateFormats = { "yyyy-MM-dd HH:mm:ss", "yyyyMMdd HH:mm:ss", "yyyy/MM/dd HH:mm:ss", "yyyy-MM-dd", "yyyyMMdd" };
 
     /// <summary>Seconds of a table date ("yyyy-MM-dd HH:mm:ss"), counted like PlayerManager.CurServerSecond; 0 when empty.</summary>
     public static long GetDateServerSecond(string date)

@@ -23,6 +23,16 @@ public static class GameNet
             return Serializer.Deserialize<T>(ms);
     }
 
+    /// <summary>A message's protobuf bytes (none for null).</summary>
+    public static byte[] ToBytes(object msg)
+    {
+        using (var ms = new MemoryStream())
+        {
+            if (msg != null) Serializer.NonGeneric.Serialize(ms, msg);
+            return ms.ToArray();
+        }
+    }
+
     /// <summary>What a coroutine yields while a request is on its way; done once the reply has arrived.</summary>
     public class xWaitNetHandler : IClientWait
     {
@@ -107,15 +117,6 @@ public static class GameNet
                 ? Server(module, msgId, ToBytes(msg)) ?? new ServerReply { Code = ResultCode.Failed }
                 : new ServerReply { Code = ResultCode.NotConnected };
             NextFrame(() => callback?.Invoke(reply.Code, reply.Data ?? Array.Empty<byte>()));
-        }
-
-        static byte[] ToBytes(IExtensible msg)
-        {
-            using (var ms = new MemoryStream())
-            {
-                if (msg != null) Serializer.NonGeneric.Serialize(ms, msg);
-                return ms.ToArray();
-            }
         }
 
         // Runs the action once, on the next frame of the client's loop, after what was queued before it.

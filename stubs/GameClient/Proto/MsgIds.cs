@@ -1,5 +1,5 @@
 // Stand-in for the game client: protocol enums — result codes, modules, message ids and the small value enums of the messages.
-// Names that are one module or one message under two spellings share one value (GAPS (c) 11).
+// Names that are one module or one message under two spellings in src share one value.
 // Sub-ids of the component call (MsgGame_Call_CS.uiMsgID) lie in one range with the literals src sends
 // (progress 19, mission 22, sign 32, invite code 48, share 50, survey 60), grouped by component.
 

@@ -133,9 +133,6 @@ public class GameUi
     /// <summary>What tips, message boxes and links showed, oldest first (UiDriver.TakeTips empties it).</summary>
     public static readonly List<string> Tips = new List<string>();
 
-    /// <summary>How many elements a bound array field gets in a blank prefab, by node name (default 3).</summary>
-    public static readonly Dictionary<string, int> ArraySizes = new Dictionary<string, int>();
-
     /// <summary>Open panels, oldest first.</summary>
     public readonly List<WidgetHandler> Panels = new List<WidgetHandler>();
     public bool BlackMask;
@@ -153,7 +150,6 @@ public class GameUi
         }
         Instance = new GameUi();
         Tips.Clear();
-        ArraySizes.Clear();
         sPrefabs = null;
     }
 
@@ -267,9 +263,9 @@ public class GameUi
         if (ft == typeof(GameObject)) return node;
         if (ft.IsArray)
         {
-            var n = ArraySizes.TryGetValue(node.name, out var size) ? size : 3;
-            var arr = Array.CreateInstance(ft.GetElementType(), n);
-            for (var i = 0; i < n; i++) arr.SetValue(Make(ft.GetElementType(), node.transform.Find(i.ToString()).gameObject, owner), i);
+            // A bound array field gets three elements in a blank prefab.
+            var arr = Array.CreateInstance(ft.GetElementType(), 3);
+            for (var i = 0; i < 3; i++) arr.SetValue(Make(ft.GetElementType(), node.transform.Find(i.ToString()).gameObject, owner), i);
             return arr;
         }
         if (typeof(UiHandler).IsAssignableFrom(ft))
