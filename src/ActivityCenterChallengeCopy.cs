@@ -38,14 +38,16 @@ namespace HotFix_Project.Activity
 			if (nextChallenge != null)
 			{
 				// Switches this activity to the next stage's activity id, its challenges and its
-				// time, as a side effect of the check.
+				// time, as a side effect of the check; it is kept only when that stage has a valid
+				// time entry.
 				ActivityId = nextChallenge.ActivityID;
 				Challenge.InitChallenges(ModuleId, ActivityId);
-				var time = Hf_ActivityManager.Instance.GetCommonTimeList()?.Find(t => t.uiModuleID == ModuleId && t.uiActivityID == ActivityId);
+				var time = Hf_ActivityManager.Instance.GetCommonTimeList()?.Find(t => t.uiModuleID == ModuleId && t.uiActivityID == ActivityId && ActivityUtils.IsValidActivity(t));
 				if (time != null)
+				{
 					Time = time;
-				
-				return true;
+					return true;
+				}
 			}
 
 			return false;

@@ -393,7 +393,7 @@ namespace HotFix_Project.Activity
             else
             {
                 var spend = ActivityUtils.Split(data.Data.NewPrice, '#');
-                var reward = ActivityUtils.Split(data.Data.Reward, '#');
+                var reward = ActivityUtils.Split(data.Data.Reward.Split('|')[0], '#');
                 ActivityUtils.Buy(check, spend[0], price, new Item { uiId = (uint)reward[0], uiCount = (uint)reward[1] }, () => BuyGift(data, otherRefresh, callback), null, showMessage: showMessage);
             }
         }

@@ -114,6 +114,7 @@ namespace HotFix_Project.Activity
                 {
                     CurDay = (int)val.uiCurDay;
                     OnLoadData(val.vecSigned);
+                    Refresh();
                 }
             });
         }

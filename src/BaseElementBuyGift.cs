@@ -37,8 +37,11 @@ namespace HotFix_Project.Activity
                 action?.Invoke(mData.Data.GoodsID, null, null);
             };
 
-            // Reward is "id#count" pairs joined by '|'; the lists are not cleared first, so a
-            // second InitData appends duplicates.
+            // Reward is "id#count" pairs joined by '|'; a reused tile drops the previous goods'
+            // rewards first.
+            mRewards.Clear();
+            mCounts.Clear();
+            RewardLists.Clear();
             var rewardSplits = mData.Data.Reward.Split('|');
             for (var k = 0; k < rewardSplits.Length; k++)
             {

@@ -73,7 +73,7 @@ namespace HotFix_Project.Activity
             }
             if (Hf_ActivityManager.Instance.CombatAction != null)
             {
-                mActivitys.Add(Hf_ActivityManager.Instance.CombatAction, typeof(PageActivityExchange));
+                mActivitys.Add(Hf_ActivityManager.Instance.CombatAction, typeof(PageActivityExchange2));
             }
             if(Hf_ActivityManager.Instance.NationalDay2020 != null)
             {

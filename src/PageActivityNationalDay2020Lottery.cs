@@ -12,7 +12,7 @@ namespace HotFix_Project.Activity
     public class PageActivityNationalDay2020Lottery : BaseActivityWidget
     {
         [UiBind("Rule")] private GameObject Rule;
-        [UiBind("Banner图")] private UIImage ImgBanner;
+        [UiBind("标题")] private UIImage ImgTitle;
         [UiBind("时间")] private UIText TxtTime;
         [UiBind("当前消耗Icon")] private UIImage CurSpendIcon;
         [UiBind("当前消耗数量")] private UIText CurSpendTxt;
@@ -40,7 +40,7 @@ namespace HotFix_Project.Activity
             if (mLottery == null) return;
             var main = mLottery.Lottery.MainData;
             InitRule(Rule, main.Des);
-            ImgBanner.UISet(main.Banner);
+            ImgTitle.UISet(main.Banner);
             TxtTime.text = string.Format(TEXT.Activity_Seed_Lottery_Time, main.StartTime.Split(' ')[0].Replace('-', '.'), main.EndTime.Split(' ')[0].Replace('-', '.'));
             SpendItem = ActivityUtils.Split(main.Cost, '#');
             CurSpendIcon.UISetProp(SpendItem[0]);

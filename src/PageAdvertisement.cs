@@ -38,11 +38,11 @@ namespace HotFix_Project.Activity
 
         private void OnButtonClick()
         {
-            Close();
             // Opening the activity clears the queue, so OnClose's NextAdvertisement has nothing
             // further to show.
             GameCore.Instance.PushState(eGameState.Activity, mActivity);
             Hf_ActivityManager.Instance.ClearAdvertisement();
+            Close();
         }
 
         private void InitData(ActivityCenterActivity activity)

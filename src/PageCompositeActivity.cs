@@ -321,6 +321,7 @@ namespace HotFix_Project.Activity
             {
                 var paging = enumerator.Current.Value;
                 UIBtn group = groups[index];
+                group.gameObject.SetActive(true);
                 // The slot index is stored in the button name so the tab callback can index back
                 // into day.Pagings in the same order.
                 group.name = index.ToString();
@@ -340,6 +341,7 @@ namespace HotFix_Project.Activity
                     {
                         firstValidToggle = group;
                     }
+                    group.IsValid = true;
                     groupCNs[index].text = TEXT.Get(paging.Data.TabNameCN);
                     groupENs[index].text = paging.Data.TabNameEN;
                     mGroupBonusTips[index].SetCount(paging.GetBonusCount());

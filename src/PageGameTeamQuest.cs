@@ -60,10 +60,10 @@ namespace HotFix_Project.Activity
             mLabsToggles.OnToggled = LabToggles;
             InitRule(mDesBtn, mActivity.Data.Rule);
 
-            // InitQuest runs before the initial toggle, so the daily time check can redirect a
+            // InitQuest runs after the initial toggle, so the daily time check can redirect a
             // "Quest" request to the exchange tab.
-            InitQuest();
             mLabsToggles.Toggle(pars[1].ToString());
+            InitQuest();
         }
 
         private void LabToggles(UIBtn btn)

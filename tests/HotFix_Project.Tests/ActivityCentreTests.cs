@@ -44,10 +44,10 @@ namespace HotFix_Project.Tests
         [Fact]
         public void AdvertisementOpensTheCentreOnItsTab()
         {
-            Game.Boot(PatchedData("tables/TableActivityCenterTask.json", rows =>
+            Game.Boot(PatchedData(("tables/TableActivityCenterTask.json", rows =>
             {
                 foreach (var r in rows.AsArray()) if ((int)r["TabID"] == 6003) r["Link"] = "Centre/NoticeAd";
-            }));
+            }), ("server_state.json", s => s["Player"]["VipDays"] = 2)));
             var ad = Panel<PageAdvertisement>();
             Assert.NotNull(ad);
             Tap("广告 图片");
@@ -55,6 +55,8 @@ namespace HotFix_Project.Tests
             Assert.NotNull(Panel<PageActivityCenter>());
             Assert.Equal("Server maintenance on Friday.", Text(Centre, "活动通知 文本 "));
             Assert.True(Hf_ActivityManager.Instance.AdvertisementFinished);
+            // The image ends the login pop-ups: the VIP tip due next does not open.
+            Assert.Null(Panel<PageVIPRechargeTip>());
         }
 
         [Fact]

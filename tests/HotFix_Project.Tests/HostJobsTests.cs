@@ -200,6 +200,11 @@ namespace HotFix_Project.Tests
             Assert.True(home.TapEntry());
             Assert.Same(Hf.NationalDay2020, Panel<PageActivityNationalDay2020>().mParam);
 
+            // Without National Day the entry is the combat action's, on its own exchange page.
+            Game.Boot(PatchedData("server_state.json", state => state["ActivityTimes"].AsArray().Remove(TimeOf(state, 9))));
+            Assert.True(Panel<PageHome>().TapEntry());
+            Assert.Same(Hf.CombatAction, Panel<PageActivityExchange2>().mParam);
+
             // Without a hub activity (Aegis, Christmas, Seed, exchanges, National Day) there is no entry.
             int[] hubs = { 8, 9, 10, 13 };
             Game.Boot(PatchedData(("server_state.json", state =>

@@ -49,6 +49,9 @@ namespace HotFix_Project.Tests
             Tap("3");
             Assert.Contains("5,64013,0,c6401", GameServer.Current.Touches);
             Assert.False(UiDriver.Tap("领取 按钮"));
+            // Day 1 has two tabs: its second slot (named "1") shows again.
+            Tap("1");
+            Assert.True(Shown(page, "1"));
         }
 
         [Fact]

@@ -137,7 +137,8 @@ namespace HotFix_Project.Tests
         [Fact]
         public void TimeSupplyGoodsAreBoughtUntilSoldOut()
         {
-            Game.Boot();
+            // Goods with two rewards: the buy shows the first.
+            Game.Boot(PatchedData("tables/TableActivityGoodsData.json", rows => rows.AsArray().First(r => (int)r["ID"] == 2041)["Reward"] = "1002#1|1001#5"));
             var page = Popup<PageActivityTimeSupply>();
             var tile = Items<ElementActivitySupply>(page).Single();
             Assert.Equal("75%off", Text(tile, "折扣文本"));
@@ -159,6 +160,7 @@ namespace HotFix_Project.Tests
             Tap("刷新按钮");
             Tap("确认按钮");
             Assert.Equal("Activity_TimeSupply_Gift2", Text(Items<ElementActivitySupply>(page).Single(), "礼包名称"));
+            Assert.Equal("2", Text(Items<ElementActivitySupply>(page).Single(), "奖励数量文本"));
             Assert.False(Shown(page, "免费刷新按钮 文本"));
             Assert.Equal("20", Text(page, "刷新按钮节点"));
         }

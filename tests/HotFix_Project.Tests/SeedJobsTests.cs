@@ -44,7 +44,7 @@ namespace HotFix_Project.Tests
         [Fact]
         public void P24_SignTodayOnce()
         {
-            var hub = OpenHub();
+            var hub = OpenHub(PatchedData("server_state.json", s => s["Now"] = "2025-01-02 23:55:00"));
             TryTap("PageSeedHome/签到");
             long coins = Item(1001);
             Tap("PageSeedSign/签到按钮");
@@ -54,6 +54,10 @@ namespace HotFix_Project.Tests
             Assert.Equal("0", TextAtPath(hub, "签到提示/UnitBonusTips/Count"));
             // Today is signed: no tile offers the sign button any more.
             Assert.False(TryTap("PageSeedSign/签到按钮"));
+            // The daily reload at midnight brings the next day's sign to the open page and the hub.
+            ClientHost.Pass(5 * 60);
+            Assert.Equal("1", TextAtPath(hub, "签到提示/UnitBonusTips/Count"));
+            Assert.True(TryTap("PageSeedSign/签到按钮"));
         }
 
         [Fact]

@@ -254,6 +254,7 @@ namespace HotFix_Project.Hf_RequestManager
                 yield return SendActivityLoadProto((uint)ActivityModule.ChallengeCopy);
             }
 
+            //问卷
             if (Hf_ActivityManager.Instance.RefreshActivityObject((int)ActivityModule.Questionnaire,
                 Hf_ActivityManager.Instance.Questionnaire))
             {

@@ -828,6 +828,8 @@ namespace HotFix_Project.Manager
         {
             mAdCenterActivities.Clear();
             mAdActivities.Clear();
+            VIPDays = 0;
+            SVIPDays = 0;
             AdvertisementFinished = true;
         }
         bool isLoadOpenSever = false;
@@ -1117,12 +1119,21 @@ namespace HotFix_Project.Manager
                     TimeSupply = null;
                     break;
                 case ActivityModule.TimeGiftBag:
-                    // Both gift bags share the module and the page; only the expired one is ended.
+                    // Both gift bags share the module and the page; only the expired one is ended,
+                    // and the page is closed only while it shows that one.
+                    var giftBagPage = GameUi.Instance.GetPanel<PageTimeGiftBag>();
                     if (TimeGiftBag != null && !ActivityUtils.IsValidActivity(TimeGiftBag.Time))
+                    {
+                        if (giftBagPage != null && giftBagPage.mParam == TimeGiftBag)
+                            giftBagPage.Close();
                         TimeGiftBag = null;
+                    }
                     else
+                    {
+                        if (giftBagPage != null && giftBagPage.mParam == NewTimeGiftBag)
+                            giftBagPage.Close();
                         NewTimeGiftBag = null;
-                    CloseActivity<PageTimeGiftBag>();
+                    }
                     break;
                 case ActivityModule.ActivityPvE:
                     CloseActivity<DialogActivityPvE>();
@@ -1198,8 +1209,8 @@ namespace HotFix_Project.Manager
                     NationalDay2020 = null;
                     break;
                 case ActivityModule.ChallengeCopy:
-                    // A challenge copy that still has a next main-data entry is kept, and the
-                    // method returns true. RefreshActivityObject passes that result on, so the
+                    // A challenge copy whose next main-data entry has a valid time entry is kept,
+                    // and the method returns true. RefreshActivityObject passes that result on, so the
                     // caller reloads the activity's data instead of dropping it.
                     if (ChallengeCopy.HasNextMainData())
                         return true;
@@ -1243,8 +1254,9 @@ namespace HotFix_Project.Manager
             {
                 // Every valid time entry for the module is visited. Because each case only builds
                 // an object when its property is still null, the first matching entry with
-                // main-table data is the one that gets used. BattleAction and Aegis are the exceptions
-                // and can each create both of their objects across two entries.
+                // main-table data is the one that gets used. TimeGiftBag, Aegis and BattleAction
+                // are the exceptions: each holds two objects (the gift bags, Aegis and Christmas
+                // 2020, combat action and glorious battle) and can create both across two entries.
                 foreach (MsgGame_ActivityTime time in timeList)
                 {
                     if (!ActivityUtils.IsValidActivity(time))
