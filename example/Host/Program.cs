@@ -42,6 +42,7 @@ public static class Program
         GameCore.Instance.CurrentState = eGameState.MainCity;
         Hf_ActivityManager.Instance.VIPDays = PlayerManager.Instance.VipDays;
         Hf_ActivityManager.Instance.SVIPDays = PlayerManager.Instance.SVipDays;
+        HotFix_Project.ActivityUtils.IsLoginState = true;
         Hf_ActivityManager.InitAdvertisement();
         ClientHost.AddFrameAction(Hf_ActivityManager.Update);
         ClientHost.RunFrame();

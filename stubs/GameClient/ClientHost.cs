@@ -154,7 +154,11 @@ public static class ClientHost
         while (r.Stack.Count > 0)
         {
             var top = r.Stack.Peek();
-            if (!top.MoveNext())
+            bool more;
+            // An exception ends the coroutine and is logged, as the engine does; the program goes on.
+            try { more = top.MoveNext(); }
+            catch (Exception e) { UnityEngine.Debug.LogError(e); return false; }
+            if (!more)
             {
                 r.Stack.Pop();
                 continue;

@@ -37,6 +37,8 @@ public static partial class GameServer
         pm.CreateTime = p.CreateTime == null ? 0 : Sec(Date(p.CreateTime));
         pm.Gundams.Clear(); pm.Gundams.UnionWith(p.Units);
         PilotManager.Instance.Pilots.Clear(); PilotManager.Instance.Pilots.UnionWith(p.Pilots);
+        SupplyManager.Instance.SupplyBox.AddRange(p.SupplyBoxes.Cast<object>());
+        HomeManager.Instance.CheckLevelReward = p.LevelReward;
         foreach (var item in p.Items) ItemManager.Instance.SetItemCount(item.Key, item.Value);
         RequestManager.CurrentAreaId = p.Area;
         if (Current.OpenServerTime != null) xPlayerPrefs.SetInt(RequestManager.OPENTIME, (int)Sec(Date(Current.OpenServerTime)));

@@ -37,6 +37,9 @@ public static partial class GameServer
         public long AccId, Uid, RoleId;
         public string Name = "";
         public int Level = 1, Area = 1, VipDays, SVipDays;
+        /// <summary>Unopened supply boxes (their ids), and whether a level-up reward waits.</summary>
+        public List<int> SupplyBoxes = new List<int>();
+        public bool LevelReward;
         /// <summary>Role creation time (start rules 2 and 5).</summary>
         public string CreateTime;
         /// <summary>Item id → count (currencies are items: 2 is the ingot).</summary>

@@ -162,7 +162,7 @@ namespace HotFix_Project.Tests
         {
             Game.Boot();
             OpenCentre("Challenge copy");
-            Assert.Equal("Strike", Text(Centre, "活动名字"));
+            Assert.Equal("Kestrel", Text(Centre, "活动名字"));
             Assert.Equal("3", Text(Centre, "机甲活动道具数量"));
             Assert.Equal(TEXT.UI_BUT_TIP_FREE, Text(Centre, "机甲活动一次文本"));
             long coins = Item(1001);
@@ -249,8 +249,12 @@ namespace HotFix_Project.Tests
         [Fact]
         public void InvitationCodeIsUsedOnceTypedAndTiersShowTheirProgress()
         {
-            Game.Boot();
+            Game.Boot(PatchedData("server_state.json", state => state["Player"]["Level"] = 10));
             OpenCentre("Invite friends");
+            // Below the invitation's level (20) the own code's tab stays shut; the rule tip reads the invitation's text.
+            Assert.False(UiDriver.Tap("我的邀请码 页签"));
+            Tap("邀请规则按钮");
+            Assert.Equal("Share your code from level 20. Each friend who uses it counts towards your rewards.", Text(Panel<PageCommonTip>(), "Content"));
             Assert.Equal("2", Text(Centre, "邀请 人数"));
             // The inviter's first tier was reached twice and gained once.
             Assert.Equal("1/2", Text(Centre, "进度 文本", 1));

@@ -173,7 +173,7 @@ namespace HotFix_Project.Tests
             Assert.Equal(4, rewards.Length);
             Assert.True(Shown(rewards[0], "第一名"));
             Assert.Equal("4-10", Text(rewards[3], "排名"));
-            Assert.Equal("Amuro", Text(page, "名字"));
+            Assert.Equal("Rowan", Text(page, "名字"));
             Assert.Equal("5", Text(page, "我的排名"));
             Tap("排名 按钮");
             Assert.Contains("Link: RankArena", UiDriver.TakeTips());

@@ -65,6 +65,9 @@ namespace HotFix_Project.Tests
             Assert.Null(Hf.EverydayRecharge);
             Assert.Null(Hf.FirstRecharge);
             Assert.Empty(Hf.ActivityCenterActivities);
+            // The first refresh throws inside its coroutine: the engine logs it and the program goes on.
+            ClientHost.Pass(5 * 60);
+            Assert.Empty(Hf.ActivityCenterActivities);
         }
 
         [Fact]
@@ -172,6 +175,11 @@ namespace HotFix_Project.Tests
             Assert.True(UiDriver.Tap("PageVIPRechargeTip/Close"));
             Assert.Null(Panel<PageVIPRechargeTip>());
             Assert.Same(Hf.TimeGiftBag, Panel<PageTimeGiftBag>().mParam);
+            // After the activity pages come the player's supply boxes, then the level-up reward.
+            Popup<DialogSupplyTreasureBox>();
+            Assert.True(UiDriver.Tap("DialogSupplyTreasureBox/Close"));
+            Assert.True(UiDriver.Tap("DialogGradeUpReward/Close"));
+            Assert.True(Hf.AdvertisementFinished);
         }
 
         [Fact]

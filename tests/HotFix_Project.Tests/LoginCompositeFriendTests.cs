@@ -167,7 +167,7 @@ namespace HotFix_Project.Tests
             Assert.True(UiDriver.Type("邀请码输入框 节点", "FRIEND9"));
             Tap("邀请码确定 按钮");
             Assert.Equal(new[] { "Flash: " + TEXT.FRIEND_INVITE_SUCCESS }, UiDriver.TakeTips());
-            Assert.Equal(string.Format(TEXT.Activity_FriendInvit_Bind_Tip, "Amuro", "S3"), TextAtPath(page, "绑定玩家信息 文本"));
+            Assert.Equal("Bound to Rowan (S3)", TextAtPath(page, "绑定玩家信息 文本"));
             Assert.False(NodeAtPath(page, "输入邀请码 节点").activeSelf);
         }
 

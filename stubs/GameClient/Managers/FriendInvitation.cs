@@ -47,14 +47,18 @@ public class FriendInvitation
     public EInviteCodeAwardType type;
     public Action OnFresh;
 
-    /// <summary>The reward tiers come from the client's table (data/tables/TableFriendInvitation.json; Old marks an inviter's tier).</summary>
+    /// <summary>The reward tiers come from the client's table (data/tables/TableFriendInvitation.json; Old marks an inviter's tier);
+    /// the row with a Description holds the settings (Level is Data.Old).</summary>
     public FriendInvitation()
     {
         foreach (var row in TableLoader.Rows<TierRow>("TableFriendInvitation"))
-            (row.Old ? OldGoods : NewGoods).Add(new FriendInvitationGoods { Data = { Condition = row.Condition, Price = row.Price } });
+            if (row.Description != null)
+                Data = new FriendInvitationData { Old = row.Level, Description = row.Description };
+            else
+                (row.Old ? OldGoods : NewGoods).Add(new FriendInvitationGoods { Data = { Condition = row.Condition, Price = row.Price } });
     }
 
-    class TierRow { public bool Old; public uint Condition, Price; }
+    class TierRow { public bool Old; public uint Condition, Price; public int Level; public string Description; }
 
     public void Refresh()
     {

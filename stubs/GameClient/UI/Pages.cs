@@ -203,8 +203,9 @@ public class ClientPopup : ClientPanel
 }
 
 public class PageVIPRechargeTip : ClientPopup { }
-public class DialogSupplyTreasureBox : ClientPopup { }
-public class DialogGradeUpReward : ClientPopup { }
+/// <summary>The supply boxes and the level-up reward: closing the dialog takes them, so the queue moves on.</summary>
+public class DialogSupplyTreasureBox : ClientPopup { protected override void OnClose() { SupplyManager.Instance.SupplyBox.Clear(); base.OnClose(); } }
+public class DialogGradeUpReward : ClientPopup { protected override void OnClose() { HomeManager.Instance.CheckLevelReward = false; base.OnClose(); } }
 
 /// <summary>The supply shop; the hot-update code asks it to run its (limited-time) supply.</summary>
 public class PageSupply : ClientPanel
