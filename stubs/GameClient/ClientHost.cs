@@ -157,7 +157,7 @@ public static class ClientHost
             bool more;
             // An exception ends the coroutine and is logged, as the engine does; the program goes on.
             try { more = top.MoveNext(); }
-            catch (Exception e) { UnityEngine.Debug.LogError(e); return false; }
+            catch (Exception e) { DebugUtils.LogError(e); return false; }
             if (!more)
             {
                 r.Stack.Pop();
