@@ -84,12 +84,17 @@ namespace UnityEngine
             return c;
         }
 
-        /// <summary>The component of that type; a blank node holds whatever concrete component the code asks of it.</summary>
+        /// <summary>The component of that type; a blank node holds whatever concrete component the code asks of it
+        /// (on a shown node it hears OnActivated, as the prefab's own would have).</summary>
         public T GetComponent<T>()
         {
             var found = Find<T>();
             if (found == null && typeof(Component).IsAssignableFrom(typeof(T)) && !typeof(T).IsAbstract)
-                return (T)(object)AddComponent(typeof(T));
+            {
+                var c = AddComponent(typeof(T));
+                if (activeInHierarchy) c.OnActivated();
+                return (T)(object)c;
+            }
             return found;
         }
 

@@ -167,12 +167,21 @@ namespace HotFix_Project.Tests
             Assert.Equal(TEXT.UI_BUT_TIP_FREE, Text(Centre, "机甲活动一次文本"));
             long coins = Item(1001);
             Tap("机甲活动一次按钮");
-            Assert.NotNull(Panel<DialogChallengeCopy>());
+            var dialog = Panel<DialogChallengeCopy>();
+            Assert.Single(Items<ElementActivityChallengeCopy>(dialog));
+            // The run's unit card (6601) is the player's first unit 6611: its share page opens.
+            Assert.Equal("6611", Text(Panel<PageShareMS>(), "Gundam"));
             Assert.Equal(coins + 10, Item(1001));
             Assert.Equal(3, Item(6631));
             Assert.True(Part(14, 1, 1).Levels.Find(l => l.Level == 6621).Passed);
-            // Ten runs need ten tickets; three are owned.
-            Panel<DialogChallengeCopy>().Close();
+            // The dialog's own run spends a ticket; both counts follow.
+            Tap("自动战斗一次按钮");
+            Tap("BtnOk");
+            Assert.Equal(2, Item(6631));
+            Assert.Equal("2", Text(dialog, "当前行动力"));
+            Assert.Equal("2", Text(Centre, "机甲活动道具数量"));
+            // Ten runs need ten tickets; two are owned.
+            dialog.Close();
             UiDriver.TakeTips();
             Tap("机甲活动十次按钮");
             Assert.Equal(new[] { "Flash: " + string.Format(TEXT.MALL_WARES_BUY_PRICE_NOT_ENOUGH, "Mech ticket") }, UiDriver.TakeTips());

@@ -76,7 +76,7 @@ namespace HotFix_Project.Tests
             Hub<PageAegisHome>(1);
             Tap("作战");
             var page = Panel<PageAegisBattle>();
-            Toggle(page, "btn1", "任务切换");
+            Toggle(page, "btn1");
             var rows = Items<UnitAegisBattleElement>(page);
             Assert.Equal(new[] { "3/3", "2/5" }, rows.Select(r => Text(r, "任务进度")));
             Assert.False(CanTap(rows[1], "领取"));
@@ -85,7 +85,7 @@ namespace HotFix_Project.Tests
             rows = Items<UnitAegisBattleElement>(page).Where(r => !r.IsClosed).ToArray();
             Assert.True(Shown(rows[0], "已领取"));
             Assert.Equal(new[] { 0, 1 }, Items<UnitBonusTips>(page).Select(b => b.Count));
-            Toggle(page, "btn2", "任务切换");
+            Toggle(page, "btn2");
             Assert.Equal(new[] { "10/10", "4/20" }, rows.Select(r => Text(r, "任务进度")));
         }
 
@@ -137,7 +137,7 @@ namespace HotFix_Project.Tests
             Assert.Equal(new uint[] { 1, 2 }, Part(8, 2, 0).Signed);
             Tap("关闭 节点");
             Tap("作战");
-            Toggle(Panel<PageChristmas2020Battle>(), "btn1", "任务切换");
+            Toggle(Panel<PageChristmas2020Battle>(), "btn1");
             Tap("领取");
             Assert.True(Part(8, 2, 1).Missions.Single(m => m.Task == 3211).Gained);
             Tap("关闭 节点");

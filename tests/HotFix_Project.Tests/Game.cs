@@ -85,12 +85,8 @@ namespace HotFix_Project.Tests
             return Assert.IsType<T>(Panel<T>());
         }
 
-        /// <summary>Presses a button of the toggle group bound under that node name, then lets a second pass.</summary>
-        public static void Toggle(UiHandler h, string button, string group = "Toggles")
-        {
-            Node(h, group).GetComponent<UIToggles>().Buttons[button].Click();
-            ClientHost.Pass(1);
-        }
+        /// <summary>Taps a tab button of the panel as a player does (it must be in the layout), then lets a second pass.</summary>
+        public static void Toggle(UiHandler h, string button) => Tap(h.GetType().Name + "/" + button);
 
         /// <summary>The nodes of that name under the handler, nearest levels first.</summary>
         public static IEnumerable<GameObject> Nodes(UiHandler h, string name) =>

@@ -268,10 +268,10 @@ namespace HotFix_Project.Tests
         {
             Game.Boot();
             var head = Panel<PageHead>();
-            Assert.Equal(1, head.gameObject.transform.childCount);
+            Assert.Single(Nodes(head, "首充"));
             Program.Shutdown();
             Assert.Null(Hf_ActivityManager.Instance);
-            Assert.Equal(0, head.gameObject.transform.childCount);
+            Assert.Empty(Nodes(head, "首充"));
             Assert.Throws<NullReferenceException>(() => Hf_ActivityManager.Update());
         }
 

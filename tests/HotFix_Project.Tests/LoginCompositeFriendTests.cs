@@ -11,8 +11,8 @@ namespace HotFix_Project.Tests
             Game.Boot();
             var login = Hf_ActivityManager.Instance.NoviceLogins[6301];
             Assert.Equal(2, login.CurDay);
-            var page = GameUi.Instance.CreatePanel("HotFix_Project.Activity.PageNoviceLogin", login);
-            ClientHost.Pass(1);
+            Tap("NoviceLogin6301");
+            var page = Panel<PageNoviceLogin>();
             Assert.Contains("3,6301,0,n6301", GameServer.Current.Touches);
             long coins = Item(1001);
             Tap("领取 按键");
@@ -26,9 +26,8 @@ namespace HotFix_Project.Tests
 
         static WidgetHandler OpenComposite()
         {
-            var page = GameUi.Instance.CreatePanel("HotFix_Project.Activity.PageCompositeActivity", Hf_ActivityManager.Instance.CompositeActivities[6401]);
-            ClientHost.Pass(1);
-            return page;
+            Tap("Composite6401");
+            return Panel<PageCompositeActivity>();
         }
 
         [Fact]
@@ -131,6 +130,7 @@ namespace HotFix_Project.Tests
             Tap("兑换 按钮");
             Tap("BtnOk");
             Assert.Equal(15, Item(6502));
+            Assert.Equal("15", TextAtPath(quest, "消耗道具数量 文本"));
             Assert.Equal(coins + 100, Item(1001));
             // The one allowed exchange is used up.
             Assert.False(UiDriver.Tap("兑换 按钮"));

@@ -159,6 +159,8 @@ namespace HotFix_Project.Tests
             Tap("刷新按钮");
             Tap("确认按钮");
             Assert.Equal("Activity_TimeSupply_Gift2", Text(Items<ElementActivitySupply>(page).Single(), "礼包名称"));
+            // Old and new price are equal: the badge hides, the tile stays.
+            Assert.True(CanTap(Items<ElementActivitySupply>(page).Single(), "购买 按钮"));
             Assert.False(Shown(page, "免费刷新按钮 文本"));
             Assert.Equal("20", Text(page, "刷新按钮节点"));
         }

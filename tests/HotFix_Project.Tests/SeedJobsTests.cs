@@ -72,7 +72,7 @@ namespace HotFix_Project.Tests
             var hub = OpenHub();
             TryTap("PageSeedHome/作战");
             var page = Panel<PageSeedBattle>();
-            NodeAtPath(page, "任务切换").GetComponent<UIToggles>().Toggle("btn_top");
+            Toggle(page, "btn_top");
             Assert.Equal("1/1", TextAtPath(page, "挂点/UnitSeedBattleElement/任务进度"));
             Tap("PageSeedBattle/领取");
             Assert.True(Part(10, 1, 1).Missions.Find(m => m.Task == 4011).Gained);
@@ -141,6 +141,7 @@ namespace HotFix_Project.Tests
             ClientHost.Pass(1);
             Assert.Equal(1u, Part(10, 1, 0).Draws);
             Assert.Equal(4, Item(4001));
+            Assert.Equal("4", TextAtPath(page, "当前消耗数量"));
             Assert.Equal("1001x5", TextAtPath(Panel<PageActiveQuestReward_02>(), "Items"));
             Assert.True(ShownAtPath(page, "等待特效"));
             // Progress tier 1 is reached: tapping it claims it.

@@ -6,7 +6,7 @@ using ProtoMsg;
 
 public enum eGameState { MainCity, Activity, ActCopyTeaming, PageSupply }
 public enum AwardType { Ingot = 2 }
-public enum ItemSort { GUNDAM = 1, PILOT = 2 }
+public enum ItemSort { GUNDAM = 5, PILOT = 7 }
 
 namespace OBTProject
 {
@@ -86,7 +86,14 @@ public class ItemManager
     /// <summary>Open times from the server-start reply (SetShopOpenTime).</summary>
     public List<Activity_StartTime> ShopOpenTimes;
 
-    public void SetItemCount(int id, long count) => mCounts[id] = count;
+    /// <summary>Sets a count; a change makes the open hot-update panels that show spend items read them again (UpdateSpendItem).</summary>
+    public void SetItemCount(int id, long count)
+    {
+        mCounts.TryGetValue(id, out var old);
+        mCounts[id] = count;
+        if (old != count)
+            foreach (var p in GameUi.Instance.Panels.ToArray()) p.GetType().GetMethod("UpdateSpendItem", Type.EmptyTypes)?.Invoke(p, null);
+    }
 
     public uint GetItemCount(int id) => mCounts.TryGetValue(id, out var c) ? (uint)Math.Clamp(c, 0, uint.MaxValue) : 0u;
 

@@ -159,7 +159,7 @@ public class UIMenu : MonoBehaviour
     void Select(string name, string sub) => OnSelect?.Invoke(name, sub);
 }
 
-/// <summary>An animation's event: showing the node (or a parent) plays it, and it calls IntAct when done.</summary>
+/// <summary>An animation's event: showing the node (or a parent) plays it, and at its end it calls the IntAct set by then.</summary>
 public class UIAnimEvent : MonoBehaviour
 {
     public const float Seconds = 0.5f;
@@ -168,7 +168,6 @@ public class UIAnimEvent : MonoBehaviour
 
     internal override void OnActivated()
     {
-        if (IntAct == null) return;
         ClientHost.CancelInvoke(this, Fire);
         ClientHost.Invoke(this, Fire, Seconds);
     }

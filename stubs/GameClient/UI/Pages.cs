@@ -80,10 +80,22 @@ public class ElementHeadNode
     public void Destroy() => UnityEngine.Object.Destroy(Node);
 }
 
-/// <summary>The main screen's head bar; its activity refresh runs the hot-update's Hf_PageHead.RefreshActivity.</summary>
+/// <summary>The main screen's head bar; its activity refresh runs the hot-update's Hf_PageHead.RefreshActivity and
+/// refreshes its own entries.</summary>
 public class PageHead : WidgetHandler
 {
-    public void RefreshActivity() => GameUi.CallHotFix("HotFix_Project.Hf_PageHead.Hf_PageHead", "RefreshActivity");
+    protected override void OnStart()
+    {
+        RefreshNoviceLogin();
+        RefreshOpenServerReward();
+    }
+
+    public void RefreshActivity()
+    {
+        GameUi.CallHotFix("HotFix_Project.Hf_PageHead.Hf_PageHead", "RefreshActivity");
+        RefreshNoviceLogin();
+        RefreshOpenServerReward();
+    }
 
     /// <summary>An entry button named name, showing icon, that runs onClick when tapped.</summary>
     public ElementHeadNode CreateActivityNode(string name, string icon, Action onClick, bool b)
@@ -94,11 +106,26 @@ public class PageHead : WidgetHandler
         return new ElementHeadNode(node);
     }
 
-    // The client's own head entries (combat action, glorious battle, novice login, opening rewards) are not stood in for.
+    // The client's own head entries for combat action and glorious battle are not stood in for.
     public void RefreshCombatAction() { }
     public void RefreshGloriousBattle() { }
-    public void RefreshNoviceLogin() { }
-    public void RefreshOpenServerReward() { }
+
+    /// <summary>One entry ("NoviceLogin<id>") per novice login of the hot-update's activity manager, opening PageNoviceLogin with it.</summary>
+    public void RefreshNoviceLogin() => RefreshEntries("NoviceLogin", "NoviceLogins", "HotFix_Project.Activity.PageNoviceLogin");
+
+    /// <summary>One entry ("Composite<id>") per composite activity, opening PageCompositeActivity with it.</summary>
+    public void RefreshOpenServerReward() => RefreshEntries("Composite", "CompositeActivities", "HotFix_Project.Activity.PageCompositeActivity");
+
+    /// <summary>Shows an entry per activity of the manager's dictionary field and hides those of activities gone.</summary>
+    void RefreshEntries(string prefix, string field, string page)
+    {
+        foreach (var child in gameObject.transform.Children)
+            if (child.name.StartsWith(prefix)) child.gameObject.SetActive(false);
+        var manager = GameUi.CallHotFix("HotFix_Project.Manager.Hf_ActivityManager", "get_Instance");
+        if (manager?.GetType().GetField(field).GetValue(manager) is System.Collections.IDictionary activities)
+            foreach (System.Collections.DictionaryEntry a in activities)
+                CreateActivityNode(prefix + a.Key, null, () => GameUi.Instance.CreatePanel(page, a.Value), true).ShowHeadNode(true);
+    }
 }
 
 /// <summary>The home screen: one activity entry button ("Entry", tip "EntryTip") and the activity-centre red dot ("ActivityCenterTip").</summary>

@@ -187,14 +187,15 @@ public class GameUi
         throw new ArgumentException("no UI class named " + fullName);
     }
 
-    /// <summary>Calls a static method of the hot-update assembly by name, as the client does; nothing if it is not loaded.</summary>
-    internal static void CallHotFix(string typeName, string method)
+    /// <summary>Calls a static method of the hot-update assembly by name, as the client does, and returns its result; null if it is not loaded.</summary>
+    internal static object CallHotFix(string typeName, string method)
     {
         foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
         {
             var m = asm.GetType(typeName)?.GetMethod(method, BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
-            if (m != null) { m.Invoke(null, null); return; }
+            if (m != null) return m.Invoke(null, null);
         }
+        return null;
     }
 
     /// <summary>Makes the handler on a blank node (a new root for a panel, a child of parent for a list item), binds it and starts it.</summary>
