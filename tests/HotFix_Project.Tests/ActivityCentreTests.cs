@@ -189,6 +189,16 @@ namespace HotFix_Project.Tests
             Assert.Equal(new[] { "Flash: " + string.Format(TEXT.MALL_WARES_BUY_PRICE_NOT_ENOUGH, "Mech ticket") }, UiDriver.TakeTips());
         }
 
+        /// <summary>Activity 1's main row of the challenge copy ends at 10:02; a copy of it for activity 2 opens at 10:01.</summary>
+        static readonly (string, Action<JsonNode>) NextStageMainRow = ("tables/TableActivityChallengeMain.json", rows =>
+        {
+            var m = rows.AsArray().First(r => (int)r["ModuleID"] == 14);
+            var next = JsonNode.Parse(m.ToJsonString());
+            m["EndTime"] = "2025-01-02 10:02:00";
+            next["ActivityID"] = 2; next["StartTime"] = "2025-01-02 10:01:00";
+            rows.AsArray().Add(next);
+        });
+
         [Fact]
         public void ChallengeCopyMovesOnToTheNextActivityWhenItsTimeEnds()
         {
@@ -204,14 +214,7 @@ namespace HotFix_Project.Tests
                     times.Add(next);
                 }),
                 ("tables/TableActivityMainTableData.json", rows => rows.AsArray().Add(JsonNode.Parse("{\"ModuleID\":14,\"ActivityID\":2}"))),
-                ("tables/TableActivityChallengeMain.json", rows =>
-                {
-                    var m = rows.AsArray().First(r => (int)r["ModuleID"] == 14);
-                    var next = JsonNode.Parse(m.ToJsonString());
-                    m["EndTime"] = "2025-01-02 10:02:00";
-                    next["ActivityID"] = 2; next["StartTime"] = "2025-01-02 10:01:00";
-                    rows.AsArray().Add(next);
-                }),
+                NextStageMainRow,
                 ("tables/TableActivityChallengeData.json", rows =>
                 {
                     foreach (var r in rows.AsArray().Where(r => (int)r["ModuleID"] == 14).ToList())
@@ -229,6 +232,21 @@ namespace HotFix_Project.Tests
             Assert.Equal(2u, copy.Time.uiActivityID);
             Assert.Equal(new[] { 6631, 6632 }, copy.Challenge.DatasDic[1].Select(d => d.Data.Level));
             Assert.True(ActivityUtils.IsValidActivity(copy.Time));
+        }
+
+        [Fact]
+        public void ChallengeCopyIsDroppedWhenItsNextStageHasNoTime()
+        {
+            // Activity 1 ends at 10:02; a main row of activity 2 is open, but no time entry leads to it.
+            Game.Boot(PatchedData(
+                ("server_state.json", s =>
+                {
+                    var t = s["ActivityTimes"].AsArray().First(x => (int)x["uiModuleID"] == 14);
+                    t["strDate"] = "2024-12-26"; t["strTime"] = "10:02:00"; t["uiDay"] = 7;
+                }),
+                NextStageMainRow));
+            ClientHost.Pass(300);
+            Assert.Null(Hf_ActivityManager.Instance.ChallengeCopy);
         }
 
         [Fact]

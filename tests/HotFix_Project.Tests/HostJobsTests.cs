@@ -39,7 +39,7 @@ namespace HotFix_Project.Tests
             }));
 
         [Fact]
-        public void H1_BootReadsTheTablesAndEachActivityTakesItsOwnRows()
+        public void BootReadsTheTablesAndEachActivityTakesItsOwnRows()
         {
             Game.Boot();
             Assert.NotEmpty(Hf.Tables.MainTables.mMainTableData.mData);
@@ -53,7 +53,7 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
-        public void H2_LoginChainFillsActivitiesFromTheServerAndStopsOnAFailedStartTimeLoad()
+        public void LoginChainFillsActivitiesFromTheServerAndStopsOnAFailedStartTimeLoad()
         {
             Game.Boot();
             Assert.Equal(120u, Hf.EverydayRecharge.Progress.Progress);
@@ -71,7 +71,7 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
-        public void H2_ASecondOpenActivityOfAModuleLeavesTheFirstAsItWas()
+        public void ASecondOpenActivityOfAModuleLeavesTheFirstAsItWas()
         {
             Game.Boot(PatchedData(
                 ("tables/TableActivityMainTableData.json", rows =>
@@ -86,7 +86,7 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
-        public void H3_TimedRefreshClosesAnEndedActivityAndCreatesANewOne()
+        public void TimedRefreshClosesAnEndedActivityAndCreatesANewOne()
         {
             Game.Boot(PatchedData(("server_state.json", state =>
             {
@@ -116,7 +116,7 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
-        public void H4_PushesReachTheActivityTheyNameOnly()
+        public void PushesReachTheActivityTheyNameOnly()
         {
             Game.Boot();
             var day1 = Hf.EverydayRecharge.Mission.Datas.First(d => d.Data.TaskID == 1);
@@ -137,7 +137,7 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
-        public void H5_PopupQueueShowsTheAdvertisementFirstAndEachCloseShowsTheNext()
+        public void PopupQueueShowsTheAdvertisementFirstAndEachCloseShowsTheNext()
         {
             Game.Boot(AdvertisedCentre());
             Assert.Equal("AD:AD/Popup/1001", NodeAtPath(Panel<PageAdvertisement>(), "广告 图片").GetComponent<UIImage>().Url);
@@ -160,7 +160,7 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
-        public void H5_VipTipComesBeforeTheActivityPagesAndItsCloseShowsTheNext()
+        public void VipTipComesBeforeTheActivityPagesAndItsCloseShowsTheNext()
         {
             Game.Boot(PatchedData("server_state.json", state => state["Player"]["VipDays"] = 2));
             Assert.True(UiDriver.Tap("PageVIPRechargeTip/Close"));
@@ -174,7 +174,7 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
-        public void H6_HeadButtonOpensFirstRechargeAndHidesWhenEveryTierIsSoldOut()
+        public void HeadButtonOpensFirstRechargeAndHidesWhenEveryTierIsSoldOut()
         {
             Game.Boot();
             Assert.True(UiDriver.Tap("PageHead/首充"));
@@ -189,7 +189,7 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
-        public void H7_HomeEntryOpensTheLastHubAndShowsTheCentreCount()
+        public void HomeEntryOpensTheLastHubAndShowsTheCentreCount()
         {
             Game.Boot();
             var home = Panel<PageHome>();
@@ -215,7 +215,7 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
-        public void H8_DropItemCountsLoadAtTheFirstTick()
+        public void DropItemCountsLoadAtTheFirstTick()
         {
             Game.Boot();
             Assert.Equal(0, Hf.GetTodayDropItemCount(1001));
@@ -226,7 +226,7 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
-        public void H9_SupplyJumpRunsTheLimitedSupplyOfTheCentreActivity()
+        public void SupplyJumpRunsTheLimitedSupplyOfTheCentreActivity()
         {
             Game.Boot(AdvertisedCentre());
             Supply.GetILRuntimeSupply(2);
@@ -243,7 +243,7 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
-        public void H10_SelfTestsLogAndAddTheirComponent()
+        public void SelfTestsLogAndAddTheirComponent()
         {
             Game.Boot();
             var log = new StringWriter();
@@ -268,7 +268,7 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
-        public void H11_ShutdownDropsTheManagersAndTheHeadButton()
+        public void ShutdownDropsTheManagersAndTheHeadButton()
         {
             Game.Boot();
             var head = Panel<PageHead>();

@@ -17,7 +17,7 @@ namespace HotFix_Project.Tests
             table.AsArray().First(r => (int)r["ModuleID"] == 10 && (int)r["GroupID"] == group);
 
         [Fact]
-        public void P23_HubShowsBadgesAndOpensSubPages()
+        public void HubShowsBadgesAndOpensSubPages()
         {
             var hub = OpenHub();
             // Spending mode (gift mission group 6 is open now).
@@ -42,7 +42,7 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
-        public void P24_SignTodayOnce()
+        public void SignTodayOnce()
         {
             var hub = OpenHub(PatchedData("server_state.json", s => s["Now"] = "2025-01-02 23:55:00"));
             TryTap("PageSeedHome/签到");
@@ -61,7 +61,7 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
-        public void P25_ClaimDailyBattleMission()
+        public void ClaimDailyBattleMission()
         {
             var hub = OpenHub();
             TryTap("PageSeedHome/作战");
@@ -79,7 +79,7 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
-        public void P26_ClaimSpendingMission()
+        public void ClaimSpendingMission()
         {
             var hub = OpenHub();
             TryTap("PageSeedHome/累计消费");
@@ -97,7 +97,7 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
-        public void P27_BuyGiftPackageInRechargeMode()
+        public void BuyGiftPackageInRechargeMode()
         {
             // The recharge gift mission (group 5) is the open one: the hub offers the gift packages, as the gift mode is chosen after the part is initialised.
             var hub = OpenHub(PatchedData("tables/TableActivityMissionMain.json", t =>
@@ -121,7 +121,7 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
-        public void P28_DrawOnceAndClaimDrawProgress()
+        public void DrawOnceAndClaimDrawProgress()
         {
             OpenHub();
             TryTap("PageSeedHome/转盘");
@@ -145,7 +145,7 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
-        public void P29_DispatchSpeedUpAndCollect()
+        public void DispatchSpeedUpAndCollect()
         {
             OpenHub();
             TryTap("PageSeedHome/转盘");
@@ -166,7 +166,7 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
-        public void P29_SpeedUpWithoutIngotsIsRefused()
+        public void SpeedUpWithoutIngotsIsRefused()
         {
             OpenHub(PatchedData("server_state.json", s => s["Player"]["Items"]["2"] = 3));
             TryTap("PageSeedHome/转盘");
@@ -179,7 +179,7 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
-        public void P30_AutoFightCopyThenRunOutOfEnergy()
+        public void AutoFightCopyThenRunOutOfEnergy()
         {
             OpenHub();
             TryTap("PageSeedHome/副本");
@@ -201,7 +201,7 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
-        public void P31_BuyPassThenClaimTier()
+        public void BuyPassThenClaimTier()
         {
             OpenHub();
             TryTap("PageSeedHome/通行证");

@@ -1,6 +1,6 @@
 namespace HotFix_Project.Tests
 {
-    /// <summary>Jobs played on a changed state that no other job test reaches: an ended daily window, an ended stage, an ended gift bag.</summary>
+    /// <summary>Jobs played on a changed state that no other job test reaches: an ended daily window, an ended gift bag.</summary>
     public class SlipsTests : IDisposable
     {
         public void Dispose() => Program.Shutdown();
@@ -15,28 +15,6 @@ namespace HotFix_Project.Tests
             var quest = Panel<PageGameTeamQuest>();
             Assert.True(Shown(quest, "兑换面版 节点"));
             Assert.False(CanTap(quest, "Quest"));
-        }
-
-        [Fact]
-        public void ChallengeCopyIsDroppedWhenItsNextStageHasNoTime()
-        {
-            // Activity 1 ends at 10:02; a main row of activity 2 is open, but no time entry leads to it.
-            Game.Boot(PatchedData(
-                ("server_state.json", s =>
-                {
-                    var t = s["ActivityTimes"].AsArray().First(x => (int)x["uiModuleID"] == 14);
-                    t["strDate"] = "2024-12-26"; t["strTime"] = "10:02:00"; t["uiDay"] = 7;
-                }),
-                ("tables/TableActivityChallengeMain.json", rows =>
-                {
-                    var m = rows.AsArray().First(r => (int)r["ModuleID"] == 14);
-                    var next = JsonNode.Parse(m.ToJsonString());
-                    m["EndTime"] = "2025-01-02 10:02:00";
-                    next["ActivityID"] = 2; next["StartTime"] = "2025-01-02 10:01:00";
-                    rows.AsArray().Add(next);
-                })));
-            ClientHost.Pass(300);
-            Assert.Null(Hf_ActivityManager.Instance.ChallengeCopy);
         }
 
         [Fact]
