@@ -116,6 +116,22 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
+        public void AnEndedGiftBagLeavesTheOtherBagsPageOpen()
+        {
+            Game.Boot(PatchedData("server_state.json", s =>
+            {
+                var t = s["ActivityTimes"].AsArray().First(x => (int)x["uiModuleID"] == 1 && (int)x["uiActivityID"] == 1);
+                t["strDate"] = "2024-12-30"; t["strTime"] = "10:02:00"; t["uiDay"] = 3;
+            }));
+            Tap("关闭 节点");
+            var page = Panel<PageTimeGiftBag>();
+            Assert.Same(Hf_ActivityManager.Instance.NewTimeGiftBag, page.mParam);
+            ClientHost.Pass(300);
+            Assert.Null(Hf_ActivityManager.Instance.TimeGiftBag);
+            Assert.False(page.IsClosed);
+        }
+
+        [Fact]
         public void PushesReachTheActivityTheyNameOnly()
         {
             Game.Boot();

@@ -139,6 +139,18 @@ namespace HotFix_Project.Tests
             Assert.False(UiDriver.Tap("兑换 按钮"));
         }
 
+        [Fact]
+        public void GameTeamShopOpensOnceTheDailyQuestWindowIsOver()
+        {
+            Game.Boot(PatchedData("tables/TableActivityMissionMain.json", rows =>
+                rows.AsArray().First(r => (int)r["ModuleID"] == 15 && (int)r["GroupID"] == 1)["EndTime"] = "2025-01-02 00:00:00"));
+            Popup<PageGameTeamHome>();
+            Tap("兑换商店 按钮");
+            var quest = Panel<PageGameTeamQuest>();
+            Assert.True(Shown(quest, "兑换面版 节点"));
+            Assert.False(CanTap(quest, "Quest"));
+        }
+
         static PageInviteFriendQuest OpenInvite(string button)
         {
             Assert.NotNull(Popup<PageInviteFriendHome>());
