@@ -55,8 +55,11 @@ namespace HotFix_Project.Tests
             Assert.NotNull(Panel<PageActivityCenter>());
             Assert.Equal("Server maintenance on Friday.", Text(Centre, "活动通知 文本 "));
             Assert.True(Hf_ActivityManager.Instance.AdvertisementFinished);
-            // The image ends the login pop-ups: the VIP tip due next does not open.
+            // The image ends the login pop-ups: neither the VIP tip due next nor the supply boxes open over the centre.
             Assert.Null(Panel<PageVIPRechargeTip>());
+            Assert.Null(Panel<DialogSupplyTreasureBox>());
+            Centre.Close();
+            Assert.Equal(eGameState.MainCity, GameCore.Instance.CurrentState);
         }
 
         [Fact]

@@ -190,6 +190,19 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
+        public void PageClosedOverTheSupplyBoxDialogDoesNotOpenASecondOne()
+        {
+            Game.Boot();
+            Popup<DialogSupplyTreasureBox>();
+            Tap("PageHome/Entry");
+            Assert.True(UiDriver.Back());
+            Assert.Single(GameUi.Instance.Panels.OfType<DialogSupplyTreasureBox>());
+            Assert.True(UiDriver.Tap("DialogGradeUpReward/Close"));
+            Assert.True(UiDriver.Tap("DialogSupplyTreasureBox/Close"));
+            Assert.Empty(GameUi.Instance.Panels.OfType<ClientPopup>());
+        }
+
+        [Fact]
         public void HeadButtonOpensFirstRechargeAndHidesWhenEveryTierIsSoldOut()
         {
             Game.Boot();

@@ -197,17 +197,17 @@ public class GameCore
         CurrentState = eGameState.MainCity;
     }
 
-    /// <summary>The activity state opens the activity centre with the given centre activity, over the current state;
-    /// other states become the current one.</summary>
+    /// <summary>The state becomes the current one; the activity state opens the activity centre with the given centre
+    /// activity, and its close goes back to the main city.</summary>
     public void PushState(eGameState state, object param)
     {
         StateParam = param;
-        if (state == eGameState.Activity)
-        {
-            GameUi.Instance.CreatePanel("HotFix_Project.Activity.PageActivityCenter", param);
-            return;
-        }
         CurrentState = state;
+        if (state == eGameState.Activity)
+            GameUi.Instance.CreatePanel("HotFix_Project.Activity.PageActivityCenter", param).Closed += () =>
+            {
+                if (CurrentState == eGameState.Activity) CurrentState = eGameState.MainCity;
+            };
     }
 
     public void SetState(eGameState state, int moduleId, int activityId, int groupId, int grade, int level, int team)

@@ -230,9 +230,9 @@ public class ClientPopup : ClientPanel
 }
 
 public class PageVIPRechargeTip : ClientPopup { }
-/// <summary>The supply boxes and the level-up reward: closing the dialog takes them, so the queue moves on.</summary>
-public class DialogSupplyTreasureBox : ClientPopup { protected override void OnClose() { SupplyManager.Instance.SupplyBox.Clear(); base.OnClose(); } }
-public class DialogGradeUpReward : ClientPopup { protected override void OnClose() { HomeManager.Instance.CheckLevelReward = false; base.OnClose(); } }
+/// <summary>The supply boxes and the level-up reward: opening the dialog takes them, so the queue moves on.</summary>
+public class DialogSupplyTreasureBox : ClientPopup { protected override void OnStart() { base.OnStart(); SupplyManager.Instance.SupplyBox.Clear(); } }
+public class DialogGradeUpReward : ClientPopup { protected override void OnStart() { base.OnStart(); HomeManager.Instance.CheckLevelReward = false; } }
 
 /// <summary>The supply shop; the hot-update code asks it to run its (limited-time) supply.</summary>
 public class PageSupply : ClientPanel

@@ -43,6 +43,8 @@ public class UiHandler
     internal UiHandler Owner;
     internal readonly List<UiHandler> Childs = new List<UiHandler>();
     internal Action UpdateAction;
+    /// <summary>Runs once the handler has closed.</summary>
+    internal Action Closed;
 
     protected virtual void OnStart() { }
     protected virtual void OnUpdate() { }
@@ -64,6 +66,7 @@ public class UiHandler
             Owner?.Childs.Remove(this);
             if (this is WidgetHandler w) GameUi.Instance.Panels.Remove(w);
             UnityEngine.Object.Destroy(gameObject);
+            Closed?.Invoke();
         }
     }
 
