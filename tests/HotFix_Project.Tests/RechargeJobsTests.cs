@@ -14,7 +14,7 @@ namespace HotFix_Project.Tests
             Assert.False(Shown(page, "下一个"));
             Tap("立即充值");
             Assert.Equal(2001, SdkManager.Payments.Single().ProductId);
-            Assert.EndsWith(" 0/1", Text(page, "累计充值进度 数值"));
+            Assert.Equal("Limit: 0/1", Text(page, "累计充值进度 数值"));
             Assert.False(Shown(page, "预览角标2"));
             Tap("预览角标1");
             Assert.NotNull(Panel<DialogFirstRechargeRewardPreview>());
@@ -95,6 +95,7 @@ namespace HotFix_Project.Tests
             Tap("购买 按钮");
             Tap("BtnOk");
             var first = Items<ElementRechargeExchange>(page)[0];
+            Assert.Equal("Coin", Text(first, "名字 文本"));
             Assert.Equal("1/1", Text(first, "限购 文本"));
             Assert.False(CanTap(first, "购买 按钮"));
             Assert.Equal(4, ClientItem(2005));
