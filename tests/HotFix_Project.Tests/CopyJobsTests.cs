@@ -7,6 +7,8 @@ namespace HotFix_Project.Tests
         {
             Game.Boot();
             var page = Popup<PageActivityPvE>();
+            // The halo shop's rows sit in the exchange tab: their buy button takes no tap from the challenge tab.
+            Assert.False(UiDriver.Tap("购买 按钮"));
             Tap("挑战按钮");
             Tap("BtnOk");
             Assert.Equal(eGameState.ActCopyTeaming, GameCore.Instance.CurrentState);

@@ -43,7 +43,7 @@ namespace HotFix_Project.Tests
             Tap("领取 按钮");
             Assert.Equal(coins + 40, Item(1001));
             Assert.True(NodeAtPath(page, "活动 视窗/Content/ElementCompositeActivity/已领取 按钮").activeSelf);
-            Assert.Equal("<color=yellow>2</color>/5", TextAtPath(page, "完成 进度"));
+            Assert.Equal("<color=yellow>2</color>/5", TextAtPath(page, "新服功能 节点/完成 进度"));
             // Day 3 has not begun: its task cannot be claimed.
             Tap("3");
             Assert.Contains("5,64013,0,c6401", GameServer.Current.Touches);
@@ -75,13 +75,13 @@ namespace HotFix_Project.Tests
         {
             Game.Boot();
             var page = OpenComposite();
-            var gain = NodeAtPath(page, "领取 按钮").GetComponent<UIBtn>();
-            Assert.Equal("1", TextAtPath(page, "奖励 数量"));
+            var gain = NodeAtPath(page, "新服功能 节点/领取 按钮").GetComponent<UIBtn>();
+            Assert.Equal("1", TextAtPath(page, "新服功能 节点/奖励 数量"));
             long coins = Item(1001);
             Assert.True(gain.Click());
             ClientHost.Pass(1);
             Assert.Equal(coins + 500, Item(1001));
-            Assert.Equal("0", TextAtPath(page, "奖励 数量"));
+            Assert.Equal("0", TextAtPath(page, "新服功能 节点/奖励 数量"));
             Assert.False(gain.Click());
             page.Close();
         }
@@ -118,7 +118,7 @@ namespace HotFix_Project.Tests
             Tap("领取 按钮");
             Assert.Equal(points + 10, Item(6502));
             Assert.True(Part(15, 1, 1).Missions.Find(m => m.Task == 6151).Gained);
-            Assert.True(NodeAtPath(quest, "任务容器 节点/UnitGameTeamQuestItem/已领取").activeSelf);
+            Assert.True(NodeAtPath(quest, "任务面版 节点/任务容器 节点/UnitGameTeamQuestItem/已领取").activeSelf);
         }
 
         [Fact]
@@ -128,12 +128,12 @@ namespace HotFix_Project.Tests
             Popup<PageGameTeamHome>();
             Tap("兑换商店 按钮");
             var quest = Panel<PageGameTeamQuest>();
-            Assert.Equal("25", TextAtPath(quest, "消耗道具数量 文本"));
+            Assert.Equal("25", TextAtPath(quest, "兑换面版 节点/消耗道具数量 文本"));
             long coins = Item(1001);
             Tap("兑换 按钮");
             Tap("BtnOk");
             Assert.Equal(15, Item(6502));
-            Assert.Equal("15", TextAtPath(quest, "消耗道具数量 文本"));
+            Assert.Equal("15", TextAtPath(quest, "兑换面版 节点/消耗道具数量 文本"));
             Assert.Equal(coins + 100, Item(1001));
             // The one allowed exchange is used up.
             Assert.False(UiDriver.Tap("兑换 按钮"));
@@ -163,12 +163,12 @@ namespace HotFix_Project.Tests
         {
             Game.Boot();
             var page = OpenInvite("我的邀请码 按钮");
-            Assert.Equal("A friend logs in 1 times today (1/1)", TextAtPath(page, "邀请奖励容器 节点/UnitInviteFriendRewardItem/任务描述 文本"));
+            Assert.Equal("A friend logs in 1 times today (1/1)", TextAtPath(page, "邀请码奖励 节点/邀请奖励容器 节点/UnitInviteFriendRewardItem/任务描述 文本"));
             long coins = Item(1001);
             Tap("领取 按钮");
             Assert.Equal(coins + 20, Item(1001));
             Assert.True(Part(16, 1, 1).Missions.Find(m => m.Task == 6201).Gained);
-            Assert.True(NodeAtPath(page, "邀请奖励容器 节点/UnitInviteFriendRewardItem/已领取").activeSelf);
+            Assert.True(NodeAtPath(page, "邀请码奖励 节点/邀请奖励容器 节点/UnitInviteFriendRewardItem/已领取").activeSelf);
         }
 
         [Fact]
@@ -182,8 +182,8 @@ namespace HotFix_Project.Tests
             Assert.True(UiDriver.Type("邀请码输入框 节点", "FRIEND9"));
             Tap("邀请码确定 按钮");
             Assert.Equal(new[] { "Flash: " + TEXT.FRIEND_INVITE_SUCCESS }, UiDriver.TakeTips());
-            Assert.Equal("Bound to Rowan (S3)", TextAtPath(page, "绑定玩家信息 文本"));
-            Assert.False(NodeAtPath(page, "输入邀请码 节点").activeSelf);
+            Assert.Equal("Bound to Rowan (S3)", Text(page, "绑定玩家信息 文本"));
+            Assert.False(Node(page, "输入邀请码 节点").activeSelf);
         }
 
         [Fact]
@@ -191,7 +191,7 @@ namespace HotFix_Project.Tests
         {
             Game.Boot();
             var page = OpenInvite("我的邀请码 按钮");
-            Assert.Equal("MYCODE1", NodeAtPath(page, "邀请码显示 节点").GetComponent<UnityEngine.UI.InputField>().text);
+            Assert.Equal("MYCODE1", Node(page, "邀请码显示 节点").GetComponent<UnityEngine.UI.InputField>().text);
             Tap("邀请码复制 按钮");
             Assert.Equal(new[] { "MYCODE1" }, SdkManager.CopiedTexts);
             Tap("邀请码分享 按钮");
@@ -209,7 +209,7 @@ namespace HotFix_Project.Tests
             Tap("Button2");
             long coins = Item(1001);
             // 15 points: the 10-point tier is reached, the 30-point one is not.
-            var gains = NodeAtPath(page, "积分奖励容器 节点").GetComponentsInChildren<UIBtn>().Where(b => b.name == "领取 按钮").ToArray();
+            var gains = NodeAtPath(page, "积分奖励 节点/积分奖励容器 节点").GetComponentsInChildren<UIBtn>().Where(b => b.name == "领取 按钮").ToArray();
             Assert.False(gains[1].Click());
             Assert.True(gains[0].Click());
             ClientHost.Pass(1);
