@@ -65,7 +65,7 @@ namespace HotFix_Project.Tests
             Hub<PageAegisHome>(1);
             Tap("作战");
             var page = Panel<PageAegisBattle>();
-            Toggle(page, "btn1");
+            // The daily rows are there on opening: the group presses its default tab.
             var rows = Items<UnitAegisBattleElement>(page);
             Assert.Equal(new[] { "3/3", "2/5" }, rows.Select(r => Text(r, "任务进度")));
             Assert.False(CanTap(rows[1], "领取"));
@@ -94,7 +94,7 @@ namespace HotFix_Project.Tests
             Assert.Equal(1u, Part(8, 1, 0).Levels.Single(l => l.Level == 3121).Count);
             Panel<DialogAegisCopy>().Close();
             Tap("挑战");
-            Assert.True(Tipped(TEXT.MALL_WARES_BUY_PRICE_NOT_ENOUGH));
+            Assert.True(Tipped(string.Format(TEXT.MALL_WARES_BUY_PRICE_NOT_ENOUGH, "Battle energy")));
         }
 
         [Fact]
@@ -126,7 +126,6 @@ namespace HotFix_Project.Tests
             Assert.Equal(new uint[] { 1, 2 }, Part(8, 2, 0).Signed);
             Tap("关闭 节点");
             Tap("作战");
-            Toggle(Panel<PageChristmas2020Battle>(), "btn1");
             Tap("领取");
             Assert.True(Part(8, 2, 1).Missions.Single(m => m.Task == 3211).Gained);
             Tap("关闭 节点");

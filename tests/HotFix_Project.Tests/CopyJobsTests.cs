@@ -84,7 +84,7 @@ namespace HotFix_Project.Tests
             Assert.Single(Items<ElementCommonPVECopyAutoFight>(Panel<DialogCommonPVECopy>()));
             Assert.Equal("5", Text(page, "当前剩余能量"));
             Tap("挑战");
-            Assert.True(Tipped(TEXT.MALL_WARES_BUY_PRICE_NOT_ENOUGH));
+            Assert.True(Tipped(string.Format(TEXT.MALL_WARES_BUY_PRICE_NOT_ENOUGH, "Copy energy")));
         }
 
         [Fact]

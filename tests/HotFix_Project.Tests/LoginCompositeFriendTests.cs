@@ -112,7 +112,6 @@ namespace HotFix_Project.Tests
             Assert.NotNull(Popup<PageGameTeamHome>());
             Tap("积分任务 按钮");
             var quest = Panel<PageGameTeamQuest>();
-            Tap("btn1");
             long points = Item(6502);
             Assert.False(UiDriver.Tap("领取 按钮#1"));
             Tap("领取 按钮");

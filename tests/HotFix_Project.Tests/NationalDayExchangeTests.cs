@@ -92,7 +92,7 @@ namespace HotFix_Project.Tests
             Assert.Equal((5, 2), (ClientItem(1001), ClientItem(1002)));
             Tap("购买 按钮#1");
             Tap("BtnOk");
-            Assert.True(Tipped(TEXT.MALL_WARES_BUY_PRICE_NOT_ENOUGH));
+            Assert.True(Tipped(string.Format(TEXT.MALL_WARES_BUY_PRICE_NOT_ENOUGH, "Coin")));
             Assert.Equal("0/0", Text(goods[1], "限购 文本"));
         }
 
@@ -149,7 +149,7 @@ namespace HotFix_Project.Tests
             Hub();
             var page = Open<PageActivityNationalDay2020Lottery>("刹帝利抽奖按钮");
             Tap("十次抽奖");
-            Assert.True(Tipped(TEXT.MALL_WARES_BUY_PRICE_NOT_ENOUGH));
+            Assert.True(Tipped(string.Format(TEXT.MALL_WARES_BUY_PRICE_NOT_ENOUGH, "Coin")));
             Tap("一次抽奖");
             Tap("BtnOk");
             Assert.Equal("1002x1", Text(Panel<PageActiveQuestReward_02>(), "Items"));

@@ -101,7 +101,7 @@ namespace HotFix_Project.Tests
             Assert.Equal(4, ClientItem(2005));
             Tap("购买 按钮#1");
             Tap("BtnOk");
-            Assert.True(Tipped(TEXT.MALL_WARES_BUY_PRICE_NOT_ENOUGH));
+            Assert.True(Tipped(string.Format(TEXT.MALL_WARES_BUY_PRICE_NOT_ENOUGH, "Exchange voucher")));
             Assert.Equal(4, ClientItem(2005));
         }
 
@@ -156,11 +156,11 @@ namespace HotFix_Project.Tests
             var page = Popup<PageActivityTimeSupply>();
             Tap("刷新按钮");
             Tap("取消按钮");
-            Assert.Equal("Activity_TimeSupply_Gift1", Text(Items<ElementActivitySupply>(page).Single(), "礼包名称"));
+            Assert.Equal("Small supply", Text(Items<ElementActivitySupply>(page).Single(), "礼包名称"));
             Assert.True(Shown(page, "免费刷新按钮 文本"));
             Tap("刷新按钮");
             Tap("确认按钮");
-            Assert.Equal("Activity_TimeSupply_Gift2", Text(Items<ElementActivitySupply>(page).Single(), "礼包名称"));
+            Assert.Equal("Large supply", Text(Items<ElementActivitySupply>(page).Single(), "礼包名称"));
             Assert.Equal("2", Text(Items<ElementActivitySupply>(page).Single(), "奖励数量文本"));
             // Old and new price are equal: the badge hides, the tile stays.
             Assert.True(CanTap(Items<ElementActivitySupply>(page).Single(), "购买 按钮"));

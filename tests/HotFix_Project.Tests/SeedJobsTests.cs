@@ -66,7 +66,6 @@ namespace HotFix_Project.Tests
             var hub = OpenHub();
             TryTap("PageSeedHome/作战");
             var page = Panel<PageSeedBattle>();
-            Toggle(page, "btn_top");
             Assert.Equal("1/1", TextAtPath(page, "挂点/UnitSeedBattleElement/任务进度"));
             Tap("PageSeedBattle/领取");
             Assert.True(Part(10, 1, 1).Missions.Find(m => m.Task == 4011).Gained);
@@ -128,7 +127,7 @@ namespace HotFix_Project.Tests
             var page = Panel<PageSeedTurntable>();
             // Ten draws cost ten tickets; the player has five.
             Tap("PageSeedTurntable/十次抽奖");
-            Assert.Equal(new[] { "Flash: Not enough items." }, UiDriver.TakeTips());
+            Assert.Equal(new[] { "Flash: Not enough Lottery ticket." }, UiDriver.TakeTips());
             Assert.Equal(0u, Part(10, 1, 0).Draws);
             Tap("PageSeedTurntable/一次抽奖");
             Tap("DialogItemSpendTip/BtnOk");
@@ -173,7 +172,7 @@ namespace HotFix_Project.Tests
             TryTap("PageSeedTurntable/开始派遣");
             Tap("PageSeedTurntable/加速派遣1");
             TryTap("DialogItemSpendTip/BtnOk");
-            Assert.Equal(new[] { "Flash: Not enough items." }, UiDriver.TakeTips());
+            Assert.Equal(new[] { "Flash: Not enough Ingot." }, UiDriver.TakeTips());
             Assert.False(Part(10, 1, 0).DispatchDone);
             Assert.Equal(3, Item(2));
         }
@@ -197,7 +196,7 @@ namespace HotFix_Project.Tests
             // Five energy left, the tier costs ten.
             UiDriver.TakeTips();
             Tap("PageSeedCopy/挑战");
-            Assert.Equal(new[] { "Flash: Not enough items." }, UiDriver.TakeTips());
+            Assert.Equal(new[] { "Flash: Not enough Stamina." }, UiDriver.TakeTips());
         }
 
         [Fact]

@@ -97,14 +97,17 @@ public class ItemManager
 
     public uint GetItemCount(int id) => mCounts.TryGetValue(id, out var c) ? (uint)Math.Clamp(c, 0, uint.MaxValue) : 0u;
 
-    bool Enough(List<Item> items) => items == null || items.TrueForAll(i => GetItemCount((int)i.uiId) >= i.uiCount);
+    /// <summary>The first item the player has less of than its count, or null.</summary>
+    Item Short(List<Item> items) => items?.Find(i => GetItemCount((int)i.uiId) < i.uiCount);
+
+    static void TipShort(Item item) => PageFlashTip.ShowFlashTip(string.Format(TEXT.MALL_WARES_BUY_PRICE_NOT_ENOUGH, TEXT.Get("PROP_NAME_" + item.uiId)));
 
     /// <summary>True when the player has the item's count; otherwise shows the not-enough tip. The callback is the
     /// client's follow-up after topping up, which the stand-in never offers, so it is not called.</summary>
     public bool CheckSpend(Item item, Action callback)
     {
-        if (Enough(new List<Item> { item })) return true;
-        PageFlashTip.ShowFlashTip(TEXT.MALL_WARES_BUY_PRICE_NOT_ENOUGH);
+        if (Short(new List<Item> { item }) == null) return true;
+        TipShort(item);
         return false;
     }
 
@@ -124,8 +127,9 @@ public class ItemManager
             Props = DialogItemSpendTip.Describe(props),
             Ok = () =>
             {
-                if (Enough(items)) ok?.Invoke();
-                else PageFlashTip.ShowFlashTip(TEXT.MALL_WARES_BUY_PRICE_NOT_ENOUGH);
+                var shortItem = Short(items);
+                if (shortItem == null) ok?.Invoke();
+                else TipShort(shortItem);
             },
             Cancel = cancel
         }, true);

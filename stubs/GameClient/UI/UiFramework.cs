@@ -237,18 +237,21 @@ public class GameUi
                     foreach (var button in buttons) node.transform.Find(button).gameObject.AddComponent<UIBtn>();
                 var value = Make(f.FieldType, node, h);
                 if (value is UIText text && text.text == null && Prefabs().Texts.TryGetValue(t.Name + "/" + name, out var laid)) text.text = laid;
+                if (value is UIToggles group && Prefabs().Defaults.TryGetValue(t.Name + "/" + name, out var press)) group.DefaulftPress = press;
                 f.SetValue(h, value);
             }
         }
     }
 
     /// <summary>What a prefab lays out that the code reads without binding it (data/prefabs.json, keys "Class/node"): the
-    /// text of a node (some are read as formats), the buttons a node holds (by name), and the slot node a bound node sits in.</summary>
+    /// text of a node (some are read as formats), the buttons a node holds (by name), the slot node a bound node sits in,
+    /// and the button a toggle group presses once its page has started.</summary>
     public class PrefabLayout
     {
         public Dictionary<string, string> Texts = new Dictionary<string, string>();
         public Dictionary<string, string[]> Buttons = new Dictionary<string, string[]>();
         public Dictionary<string, string> Parents = new Dictionary<string, string>();
+        public Dictionary<string, string> Defaults = new Dictionary<string, string>();
     }
     static PrefabLayout sPrefabs;
 
