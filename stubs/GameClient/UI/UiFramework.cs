@@ -226,18 +226,19 @@ public class GameUi
                 var init = f.GetCustomAttribute<UiInitAttribute>();
                 if (bind == null && init == null) continue;
                 var name = init?.Path ?? bind.Name ?? f.Name;
+                var key = t.Name + "/" + name;
                 var at = root.transform;
                 // An animation event sits under the node whose name it extends ("X" holds "X事件"), so showing X plays it.
                 if (f.FieldType == typeof(UIAnimEvent))
                     foreach (var c in root.transform.Children)
                         if (name != c.name && name.StartsWith(c.name) && (at == root.transform || c.name.Length > at.name.Length)) at = c;
-                if (Prefabs().Parents.TryGetValue(t.Name + "/" + name, out var slot)) at = at.Find(slot);
+                if (Prefabs().Parents.TryGetValue(key, out var slot)) at = at.Find(slot);
                 var node = at.Find(name).gameObject;
-                if (Prefabs().Buttons.TryGetValue(t.Name + "/" + name, out var buttons))
+                if (Prefabs().Buttons.TryGetValue(key, out var buttons))
                     foreach (var button in buttons) node.transform.Find(button).gameObject.AddComponent<UIBtn>();
                 var value = Make(f.FieldType, node, h);
-                if (value is UIText text && text.text == null && Prefabs().Texts.TryGetValue(t.Name + "/" + name, out var laid)) text.text = laid;
-                if (value is UIToggles group && Prefabs().Defaults.TryGetValue(t.Name + "/" + name, out var press)) group.DefaulftPress = press;
+                if (value is UIText text && text.text == null && Prefabs().Texts.TryGetValue(key, out var laid)) text.text = laid;
+                if (value is UIToggles group && Prefabs().Defaults.TryGetValue(key, out var press)) group.DefaulftPress = press;
                 f.SetValue(h, value);
             }
         }
