@@ -55,7 +55,7 @@ namespace HotFix_Project.Activity
 
 		protected override void UpdateChallenge(byte[] data, int groupId = 0)
 		{
-			base.UpdateGifts(data, groupId);
+			base.UpdateChallenge(data, groupId);
 			Challenge.SetDataFromServerPush(data, groupId);
 		}
 
@@ -77,7 +77,8 @@ namespace HotFix_Project.Activity
 				{
 					// ItemID is "itemId#costPerRun"; a cost of zero throws on division.
 					var items = item.Data.ItemID.Split('#');
-					copyCount += (int)ItemManager.Instance.GetItemCount(int.Parse(items[0])) / int.Parse(items[1]);
+					if (!string.IsNullOrEmpty(item.Data.ItemID))
+						copyCount += (int)ItemManager.Instance.GetItemCount(int.Parse(items[0])) / int.Parse(items[1]);
 
 					// A stored free count is used as is. Otherwise one free attempt comes back
 					// once the group's FreeTime has passed since CopyFreeStartTime.

@@ -283,9 +283,10 @@ namespace HotFix_Project.Activity
                 DatasDic[group].ForEach(delegate (ActivityChallengeCommonData item) {
                     string[] costInfo = item.Data.ItemID.Split('#');
                     // Example: holding 7 tickets at 3 per run adds 2 runs; integer division drops
-                    // the remainder. The ItemID field must be "id#cost", and a cost of zero
+                    // the remainder. A set ItemID field must be "id#cost", and a cost of zero
                     // throws.
-                    copyCount += (int)ItemManager.Instance.GetItemCount(int.Parse(costInfo[0])) / int.Parse(costInfo[1]);
+                    if (!string.IsNullOrEmpty(item.Data.ItemID))
+                        copyCount += (int)ItemManager.Instance.GetItemCount(int.Parse(costInfo[0])) / int.Parse(costInfo[1]);
                     if (item.FreeCount != 0)
                         copyCount += (int)item.FreeCount;
                     else

@@ -32,9 +32,7 @@ namespace HotFix_Project.Activity
 
         protected override void UpdateChallenge(byte[] data, int groupId = 0)
         {
-            // Calls the base gifts handler instead of the base challenge handler, unlike the
-            // overrides in ActivityChristmas2020.
-            base.UpdateGifts(data, groupId);
+            base.UpdateChallenge(data, groupId);
             Challenge.SetDataFromServerPush(data, groupId);
         }
 

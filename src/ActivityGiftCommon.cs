@@ -54,8 +54,8 @@ namespace HotFix_Project.Activity
         }
         /// <summary>
         /// Price of the next purchase: the row whose PurchaseNum is GainedCount + 1 for this goods
-        /// and group, else the last loaded row of any goods, else the base NewPrice. Example: with
-        /// two bought, the row with PurchaseNum 3 is used.
+        /// and group, else the last loaded row of this goods and group, else the base NewPrice.
+        /// Example: with two bought, the row with PurchaseNum 3 is used.
         /// </summary>
         public int GetChangePrice(ActivityGiftCommonData gift)
         {
@@ -64,9 +64,8 @@ namespace HotFix_Project.Activity
             {
                 if (ChangePrices.Count > 0)
                 {
-                    // The fallback takes the last row in table order, which may belong to another
-                    // goods or group.
-                    currentPriceData = ChangePrices[ChangePrices.Count - 1];
+                    // The fallback takes this goods' last row in table order.
+                    currentPriceData = ChangePrices.FindLast(val => val.GroupID == gift.Data.GroupID && val.GoodsID == gift.Data.GoodsID);
                 }
             }
             if (currentPriceData != null)

@@ -108,8 +108,7 @@ namespace HotFix_Project.Activity
 
         protected override void UpdateFriendShare(byte[] data, int groupId = 0)
         {
-            // The push goes to the base UpdateProgress rather than a base UpdateFriendShare.
-            base.UpdateProgress(data, groupId);
+            base.UpdateFriendShare(data, groupId);
             // The whole share info is replaced rather than merged.
             FriendInviteInfo = GameNet.Deserialize<ProtoMsg.MsgGame_Update_FriendShare_PUSH>(data).oFriendShare;
             if (RefreshInviteInfo != null)

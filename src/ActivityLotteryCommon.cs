@@ -90,10 +90,9 @@ namespace HotFix_Project.Activity
         public override void SetDataFromServerPush(byte[] data, int groupId = 0)
         {
             var msg = GameNet.Deserialize<MsgGame_Update_Lottery_PUSH>(data);
-            if (msg == null)
+            if (msg == null || msg.oLottery.uiGroupID != GroupId)
                 return;
-            // Clearing happens before counts are set, and both apply whatever the group in the
-            // push.
+            // Clearing happens before counts are set.
             if (msg.bClearReward)
             {
                 Reset();

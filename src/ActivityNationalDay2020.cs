@@ -195,16 +195,17 @@ namespace HotFix_Project.Activity
         }
 
         /// <summary>
-        /// Exchange2, Purchase2 and the claimable counts of each sub-model are summed here, except
-        /// that Exchange2 and Purchase2 are not included in the total.
+        /// The claimable counts of each sub-model, Exchange2 and Purchase2 included, are summed here.
         /// </summary>
         public override int GetBonusCount()
         {
             return Sign.GetBonusCount()
                 + Exchange.GetBonusCount()
+                + Exchange2.GetBonusCount()
                 + Recharge.GetBonusCount()
                 + Cost.GetBonusCount()
                 + Purchase.GetBonusCount()
+                + Purchase2.GetBonusCount()
                 + Battle.GetBonusCount()
                 + Lottery.GetBonusCount();
         }

@@ -679,15 +679,15 @@ namespace HotFix_Project
                 }
 
                 //替换文本
-                temp0 = null != aray0 && condition0 >= 1 ? aray0[discount.ID] : discount.ID.ToString();
-                temp1 = null != aray1 && condition1 >= 1 ? aray1[discount.ItemID] : discount.ItemID.ToString();
-                temp2 = null != aray2 && condition2 >= 1 ? aray2[discount.ItemNum] : discount.ItemNum.ToString();
-                temp3 = null != aray3 && condition3 >= 1 ? aray3[discount.Price] : discount.Price.ToString();
-                temp4 = null != aray4 && condition4 >= 1 ? aray4[discount.PresentPrice] : discount.PresentPrice.ToString();
-                temp5 = null != aray5 && condition5 >= 1 ? aray5[discount.PresentPrice] : discount.PresentPrice.ToString();
-                temp6 = null != aray6 && condition6 >= 1 ? aray6[discount.PresentPrice] : discount.PresentPrice.ToString();
-                temp7 = null != aray7 && condition7 >= 1 ? aray7[discount.PresentPrice] : discount.PresentPrice.ToString();
-                temp8 = null != aray8 && condition8 >= 1 ? aray8[discount.PresentPrice] : discount.PresentPrice.ToString();
+                temp0 = null != aray0 && condition0 >= 1 ? aray0[condition0 - 1] : discount.ID.ToString();
+                temp1 = null != aray1 && condition1 >= 1 ? aray1[condition1 - 1] : discount.ItemID.ToString();
+                temp2 = null != aray2 && condition2 >= 1 ? aray2[condition2 - 1] : discount.ItemNum.ToString();
+                temp3 = null != aray3 && condition3 >= 1 ? aray3[condition3 - 1] : discount.Price.ToString();
+                temp4 = null != aray4 && condition4 >= 1 ? aray4[condition4 - 1] : discount.PresentPrice.ToString();
+                temp5 = null != aray5 && condition5 >= 1 ? aray5[condition5 - 1] : discount.PresentPrice.ToString();
+                temp6 = null != aray6 && condition6 >= 1 ? aray6[condition6 - 1] : discount.PresentPrice.ToString();
+                temp7 = null != aray7 && condition7 >= 1 ? aray7[condition7 - 1] : discount.PresentPrice.ToString();
+                temp8 = null != aray8 && condition8 >= 1 ? aray8[condition8 - 1] : discount.PresentPrice.ToString();
             }
             else
             {   
@@ -1120,8 +1120,6 @@ namespace HotFix_Project
 
             if (Constants.LANG_ENV != Constants.eLanguage.KO)
             {
-                // Outside KO one more day is removed, so the same 7-day event shows D to D+5.
-                endDate = endDate.AddDays(-1);
                 if(isWithoutYear)
                 {
                     timeText = string.Format("{0:d2}.{1:d2}-{2:d2}.{3:d2}", date.Month, date.Day, endDate.Month, endDate.Day);
@@ -1138,10 +1136,10 @@ namespace HotFix_Project
             if (Constants.LANG_ENV == Constants.eLanguage.KO)
             {
                 DateTime chinaTimeStamp = new DateTime(1970, 1, 1, Constants.ChineseTimeZone, 0, 0);
-                // In KO the end day is moved from the Chinese zone to the KR zone. The start is
-                // printed as read, without that shift.
+                // In KO the start and the end day are moved from the Chinese zone to the KR zone.
                 int timeStamp = (int)(endDate - chinaTimeStamp).TotalSeconds;
                 DateTime kr = new DateTime(1970, 1, 1, Constants.KRTimeZone, 0, 0).AddSeconds(timeStamp);
+                date = new DateTime(1970, 1, 1, Constants.KRTimeZone, 0, 0).AddSeconds((int)(date - chinaTimeStamp).TotalSeconds);
 
                 timeText = string.Format("{0:d2}.{1:d2} {2:d2}:{3:d2}-{4:d2}.{5:d2} {6:d2}:{7:d2}",
                     date.Month, date.Day, date.Hour, date.Minute, kr.Month, kr.Day, kr.Hour, kr.Minute);

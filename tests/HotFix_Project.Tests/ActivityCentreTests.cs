@@ -192,6 +192,16 @@ namespace HotFix_Project.Tests
             Assert.Equal(new[] { "Flash: " + string.Format(TEXT.MALL_WARES_BUY_PRICE_NOT_ENOUGH, "Mech ticket") }, UiDriver.TakeTips());
         }
 
+        [Fact]
+        public void ChallengeCopyStaminaStageAddsNoTicketRunsToTheBadges()
+        {
+            Game.Boot(PatchedData("tables/TableActivityChallengeData.json", rows => rows.AsArray().First(r => (int)r["Level"] == 6622)["ItemID"] = ""));
+            Assert.Equal("11", Text(Panel<PageHome>(), "ActivityCenterTip"));
+            OpenCentre();
+            // The tab and its copy's sub-tab count three tickets at one a run and the free run; the stamina stage adds nothing.
+            Assert.Equal(new[] { 4, 4 }, Node(Centre, "Challenge copy").GetComponentsInChildren<UiHandlerNode>().Select(h => h.Handler).OfType<UnitBonusCountTips>().Select(t => t.Count));
+        }
+
         /// <summary>Activity 1's main row of the challenge copy ends at 10:02; a copy of it for activity 2 opens at 10:01.</summary>
         static readonly (string, Action<JsonNode>) NextStageMainRow = ("tables/TableActivityChallengeMain.json", rows =>
         {

@@ -65,7 +65,9 @@ namespace HotFix_Project.Tests
         [Fact]
         public void CommonCopyTiersOpenInTurnAndAreFought()
         {
-            Game.Boot();
+            // Another goods of the activity has a price-change row; the energy goods has none.
+            Game.Boot(PatchedData("tables/TableActivityGiftChangePrice.json", rows => rows.AsArray().Add(
+                JsonNode.Parse("{\"ModuleID\":6,\"ActivityID\":201,\"GroupID\":0,\"GoodsID\":2062,\"PurchaseNum\":1,\"Price\":\"2004#99\"}"))));
             var page = Popup<PageCommonPVECopy>();
             Toggle(page, "btn_03");
             Assert.True(Shown(page, "锁定提示"));
@@ -79,6 +81,8 @@ namespace HotFix_Project.Tests
             Tap("BtnOk");
             Assert.Equal(eGameState.ActCopyTeaming, GameCore.Instance.CurrentState);
             Tap("自动战斗");
+            // The energy is priced by its own NewPrice.
+            Assert.Equal("20", Text(Panel<DialogCommonPVECopyChallengeConfirm>(), "充能价格"));
             Tap("自动战斗一次按钮");
             Tap("BtnOk");
             Assert.Single(Items<ElementCommonPVECopyAutoFight>(Panel<DialogCommonPVECopy>()));

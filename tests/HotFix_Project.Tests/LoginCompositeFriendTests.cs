@@ -56,10 +56,12 @@ namespace HotFix_Project.Tests
         [Fact]
         public void CompositeSaleIsBoughtWithIngotsOnce()
         {
-            Game.Boot();
+            // The sale's {2} reads the third of its API's texts.
+            Game.Boot(PatchedData(("tables/TableCompositeActivityApiText.json", rows => rows[3]["Condition2"] = "one,two,three,four"),
+                ("tables/TableCompositeActivityTaskReward.json", rows => rows.AsArray().First(r => (int)r["ID"] == 6446)["Condition2"] = 3)));
             var page = OpenComposite();
             const string row = "活动 视窗/Content/ElementCompositeSaleActivity/";
-            Assert.Equal("3 crystals for 120 ingots (was 300)", TextAtPath(page, row + "描述 文本"));
+            Assert.Equal("three crystals for 120 ingots (was 300)", TextAtPath(page, row + "描述 文本"));
             var buy = NodeAtPath(page, row + "领取 按钮").GetComponent<UIBtn>();
             long ingots = Item(2);
             Assert.True(buy.Click());
@@ -73,7 +75,14 @@ namespace HotFix_Project.Tests
         [Fact]
         public void CompositeTargetRewardIsClaimedUpToTheReachedCount()
         {
-            Game.Boot();
+            // The server lists first a composite activity that the client has no rule for.
+            Game.Boot(PatchedData("server_state.json", s =>
+            {
+                var times = s["StartTimes"].AsArray();
+                var other = JsonNode.Parse(times.First(t => (int)t["uiId"] == 6401).ToJsonString());
+                other["uiId"] = 6400;
+                times.Insert(0, other);
+            }));
             var page = OpenComposite();
             var gain = NodeAtPath(page, "新服功能 节点/领取 按钮").GetComponent<UIBtn>();
             Assert.Equal("1", TextAtPath(page, "新服功能 节点/奖励 数量"));

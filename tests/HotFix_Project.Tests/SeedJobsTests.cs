@@ -1,3 +1,5 @@
+using ProtoMsg;
+
 namespace HotFix_Project.Tests
 {
     /// <summary>Seed plan (module 10, activity 1): its jobs, each reached from the hub PageSeedHome.</summary>
@@ -137,6 +139,14 @@ namespace HotFix_Project.Tests
             Assert.Equal("4", TextAtPath(page, "当前消耗数量"));
             Assert.Equal("1001x5", TextAtPath(Panel<PageActiveQuestReward_02>(), "Items"));
             Assert.True(ShownAtPath(page, "等待特效"));
+            // Another group's lottery update, clearing its rewards, leaves this group's counts.
+            var push = new MsgGame_Update_Lottery_PUSH { bClearReward = true, oLottery = new MsgGame_Lottery { uiGroupID = 1, uiCount = 7, uiFreeCount = 2 } };
+            GameNet.Main.DeliverPush((int)MsgModule.MsgModuleGame, (int)MsgGameComponent.MsgId.MsgGameComponentSC_Component_Update, GameNet.ToBytes(new MsgGame_Update_PUSH
+            {
+                uiModuleID = 10, uiActivityID = 1, uiGroupID = 1, uiMsgID = (uint)MsgGameComponent.MsgId.TransferLoad, oData = GameNet.ToBytes(push),
+            }));
+            ClientHost.Pass(1);
+            Assert.Equal((1, 0), (Seed.Lottery.LotteryCount, Seed.Lottery.FreeCount));
             // Progress tier 1 is reached: tapping it claims it.
             Tap("PageSeedTurntable/0");
             Assert.Contains(1u, Part(10, 1, 1).ProgressGained);

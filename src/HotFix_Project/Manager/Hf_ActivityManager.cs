@@ -602,7 +602,7 @@ namespace HotFix_Project.Manager
                     CompositeActivity activity;
 
                     if (!CompositeActivities.TryGetValue((int)vecAct.id, out activity))
-                        return;
+                        continue;
                     for (int index2 = 0; index2 < vecAct.vecTaskDay.Count; index2++)
                     {
                         var taskDay = vecAct.vecTaskDay[index2];
