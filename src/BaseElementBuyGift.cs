@@ -72,8 +72,8 @@ namespace HotFix_Project.Activity
         public override void Refresh(object param = null)
         {
             base.Refresh(param);
-            // Buying is disabled once the gained count reaches Limit.
-            mBuy.IsValid = mData.GainedCount < mData.Data.Limit;
+            // Buying is disabled once the gained count reaches a Limit other than 0 (no limit).
+            mBuy.IsValid = !mData.SoldOut;
             mLimitText.text = $"{mData.GainedCount}/{mData.Data.Limit}";
         }
     }

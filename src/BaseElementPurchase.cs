@@ -33,7 +33,10 @@ namespace HotFix_Project.Activity
                 action?.Invoke(mData.Data.RechargeID, null, null);
             };
 
-            // Rewards come from already-parsed items, not from a string.
+            // Rewards come from already-parsed items, not from a string; a reused element drops the
+            // previous pack's rewards first.
+            mRewards.Clear();
+            mCounts.Clear();
             for (var i = 0; i < mData.Rewards.Count; i++)
             {
                 mRewards.Add((int) mData.Rewards[i].uiId);

@@ -126,6 +126,7 @@ namespace HotFix_Project.Activity
         /// </summary>
         void GiftRefresh()
         {
+            if (Gift.Datas.Count == 0) return;
             var data1 = Gift.Datas[0];
             TxtPrice.text = Gift.GetChangePrice(data1);
             TxtPrice.gameObject.SetActive(!data1.SoldOut);
@@ -162,10 +163,9 @@ namespace HotFix_Project.Activity
         }
 
         /// <summary>
-        /// Number of runs for the multi-run button. Below 20 energy it is always 10; between 20 and
-        /// 99 it is energy divided by the cost per run, with no cap; from 100 up it is capped at
-        /// 10. For example, 60 energy at 5 per run gives 12, while 150 energy at 5 per run gives
-        /// 10.
+        /// Number of runs for the multi-run button. Below 20 energy it is always 10; from 20 up it
+        /// is energy divided by the cost per run, capped at 10. For example, 30 energy at 5 per
+        /// run gives 6, while 60 or 150 energy at 5 per run gives 10.
         /// </summary>
         protected virtual int MaxCount
         {
@@ -175,7 +175,7 @@ namespace HotFix_Project.Activity
                 if (Challenge.Vigour < 20)
                     return 10;
                 else if (Challenge.Vigour < 100)
-                    return Challenge.Vigour / levelData.Data.Energy_Spend;
+                    return UnityEngine.Mathf.Min(Challenge.Vigour / levelData.Data.Energy_Spend, 10);
                 else
                     return UnityEngine.Mathf.Min(Challenge.Vigour / levelData.Data.Energy_Spend, 10);
             }

@@ -78,6 +78,7 @@ namespace HotFix_Project.Activity
 
         private void GiftRefresh()
         {
+            if (Gift.Datas.Count == 0) return;
             ActivityGiftCommonData gift = Gift.Datas[0];
             TxtPrice.text = Gift.GetChangePrice(gift);
             TxtPrice.gameObject.SetActive(!gift.SoldOut);
@@ -87,9 +88,9 @@ namespace HotFix_Project.Activity
         }
 
         /// <summary>
-        /// Under 20 energy it returns 10 regardless of cost; from 20 to 99 it is energy divided by
-        /// cost, e.g. 50/10 = 5 with no cap; from 100 it is capped at 10, e.g. 150/10 gives 10. A
-        /// zero Energy_Spend throws at or above 20.
+        /// Under 20 energy it returns 10 regardless of cost; from 20 up it is energy divided by
+        /// cost, capped at 10, e.g. 50/10 = 5 and 150/10 gives 10. A zero Energy_Spend throws at or
+        /// above 20.
         /// </summary>
         protected virtual int MaxCount
         {
@@ -98,7 +99,7 @@ namespace HotFix_Project.Activity
                 if (Challenge.Vigour < 20)
                     return 10;
                 else if (Challenge.Vigour < 100)
-                    return Challenge.Vigour / levelData.Data.Energy_Spend;
+                    return Mathf.Min(Challenge.Vigour / levelData.Data.Energy_Spend, 10);
                 else
                     return Mathf.Min(Challenge.Vigour / levelData.Data.Energy_Spend, 10);
             }

@@ -64,18 +64,18 @@ namespace HotFix_Project.Activity
         protected override void OnClose()
         {
             base.OnClose();
-            mActivity.OnRefresh = null;
+            mActivity.OnRefresh -= OnRefresh;
         }
 
         /// <summary>
         /// Count passed to the dialog is the smallest of how many times the owned items allow, the
         /// limit, and the limit less times already done; e.g. limit 5, done 2, items for 10 gives
-        /// 3.
+        /// 3. With no counted limit (-1) it is how many times the owned items allow.
         /// </summary>
         private void OnButtonClick()
         {
             GameUi.Instance.CreatePanel<DialogAchieveExchange>(new object[]{ mReward,
-                                                                            Math.Min(Math.Min(mRewardNum, mMaxNum), mMaxNum - mActivityTask.Count),
+                                                                            -1 == mMaxNum ? mRewardNum : Math.Min(Math.Min(mRewardNum, mMaxNum), mMaxNum - mActivityTask.Count),
                                                                             (uint)mActivityTask.Data.TabID,
                                                                             (uint)mActivityTask.Data.Order}); 
         }
@@ -136,7 +136,7 @@ namespace HotFix_Project.Activity
         {
             mActivity = activity;
             mActivityTask = task;
-            // Subscribed with += but cleared with = null in OnClose.
+            // Subscribed with += and removed with -= in OnClose, so other rows keep theirs.
             mActivity.OnRefresh += OnRefresh;
             var apiInfo = Hf_ActivityManager.Instance.GetActivityCenterApiText(task.Data.ApiName);
             if (apiInfo == null)

@@ -27,7 +27,7 @@ namespace HotFix_Project.Activity
             TablePropData.tData info = TableManager.GetPropDataInfo(mRewards[0]);
             // Items of type 6 or 8 show the large picture with a click tip; others show the normal
             // icon.
-            if (info.type == 6 || info.type == 8)
+            if (info != null && (info.type == 6 || info.type == 8))
             {
                 UnitIcon.SetActive(true);
                 CyredexImg.UISetProp(mRewards[0]);

@@ -434,9 +434,8 @@ namespace HotFix_Project.Activity
         protected virtual void DrawLottery(int count)     //用消耗消息
         {
             mDrawCount = count;
-            // The check uses the full price even when a free draw is available, so a player
-            // without items cannot use the free draw.
-            var needSpend = SpendItem[1] * count;
+            // A single draw with a free draw left costs nothing, so it needs no items.
+            var needSpend = Lottery.FreeCount > 0 && count == 1 ? 0 : SpendItem[1] * count;
             int curSpend = (int)ItemManager.Instance.GetItemCount(SpendItem[0]);
 
             if (needSpend > curSpend)
@@ -581,7 +580,7 @@ namespace HotFix_Project.Activity
             // The one-second ticker is started only once and stopped as soon as no time remains.
             if (mCDTime > 0 && !HasInvoke(StartCDTime))
                 Invoke(StartCDTime, 1, 1);
-            else
+            else if (mCDTime == 0)
             {
                 if (HasInvoke(StartCDTime))
                     CancelInvoke(StartCDTime);

@@ -87,6 +87,7 @@ namespace HotFix_Project.Activity
                 else if (curTime < endTime && curTime >= startTime)
                 {
                     RechargeBtn.gameObject.SetActive(true);
+                    RechargeBtn.SetState(UIBtn.EState.Normal);
                     // A click handler is assigned again on each Refresh. Since it is assigned
                     // rather than added, it does not stack.
                     RechargeBtn.OnClick = btn =>
@@ -99,8 +100,8 @@ namespace HotFix_Project.Activity
                 else
                 {
                     RechargeBtn.gameObject.SetActive(true);
-                    // The day has not started yet, so Recharge is shown but disabled. This path
-                    // never re-enables it.
+                    // The day has not started yet, so Recharge is shown but disabled until a
+                    // refresh inside the day's window enables it again.
                     RechargeBtn.SetState(UIBtn.EState.Disabled);
                     GainBtn.gameObject.SetActive(false);
                     OutDate.SetActive(false);
@@ -163,6 +164,7 @@ namespace HotFix_Project.Activity
                         GainBtn.gameObject.SetActive(false);
                         Gained.SetActive(false);
                         RechargeBtn.gameObject.SetActive(true);
+                        RechargeBtn.SetState(UIBtn.EState.Normal);
                         RechargeBtn.OnClick = btn =>
                         {
                             FunLink.StateLink("MallRecharge");

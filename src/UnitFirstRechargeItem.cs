@@ -223,21 +223,19 @@ namespace HotFix_Project.Activity
 
         private void RewardPreview(UIBtn btn)
         {
-            // reward is read into the arrays before the null check below, so a missing package
-            // throws there before the warning can log.
             var reward = TableManager.GetDiscountPackage(purchaseData.Data.ShowProp);
+            if (reward == null)
+            {
+                DebugUtils.LogWarning("Not find DiscountPackage : " + purchaseData.Data.ShowProp);
+                return;
+            }
+
             var rewardList = new[]
                 {reward.Reward1, reward.Reward2, reward.Reward3, reward.Reward4,
                     reward.Reward5, reward.Reward6, reward.Reward7, reward.Reward8};
             var numberList = new[]
                 {reward.Num1, reward.Num2, reward.Num3, reward.Num4,
                     reward.Num5, reward.Num6, reward.Num7, reward.Num8};
-
-            if (reward == null)
-            {
-                DebugUtils.LogWarning("Not find DiscountPackage : " + purchaseData.Data.ShowProp);
-                return;
-            }
 
             // Only package type 2 opens the preview; other types do nothing.
             if (reward.Type == 2) // 首付礼包

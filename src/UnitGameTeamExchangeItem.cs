@@ -41,8 +41,7 @@ namespace HotFix_Project.Activity
             ActivityUtils.ShowItemTips(mIconImg.gameObject, int.Parse(strs[0]), int.Parse(strs[1]));
             mItemNameTxt.text = TEXT.Get("PROP_NAME_" + strs[0]);
             mCountTxt.text = strs[1];
-            // A Limit of 0 hides the limit label, but the check below then disables the button for
-            // every gift count.
+            // A Limit of 0 means no purchase limit and hides the limit label.
             if (gift.Data.Limit == 0) mLimitNode.SetActive(false);
             else
             {
@@ -58,7 +57,7 @@ namespace HotFix_Project.Activity
 
             mBuyAct = action;
             // A sold-out item only disables the button; no click handler is attached to it.
-            if (gift.GainedCount >= gift.Data.Limit) mExchangeBtn.IsValid = false;
+            if (gift.SoldOut) mExchangeBtn.IsValid = false;
             else mExchangeBtn.OnClick = ExchangeHandle;
         }
 
@@ -66,7 +65,7 @@ namespace HotFix_Project.Activity
         {
             // The limit is checked again at click time because GainedCount can change after the
             // button was bound.
-            if (gift.GainedCount < gift.Data.Limit)
+            if (!gift.SoldOut)
                 mBuyAct(gift.Data.GoodsID, null, null);
         }
 
@@ -79,7 +78,7 @@ namespace HotFix_Project.Activity
             }
             // Refresh can only disable the button; it never enables it again or attaches a
             // handler.
-            if (gift.GainedCount >= gift.Data.Limit) mExchangeBtn.IsValid = false;
+            if (gift.SoldOut) mExchangeBtn.IsValid = false;
         }
     }
 }

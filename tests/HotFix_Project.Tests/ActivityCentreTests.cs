@@ -98,6 +98,18 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
+        public void ExchangeTaskWithoutACountedLimitOffersWhatItsItemsAllow()
+        {
+            // Condition2 -1: no counted limit; the 5 items owned allow two redemptions.
+            Game.Boot(PatchedData("tables/TableActivityCenterTaskReward.json", rows =>
+                rows.AsArray().First(r => (int)r["Order"] == 3)["Condition2"] = -1));
+            OpenCentre();
+            Tap("领取 按钮#2");
+            Tap("增加 按钮");
+            Assert.Equal("2", TextAtPath(Panel<DialogAchieveExchange>(), "数量 文本"));
+        }
+
+        [Fact]
         public void MonthSignRepairsMissedDaysForTheirPriceAndSignsToday()
         {
             Game.Boot();

@@ -123,7 +123,9 @@ namespace HotFix_Project.Tests
         [Fact]
         public void GameTeamExchangeBuysUpToItsLimit()
         {
-            Game.Boot();
+            // The second goods has Limit 0: no limit.
+            Game.Boot(PatchedData("tables/TableActivityGoodsData.json", rows =>
+                rows.AsArray().First(r => (int)r["GoodsID"] == 6172)["Limit"] = 0));
             Popup<PageGameTeamHome>();
             Tap("兑换商店 按钮");
             var quest = Panel<PageGameTeamQuest>();
@@ -136,6 +138,12 @@ namespace HotFix_Project.Tests
             Assert.Equal(coins + 100, Item(1001));
             // The one allowed exchange is used up.
             Assert.False(UiDriver.Tap("兑换 按钮"));
+            // The unlimited goods is exchanged again and again.
+            Tap("兑换 按钮#1");
+            Tap("BtnOk");
+            Tap("兑换 按钮#1");
+            Tap("BtnOk");
+            Assert.Equal(5, Item(6502));
         }
 
         [Fact]

@@ -144,6 +144,21 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
+        public void FreeDrawNeedsNoTickets()
+        {
+            OpenHub(PatchedData("server_state.json", s =>
+            {
+                s["Player"]["Items"]["4001"] = 0;
+                Part(s, 10, 1, 0)["FreeDraws"] = 1;
+            }));
+            TryTap("PageSeedHome/转盘");
+            Tap("PageSeedTurntable/一次抽奖");
+            Assert.Empty(UiDriver.TakeTips());
+            Assert.Equal(1u, Part(10, 1, 0).Draws);
+            Assert.Equal(0u, Part(10, 1, 0).FreeDraws);
+        }
+
+        [Fact]
         public void DispatchSpeedUpAndCollect()
         {
             OpenHub();
@@ -153,6 +168,14 @@ namespace HotFix_Project.Tests
             Assert.True(Part(10, 1, 0).DispatchStart > 0);
             ClientHost.Pass(65);
             Assert.StartsWith("00:03:5", TextAtPath(page, "CD时间"));
+            // The server sends the running dispatch again: the countdown goes on.
+            var dispatch = new ProtoMsg.MsgGame_Update_Dispatch_PUSH { oDispatch = new ProtoMsg.MsgGame_Dispatch { llStrart = Part(10, 1, 0).DispatchStart } };
+            GameNet.Main.DeliverPush((int)ProtoMsg.MsgModule.MsgModuleGame, (int)ProtoMsg.MsgGameComponent.MsgId.MsgGameComponentSC_Component_Update, GameNet.ToBytes(new ProtoMsg.MsgGame_Update_PUSH
+            {
+                uiModuleID = 10, uiActivityID = 1, uiMsgID = (uint)ProtoMsg.MsgGameComponent.MsgId.DispatchLoad, oData = GameNet.ToBytes(dispatch),
+            }));
+            ClientHost.Pass(10);
+            Assert.StartsWith("00:03:4", TextAtPath(page, "CD时间"));
             long ingots = Item(2), coins = Item(1001);
             Tap("PageSeedTurntable/加速派遣1");
             Assert.Contains("x4", TextAtPath(Panel<DialogItemSpendTip>(), "Cost"));
