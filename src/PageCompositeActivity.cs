@@ -240,9 +240,9 @@ namespace HotFix_Project.Activity
                 }
             }
             var enumerator = mCompositeActivityDay.Pagings.GetEnumerator();
-            // index is incremented before use, so it walks 0 up to count, with the slot array
+            // index is incremented before use, so it walks 0 up to count - 1, with the slot array
             // sized as in OnStart; it stops as soon as the day's pagings run out.
-            for (int index = -1, count = mGroupBonusTips.Length; index++ < count && enumerator.MoveNext(); )
+            for (int index = -1, count = mGroupBonusTips.Length; ++index < count && enumerator.MoveNext(); )
             {
                 CompositeActivityPaging paging = enumerator.Current.Value;
                 // Before the first day, groups not marked visible keep their red-dot count
@@ -317,7 +317,7 @@ namespace HotFix_Project.Activity
             };
             int index = -1, count = mGroupBonusTips.Length;
             UIBtn firstValidToggle = null;
-            for (; index++ < count && enumerator.MoveNext();)
+            for (; ++index < count && enumerator.MoveNext();)
             {
                 var paging = enumerator.Current.Value;
                 UIBtn group = groups[index];

@@ -54,6 +54,25 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
+        public void CompositeDayWithMoreTabsThanSlotsShowsTheFirstThree()
+        {
+            // Today (day 2) gets four tabs for the page's three tab slots.
+            Game.Boot(PatchedData("tables/TableCompositeActivityTimeData.json", rows =>
+            {
+                foreach (var id in new[] { 6422, 6423, 6424 })
+                {
+                    var r = rows[2].DeepClone();
+                    r["ID"] = id;
+                    r["TabID"] = id;
+                    r["TabNameEN"] = "Tab" + id;
+                    rows.AsArray().Add(r);
+                }
+            }));
+            var page = OpenComposite();
+            Assert.Equal("Tab6423", Text(page, "任务组合(3) 英文"));
+        }
+
+        [Fact]
         public void CompositeSaleIsBoughtWithIngotsOnce()
         {
             Game.Boot();
