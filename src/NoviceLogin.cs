@@ -115,8 +115,6 @@ namespace HotFix_Project.Activity
                 Close();
             };
             mNoviceLogin = mParam as NoviceLogin;
-            // Removed in OnClose only when a current task was found, so a page without one keeps
-            // this handler subscribed.
             mNoviceLogin.OnRefresh += OnRefresh;
 
             Hf_ActivityManager.Instance.SendTouch((ActivityType)ActivityType.NoviceLogin, mNoviceLogin.Data.ID, 0, mNoviceLogin.Data.EditionData);
@@ -337,7 +335,7 @@ namespace HotFix_Project.Activity
 
         protected override void OnClose()
         {
-            if (mCurTask != null)
+            if (mNoviceLogin != null)
             {
                 mNoviceLogin.OnRefresh -= OnRefresh;
             }

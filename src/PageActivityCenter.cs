@@ -316,6 +316,7 @@ namespace HotFix_Project.Activity
 
         private void OnSelectedActivity(ActivityCenterActivity val, string subMenu = "")
         {
+            if (mSelectedActivity != null) mSelectedActivity.OnRefresh -= Refresh;
             mSelectedActivity = val;
             // The server is notified of every tab opened, carrying the activity id and its edition
             // data.

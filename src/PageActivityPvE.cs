@@ -47,12 +47,10 @@ namespace HotFix_Project.Activity
 
             mIsMainPage = true;
             mActivity = mParam as ActivityPvE;
-            // This line reads mActivity before the null check below, so a null param fails here,
-            // not at the check.
-            ActivityUtils.UpdatePopup((HotFix_Project.PopupType)this.mActivity.Data.Popup, this.mActivity.GetType(), this.mActivity.Data.Version);
-            
             if (mActivity == null)
                 return;
+            ActivityUtils.UpdatePopup((HotFix_Project.PopupType)this.mActivity.Data.Popup, this.mActivity.GetType(), this.mActivity.Data.Version);
+            
             mTime.text = ActivityUtils.GetActivityTime(mActivity.Time);
             mTime2.text = ActivityUtils.GetActivityTime(mActivity.Time);
 
@@ -131,8 +129,9 @@ namespace HotFix_Project.Activity
             CantBuy.SetActive(gift.SoldOut);
             TxtRecharge.SetActive(!gift.SoldOut);
             Currency.gameObject.SetActive(!gift.SoldOut);
-            // Only Price is updated here; Price2 keeps the value set at start.
+            Currency2.gameObject.SetActive(!gift.SoldOut);
             Price.text = mActivity.Gift.GetChangePrice(gift);
+            Price2.text = mActivity.Gift.GetChangePrice(gift);
         }
 
         /// <summary>

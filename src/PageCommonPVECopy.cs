@@ -485,7 +485,7 @@ namespace HotFix_Project.Activity
 
         protected override void FightOneHandle(int level, bool isFree = false)
         {
-            if (Challenge.Vigour < levelData.Data.Energy_Spend)
+            if (!isFree && Challenge.Vigour < levelData.Data.Energy_Spend)
             {
                 // The energy item's id is taken from the first field of the first gift's reward
                 // string, not from VigourPropId as on the page.
@@ -493,7 +493,7 @@ namespace HotFix_Project.Activity
                 PageFlashTip.ShowFlashTip(string.Format(TEXT.MALL_WARES_BUY_PRICE_NOT_ENOUGH, TEXT.Get("PROP_NAME_" + vigorId)));
             }
             else
-                base.FightOneHandle(level);
+                base.FightOneHandle(level, isFree);
         }
 
         /// <summary>
