@@ -221,9 +221,13 @@ namespace HotFix_Project.Activity
         
         protected override void OnClose()
         {
-            Mission.OnRefresh -= UpdateMission;
-            Progress.OnRefresh -= UpdateProgress;
-            Purchase.OnRefresh -= UpdatePurchase;
+            // Without an activity OnStart added no handler, so there is none to remove.
+            if (mActivity != null)
+            {
+                Mission.OnRefresh -= UpdateMission;
+                Progress.OnRefresh -= UpdateProgress;
+                Purchase.OnRefresh -= UpdatePurchase;
+            }
             base.OnClose();
         }
     }

@@ -41,7 +41,7 @@ namespace HotFix_Project.Activity
         protected override void OnClose()
         {
             base.OnClose();
-            Sign.OnRefresh -= SignRefresh;
+            if (mActivity != null) Sign.OnRefresh -= SignRefresh;
             // Closing always brings the home page back.
             GoBack();
         }

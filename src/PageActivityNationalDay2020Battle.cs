@@ -95,9 +95,9 @@ namespace HotFix_Project.Activity
                 if (CurActivityGroup != mActivity.ActivityTask.MainData.GroupID)
                 {
                     CurActivityGroup = mActivity.ActivityTask.MainData.GroupID;
-                    // Old rows are closed but stay in the list, and new rows are appended after
-                    // them. The final ForEach therefore also refreshes the closed rows.
+                    // Old rows are closed and dropped from the list before the new rows are added.
                     ActivityElementList.ForEach(val => val.Close());
+                    ActivityElementList.Clear();
                     for (var i = 0; i < mActivity.ActivityTask.Datas.Count; i++)
                     {
                         var item = CreateListitem<ElementNationalDayTask>(ActivityContent);
@@ -115,6 +115,7 @@ namespace HotFix_Project.Activity
                 {
                     CurActivityGroup = mActivity.ActivityTask2.MainData.GroupID;
                     ActivityElementList.ForEach(val => val.Close());
+                    ActivityElementList.Clear();
                     for (var i = 0; i < mActivity.ActivityTask2.Datas.Count; i++)
                     {
                         var item = CreateListitem<ElementNationalDayTask>(ActivityContent);
@@ -145,6 +146,7 @@ namespace HotFix_Project.Activity
                     CurDailyDay = day;
                     CurDailyGroup = mActivity.DailyTask.MainData.GroupID;
                     DailyElementList.ForEach(val => val.Close());
+                    DailyElementList.Clear();
                     for (var i = 0; i < mActivity.DailyTask.ShowDatas.Count; i++)
                     {
                         var item = CreateListitem<ElementNationalDayTask>(DailyContent);
@@ -164,6 +166,7 @@ namespace HotFix_Project.Activity
                     CurDailyDay = day;
                     CurDailyGroup = mActivity.DailyTask2.MainData.GroupID;
                     DailyElementList.ForEach(val => val.Close());
+                    DailyElementList.Clear();
                     for (var i = 0; i < mActivity.DailyTask2.ShowDatas.Count; i++)
                     {
                         var item = CreateListitem<ElementNationalDayTask>(DailyContent);

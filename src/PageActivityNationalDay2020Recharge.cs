@@ -56,9 +56,9 @@ namespace HotFix_Project.Activity
         }
 
         /// <summary>
-        /// The price shows up to and including the exact target, while Buy needs progress at or
-        /// above it. At the target, an unsold pack therefore shows both the price and an active
-        /// button.
+        /// The price shows while the pack is unsold, while Buy needs progress at or above the
+        /// target as well. From the target on, an unsold pack therefore shows both the price and
+        /// an active button.
         /// </summary>
         private void RefreshPurchse()
         {
@@ -66,7 +66,7 @@ namespace HotFix_Project.Activity
             var data = mActivity.Progress.Datas[0];
             // Needs at least one progress row and one purchase row; index 0 is the only one read.
             BtnBuy.IsValid = mActivity.Progress.Progress >= data.Data.Progress && !purchase.SoldOut;
-            Price.gameObject.SetActive(mActivity.Progress.Progress <= data.Data.Progress && !purchase.SoldOut);
+            Price.gameObject.SetActive(!purchase.SoldOut);
             Gained.SetActive(mActivity.Progress.Progress >= data.Data.Progress && purchase.SoldOut);
         }
 

@@ -165,7 +165,7 @@ namespace HotFix_Project.Activity
 
         void RefreshItems(string type)
         {
-            if ("btn1".Equals(type))
+            if ("btn1".Equals(type) && "btn1".Equals(missonToggle.ToggledName))
             {
                 // The day offset compares only the day of the month, so it also changes at a month
                 // boundary without a full day passing.
@@ -173,8 +173,8 @@ namespace HotFix_Project.Activity
                 if (day != CurDailyDay)
                 {
                     CurDailyDay = day;
-                    // On a new day every row is closed and rebuilt from the daily ShowDatas,
-                    // whichever tab is active.
+                    // On a new day every row is closed and rebuilt from the daily ShowDatas while
+                    // the daily tab is active; the cumulative tab keeps its rows.
                     elements.ForEach(val => val.Close());
                     elements.Clear();
                     for (int i = 0; i < EveryDayMission.ShowDatas.Count; i++)

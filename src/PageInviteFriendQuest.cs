@@ -92,17 +92,17 @@ namespace HotFix_Project.Activity
             }
         }
         /// <summary>
-        /// Any refresh of the daily data redraws the list as the daily tab, whatever inner tab was
-        /// selected before.
+        /// Any refresh of the mission data redraws the list for the outer and inner tabs selected
+        /// now.
         /// </summary>
         void UpdateInputEveryDayItems()
         {
-            ChangeMission(mInviteRewardToggles.Buttons["Button3"]);
+            ChangeMission(mInviteRewardToggles.BtnPressed);
             UpdateInputTips();
         }
         void UpdateInputAccumulationItems()
         {
-            ChangeMission(mInviteRewardToggles.Buttons["Button4"]);
+            ChangeMission(mInviteRewardToggles.BtnPressed);
             UpdateInputTips();
         }
 
@@ -126,12 +126,12 @@ namespace HotFix_Project.Activity
         }
         void UpdateMyEveryDayItems()
         {
-            ChangeMission(mInviteRewardToggles.Buttons["Button3"]);
+            ChangeMission(mInviteRewardToggles.BtnPressed);
             UpdateMyTips();
         }
         void UpdateMyAccumulationItems()
         {
-            ChangeMission(mInviteRewardToggles.Buttons["Button4"]);
+            ChangeMission(mInviteRewardToggles.BtnPressed);
             UpdateMyTips();
         }
 

@@ -156,7 +156,7 @@ namespace HotFix_Project.Activity
         /// </summary>
         private void RefreshItems(string type)
         {
-            if ("btn_top".Equals(type))
+            if ("btn_top".Equals(type) && "btn_top".Equals(this.missonToggle.ToggledName))
             {
                 int curDay = ActivityUtils.GetServerTime().Day - ActivityUtils.ParseTime(EveryDayMission.MainData.StartTime).Day;
                 if (curDay != this.mCurDailyDay)

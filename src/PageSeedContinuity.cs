@@ -272,8 +272,9 @@ namespace HotFix_Project.Activity
                 {
                     var values = ActivityUtils.Split(reward[i], '#');
                     // Only the first type 2 entry absorbs the direct amount, because direct is
-                    // zeroed after use; any later type 2 entries keep their own count.
-                    if (values[0] == 2)
+                    // zeroed after use; any later type 2 entries keep their own count. When entry
+                    // 0 is type 2, it is left the direct amount after the loop.
+                    if (values[0] == 2 && ActivityUtils.Split(reward[0], '#')[0] != 2)
                     {
                         values[1] += direct;
                         direct = 0;
@@ -281,8 +282,8 @@ namespace HotFix_Project.Activity
                     CloneListitem(item, mItemContainer).InitData(values[0], values[1]);
                 }
             }
-            // Entry 0 is handled after the loop, so if entry 0 and a later entry are both type 2,
-            // the later one takes the direct amount first.
+            // Entry 0 is handled after the loop; if it is type 2, the loop has left it the direct
+            // amount.
             if (item != null && reward.Length != 0)
             {
                 var values = ActivityUtils.Split(reward[0], '#');
@@ -316,9 +317,8 @@ namespace HotFix_Project.Activity
             mPriceImg.UISetCurrency();
             mPriceImg.SetNativeSize();
 
-            // With a limit of 0, GainedCount >= 0 always holds, so the button is disabled even
-            // though the limit text is hidden.
-            if (gift.GainedCount >= gift.Data.Limit)
+            // A limit of 0 means unlimited: SoldOut never holds, so the button stays enabled.
+            if (gift.SoldOut)
                 mExchangeBtn.IsValid = false;
             else
                 mExchangeBtn.OnClick = ExchangeHandle;
@@ -328,7 +328,7 @@ namespace HotFix_Project.Activity
         {
             // Checked again at click time because the count can change after the button was set
             // up.
-            if (gift.GainedCount < gift.Data.Limit)
+            if (!gift.SoldOut)
                 BuyAct(gift.Data.RechargeID, null);
         }
 
@@ -348,7 +348,7 @@ namespace HotFix_Project.Activity
                     mLimitTxt.text = string.Format(TEXT.Activty_Purchase_LimitDayBuy, gift.GainedCount, gift.Data.Limit);
             }
             // The button is only ever turned off here, never turned back on.
-            if (gift.GainedCount >= gift.Data.Limit)
+            if (gift.SoldOut)
                 mExchangeBtn.IsValid = false;
         }
     }

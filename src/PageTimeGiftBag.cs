@@ -212,11 +212,11 @@ namespace HotFix_Project.Activity
                         {
                             var info = ActivityUtils.Split(weapons[i - (itemCount > 0 ? 1 : 0)], '#');
                             // Type 2 entries are merged into tile 0 with the recharge amount, e.g.
-                            // 300 + 50 shows 350, and their own tile is hidden.
+                            // 300 + 50 shows 350, and their own tile, if there is one, is hidden.
                             if (info[0] == 2 && itemCount > 0)
                             {
                                 mAllItems[0].InitData(2, itemCount + info[1]);
-                                mAllItems[i].SetShow(false);
+                                if (i < mAllItems.Count) mAllItems[i].SetShow(false);
                             }
                             else
                             {

@@ -222,9 +222,9 @@ namespace HotFix_Project.Activity
             RewardName.text = TEXT.Get(mData.Data.GiftName);
             var oldPrice = ActivityUtils.Split(mData.Data.OldPrice, '#');
             var newPrice = ActivityUtils.Split(mData.Data.NewPrice, '#');
-            // Shows the new price as a rounded-up percentage of the old, e.g. 45 over 60 gives 75;
-            // the badge hides when the prices are equal.
-            var discount = Mathf.CeilToInt((float)newPrice[1] / oldPrice[1] * 100);
+            // Shows the saving as a percentage of the old price, the paid share rounded up, e.g. 45
+            // over 60 gives 25; the badge hides when the prices are equal.
+            var discount = 100 - Mathf.CeilToInt((float)newPrice[1] / oldPrice[1] * 100);
             Discount.text = string.Format("{0}%off", discount);
             Discount.transform.parent.gameObject.SetActive(newPrice[1] != oldPrice[1]);
             LimitType.text = mData.Data.Reset ? TEXT.Activity_Gift_LimitType_1 : TEXT.Activity_Gift_LimitType_2;

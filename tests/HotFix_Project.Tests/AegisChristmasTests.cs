@@ -79,6 +79,18 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
+        public void AegisBattleCumulativeTabKeepsItsMissionsOverTheDailyReload()
+        {
+            Hub<PageAegisHome>(1, ("server_state.json", s => s["Now"] = "2025-01-02 23:58:00"));
+            Tap("作战");
+            var page = Panel<PageAegisBattle>();
+            Toggle(page, "btn2");
+            // The midnight reload refreshes the daily missions too; the cumulative tab keeps its list.
+            ClientHost.Pass(5 * 60);
+            Assert.Equal(new[] { "10/10", "4/20" }, Items<UnitAegisBattleElement>(page).Where(r => !r.IsClosed && r.IsShow).Select(r => Text(r, "任务进度")));
+        }
+
+        [Fact]
         public void AegisCopyAutoFightsAClearedTierUntilEnergyRunsOut()
         {
             Hub<PageAegisHome>(1);

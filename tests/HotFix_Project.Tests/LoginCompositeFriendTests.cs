@@ -171,6 +171,16 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
+        public void InviteQuestListFollowsItsTabsOverTheDailyReload()
+        {
+            Game.Boot(PatchedData("server_state.json", s => s["Now"] = "2025-01-02 23:58:00"));
+            var page = OpenInvite("我的邀请码 按钮");
+            // The midnight reload refreshes all four mission sets; the daily tasks of my code stay listed.
+            ClientHost.Pass(5 * 60);
+            Assert.Equal("A friend logs in 1 times today (1/1)", TextAtPath(page, "邀请码奖励 节点/邀请奖励容器 节点/UnitInviteFriendRewardItem/任务描述 文本"));
+        }
+
+        [Fact]
         public void InviterCodeIsBoundOnlyWhenTyped()
         {
             Game.Boot();

@@ -127,6 +127,16 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
+        public void RechargePackPastItsTargetShowsItsPrice()
+        {
+            Game.Boot(PatchedData("server_state.json", s => { s["Now"] = "2025-01-03 12:00:00"; Part(s, 9, 1, 1)["Progress"] = 2; }));
+            Hub();
+            var page = Open<PageActivityNationalDay2020Recharge>("连续充值按钮");
+            Assert.True(CanTap(page, "购买按钮"));
+            Assert.True(Shown(page, "购买价格"));
+        }
+
+        [Fact]
         public void PurchasePageCountsThePackOnlyOncePaid()
         {
             Game.Boot();

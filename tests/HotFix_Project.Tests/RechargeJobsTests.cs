@@ -86,6 +86,15 @@ namespace HotFix_Project.Tests
         }
 
         [Fact]
+        public void TimeGiftBagFoldsAnIngotRewardPastItsTilesIntoTheRechargeTile()
+        {
+            Game.Boot(PatchedData(("tables/TableRecharge.json", t => t.AsArray().First(r => (int)r["ID"] == 2011)["AmountWithoutGift"] = 60),
+                ("tables/TableActivityPurchaseData.json", t => t.AsArray().First(r => (int)r["ID"] == 2011)["Reward"] = "1001#50|1002#1|2#100")));
+            var page = Popup<PageTimeGiftBag>();
+            Assert.Equal(new[] { "160", "50", "1" }, Enumerable.Range(0, 3).Select(i => TextAtPath(page, $"道具列表/{i}/道具数量")));
+        }
+
+        [Fact]
         public void RechargeExchangeSpendsItsCurrencyUpToEachLimit()
         {
             Game.Boot();
@@ -142,7 +151,7 @@ namespace HotFix_Project.Tests
             Game.Boot(PatchedData("tables/TableActivityGoodsData.json", rows => rows.AsArray().First(r => (int)r["ID"] == 2041)["Reward"] = "1002#1|1001#5"));
             var page = Popup<PageActivityTimeSupply>();
             var tile = Items<ElementActivitySupply>(page).Single();
-            Assert.Equal("75%off", Text(tile, "折扣文本"));
+            Assert.Equal("25%off", Text(tile, "折扣文本"));
             Tap("购买 按钮");
             Tap("BtnOk");
             Assert.Equal(155, ClientItem(2004));

@@ -99,11 +99,14 @@ namespace HotFix_Project.Tests
         public void BuyGiftPackageInRechargeMode()
         {
             // The recharge gift mission (group 5) is the open one: the hub offers the gift packages, as the gift mode is chosen after the part is initialised.
-            var hub = OpenHub(PatchedData("tables/TableActivityMissionMain.json", t =>
+            // A second package has limit 0, which is unlimited.
+            var hub = OpenHub(PatchedData(("tables/TableActivityMissionMain.json", t =>
             {
                 var (g5, g6) = (SeedRow(t, 5), SeedRow(t, 6));
                 g5["GroupID"] = 6; g6["GroupID"] = 5;
-            }));
+            }), ("tables/TableActivityPurchaseData.json", t => t.AsArray().Add(JsonNode.Parse(
+                "{\"ModuleID\":10,\"ActivityID\":1,\"ID\":4032,\"GroupID\":3,\"Limit\":0,\"RechargeID\":4032,\"Reset\":false,\"StartTime\":\"\",\"EndTime\":\"\",\"NewPrice\":\"6\",\"Reward\":\"1001#10\"}"))),
+                ("tables/TableRecharge.json", t => t.AsArray().Add(JsonNode.Parse("{\"ID\":4032,\"Price\":6,\"AmountWithoutGift\":0}")))));
             Assert.Equal("Continuous recharge", TextAtPath(hub, "充值活动名字"));
             Assert.False(ShownAtPath(hub, "累计消费"));
             Tap("PageSeedHome/连续充值");
@@ -117,6 +120,25 @@ namespace HotFix_Project.Tests
             // At the limit the button no longer answers.
             Assert.False(TryTap("PageSeedGiftPackage/兑换 按钮"));
             Assert.Single(SdkManager.Payments);
+            // The unlimited package sells again and again.
+            Tap("PageSeedGiftPackage/兑换 按钮#1");
+            Tap("PageSeedGiftPackage/兑换 按钮#1");
+            Assert.Equal(2u, Part(10, 1, 3).Purchased[4032]);
+        }
+
+        [Fact]
+        public void BattleCumulativeTabKeepsItsTasksOverTheDailyReload()
+        {
+            OpenHub(PatchedData("server_state.json", s => s["Now"] = "2025-01-02 23:58:00"));
+            TryTap("PageSeedHome/作战");
+            var page = Panel<PageSeedBattle>();
+            Toggle(page, "btn_down");
+            string[] Rows() => Items<UnitSeedBattleElement>(page).Where(r => !r.IsClosed && r.IsShow).Select(r => Text(r, "任务进度")).ToArray();
+            var cumulative = Rows();
+            Assert.NotEmpty(cumulative);
+            // The midnight reload refreshes the daily tasks too; the cumulative tab keeps its list.
+            ClientHost.Pass(5 * 60);
+            Assert.Equal(cumulative, Rows());
         }
 
         [Fact]
