@@ -51,7 +51,7 @@ namespace HotFix_Project.Activity
         public override void Refresh(object param = null)
         {
             base.Refresh(param);
-            mBuy.IsValid = mData.GainedCount < mData.Data.Limit;
+            mBuy.IsValid = !mData.SoldOut;
         }
     }
 }

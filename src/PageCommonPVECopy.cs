@@ -412,9 +412,9 @@ namespace HotFix_Project.Activity
 
       
         /// <summary>
-        /// Number of fights offered in one batch. Below 20 energy it is fixed at 10. From 20 to 99
-        /// it is energy divided by cost, for example 50 / 10 = 5. From 100 up it is capped at 10,
-        /// for example 150 / 10 = 15 gives 10.
+        /// Number of fights offered in one batch. Below 20 energy it is fixed at 10. From 20 up it
+        /// is energy divided by cost, capped at 10, for example 50 / 10 = 5 and 150 / 10 = 15
+        /// gives 10.
         /// </summary>
         protected override int MaxCount
         {
@@ -423,7 +423,7 @@ namespace HotFix_Project.Activity
                 if (Challenge.Vigour < 20)
                     return 10;
                 else if (Challenge.Vigour < 100)
-                    return Challenge.Vigour / levelData.Data.Energy_Spend;
+                    return Math.Min(Challenge.Vigour / levelData.Data.Energy_Spend, 10);
                 else
                     return Math.Min(Challenge.Vigour / levelData.Data.Energy_Spend, 10);
 
@@ -467,7 +467,7 @@ namespace HotFix_Project.Activity
                 if (Challenge.Vigour < 20)
                     return 10;
                 else if (Challenge.Vigour < 100)
-                    return Challenge.Vigour / levelData.Data.Energy_Spend;
+                    return Math.Min(Challenge.Vigour / levelData.Data.Energy_Spend, 10);
                 else
                     return Math.Min(Challenge.Vigour / levelData.Data.Energy_Spend, 10);
 

@@ -201,10 +201,10 @@ namespace HotFix_Project.Tests
             ClientHost.Pass(65);
             Assert.StartsWith("00:03:5", TextAtPath(page, "CD时间"));
             // The server sends the running dispatch again: the countdown goes on.
-            var dispatch = new ProtoMsg.MsgGame_Update_Dispatch_PUSH { oDispatch = new ProtoMsg.MsgGame_Dispatch { llStrart = Part(10, 1, 0).DispatchStart } };
-            GameNet.Main.DeliverPush((int)ProtoMsg.MsgModule.MsgModuleGame, (int)ProtoMsg.MsgGameComponent.MsgId.MsgGameComponentSC_Component_Update, GameNet.ToBytes(new ProtoMsg.MsgGame_Update_PUSH
+            var dispatch = new MsgGame_Update_Dispatch_PUSH { oDispatch = new MsgGame_Dispatch { llStrart = Part(10, 1, 0).DispatchStart } };
+            GameNet.Main.DeliverPush((int)MsgModule.MsgModuleGame, (int)MsgGameComponent.MsgId.MsgGameComponentSC_Component_Update, GameNet.ToBytes(new MsgGame_Update_PUSH
             {
-                uiModuleID = 10, uiActivityID = 1, uiMsgID = (uint)ProtoMsg.MsgGameComponent.MsgId.DispatchLoad, oData = GameNet.ToBytes(dispatch),
+                uiModuleID = 10, uiActivityID = 1, uiMsgID = (uint)MsgGameComponent.MsgId.DispatchLoad, oData = GameNet.ToBytes(dispatch),
             }));
             ClientHost.Pass(10);
             Assert.StartsWith("00:03:4", TextAtPath(page, "CD时间"));
