@@ -131,7 +131,7 @@ namespace HotFix_Project.Activity
             Currency.gameObject.SetActive(!gift.SoldOut);
             Currency2.gameObject.SetActive(!gift.SoldOut);
             Price.text = mActivity.Gift.GetChangePrice(gift);
-            Price2.text = mActivity.Gift.GetChangePrice(gift);
+            Price2.text = Price.text;
         }
 
         /// <summary>

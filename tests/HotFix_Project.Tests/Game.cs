@@ -9,6 +9,7 @@ global using static HotFix_Project.Tests.Game;
 using System.Collections.Generic;
 using System.IO;
 using System.Reflection;
+using ProtoMsg;
 using UnityEngine;
 
 // Every test starts the program afresh in this process, so tests run one at a time.
@@ -114,6 +115,13 @@ namespace HotFix_Project.Tests
 
         /// <summary>The list items of type T under the handler, in the order they were made.</summary>
         public static T[] Items<T>(UiHandler h) => h.gameObject.GetComponentsInChildren<UiHandlerNode>(true).Select(n => n.Handler).OfType<T>().ToArray();
+
+        /// <summary>Sends the client the game server's component update for that module, activity and group, as the server does.</summary>
+        public static void PushComponent(int module, int activity, int group, MsgGameComponent.MsgId kind, object msg) =>
+            GameNet.Main.DeliverPush((int)MsgModule.MsgModuleGame, (int)MsgGameComponent.MsgId.MsgGameComponentSC_Component_Update, GameNet.ToBytes(new MsgGame_Update_PUSH
+            {
+                uiModuleID = (uint)module, uiActivityID = (uint)activity, uiGroupID = (uint)group, uiMsgID = (uint)kind, oData = GameNet.ToBytes(msg),
+            }));
 
         /// <summary>How many of the item the game server says the player has.</summary>
         public static long Item(int id) => GameServer.Current.Player.Items.TryGetValue(id, out var n) ? n : 0;

@@ -144,10 +144,7 @@ namespace HotFix_Project.Tests
             // The same push for another activity of the module is not applied.
             var mission = new MsgGame_Update_Mission_PUSH { oMissonMgr = new MsgGame_MissionMgr() };
             mission.oMissonMgr.vecMission.Add(new MsgGame_Mission { uiTaskID = 2, uiCount = 60, bCompleted = true, bGained = true });
-            GameNet.Main.DeliverPush((int)MsgModule.MsgModuleGame, (int)MsgGameComponent.MsgId.MsgGameComponentSC_Component_Update, GameNet.ToBytes(new MsgGame_Update_PUSH
-            {
-                uiModuleID = 2, uiActivityID = 202, uiMsgID = (uint)MsgGameComponent.MsgId.MisstionLoad, oData = GameNet.ToBytes(mission),
-            }));
+            PushComponent(2, 202, 0, MsgGameComponent.MsgId.MisstionLoad, mission);
             ClientHost.Pass(1);
             Assert.False(Hf.EverydayRecharge.Mission.Datas.First(d => d.Data.TaskID == 2).Gained);
         }

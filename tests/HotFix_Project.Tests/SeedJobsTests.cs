@@ -163,10 +163,7 @@ namespace HotFix_Project.Tests
             Assert.True(ShownAtPath(page, "等待特效"));
             // Another group's lottery update, clearing its rewards, leaves this group's counts.
             var push = new MsgGame_Update_Lottery_PUSH { bClearReward = true, oLottery = new MsgGame_Lottery { uiGroupID = 1, uiCount = 7, uiFreeCount = 2 } };
-            GameNet.Main.DeliverPush((int)MsgModule.MsgModuleGame, (int)MsgGameComponent.MsgId.MsgGameComponentSC_Component_Update, GameNet.ToBytes(new MsgGame_Update_PUSH
-            {
-                uiModuleID = 10, uiActivityID = 1, uiGroupID = 1, uiMsgID = (uint)MsgGameComponent.MsgId.TransferLoad, oData = GameNet.ToBytes(push),
-            }));
+            PushComponent(10, 1, 1, MsgGameComponent.MsgId.TransferLoad, push);
             ClientHost.Pass(1);
             Assert.Equal((1, 0), (Seed.Lottery.LotteryCount, Seed.Lottery.FreeCount));
             // Progress tier 1 is reached: tapping it claims it.
@@ -202,10 +199,7 @@ namespace HotFix_Project.Tests
             Assert.StartsWith("00:03:5", TextAtPath(page, "CD时间"));
             // The server sends the running dispatch again: the countdown goes on.
             var dispatch = new MsgGame_Update_Dispatch_PUSH { oDispatch = new MsgGame_Dispatch { llStrart = Part(10, 1, 0).DispatchStart } };
-            GameNet.Main.DeliverPush((int)MsgModule.MsgModuleGame, (int)MsgGameComponent.MsgId.MsgGameComponentSC_Component_Update, GameNet.ToBytes(new MsgGame_Update_PUSH
-            {
-                uiModuleID = 10, uiActivityID = 1, uiMsgID = (uint)MsgGameComponent.MsgId.DispatchLoad, oData = GameNet.ToBytes(dispatch),
-            }));
+            PushComponent(10, 1, 0, MsgGameComponent.MsgId.DispatchLoad, dispatch);
             ClientHost.Pass(10);
             Assert.StartsWith("00:03:4", TextAtPath(page, "CD时间"));
             long ingots = Item(2), coins = Item(1001);
