@@ -32,23 +32,23 @@ namespace HotFix_Project
         public static void GetRewardPackage(int id,out int[] rewards,out int[] counts)
         {
             var prop = TableManager.GetPropDataInfo(id);
-            int[] ans1 = null;
-            int[] ans2 = null;
+            int[] rewardIds = null;
+            int[] rewardCounts = null;
             // Only type 110 is supported. Any other prop type throws.
             switch ((TableType)prop.type)
             {
                 case TableType.AllRewardPackage:
-                    var temp = TableManager.GetAllRewardPackage(id);
-                    ans1 = Split(temp.Content, '|');
-                    ans2 = Split(temp.Count, '|');
+                    var package = TableManager.GetAllRewardPackage(id);
+                    rewardIds = Split(package.Content, '|');
+                    rewardCounts = Split(package.Count, '|');
                     break;
                     
                 default:
                     throw new Exception($"代码中还未添加Type= {prop.type} 对用的表格");
             }
 
-            rewards = ans1;
-            counts = ans2;
+            rewards = rewardIds;
+            counts = rewardCounts;
         }
 
         public static DateTime ParseYyyymmdd(string ymd)
@@ -180,10 +180,10 @@ namespace HotFix_Project
         /// </summary>
         public static string GetActivityTime(string date, string time, int duration)
         {
-            var tempTime1 = ParseYyyymmdd(date);
-            var tempTime2 = ParseHhmmss(time);
-            var tempTime = new DateTime(tempTime1.Year, tempTime1.Month, tempTime1.Day, tempTime2.Hour,
-                tempTime2.Minute, tempTime2.Second);
+            var dateRes = ParseYyyymmdd(date);
+            var timeRes = ParseHhmmss(time);
+            var tempTime = new DateTime(dateRes.Year, dateRes.Month, dateRes.Day, timeRes.Hour,
+                timeRes.Minute, timeRes.Second);
             if (Constants.LANG_ENV == Constants.eLanguage.KO)
             {
                 DateTime chinaTimeStamp = new DateTime(1970, 1, 1, Constants.ChineseTimeZone, 0, 0);
@@ -310,16 +310,16 @@ namespace HotFix_Project
 
         public static DateTime GetRealTime()
         {
-            var curSercent = new DateTime(PlayerManager.Instance.CurSerTicks);
+            var curSerTime = new DateTime(PlayerManager.Instance.CurSerTicks);
             var serverTime = GetServerTime();
             // 以心跳时间同步游戏服务器时间
             // PlayerManager.ServerTime 接收到游戏服时间; PlayerManager.CurSerTicks 客户端与服务器同步后获取本地的时间
             // PlayerManager.CurSerTicks二次赋值为2 * Constants.HEARTBEAT_INTERVALTIME+PlayerManager.ServerTime
-            if ((curSercent - serverTime).TotalMilliseconds > 2 * Constants.HEARTBEAT_INTERVALTIME)
+            if ((curSerTime - serverTime).TotalMilliseconds > 2 * Constants.HEARTBEAT_INTERVALTIME)
             {
                 return serverTime.AddMilliseconds(2 * Constants.HEARTBEAT_INTERVALTIME);
             }
-            return curSercent;
+            return curSerTime;
         }
 
         // 判断该活动是否开启
@@ -806,17 +806,17 @@ namespace HotFix_Project
         /// 切割字符串
         /// </summary>
         /// <param name="text"></param>
-        /// <param name="seprator"></param>
+        /// <param name="separator"></param>
         /// <returns></returns>
-        public static int[] Split(string text, char seprator = '|')
+        public static int[] Split(string text, char separator = '|')
         {
             int[] result;
             // "1|2|3" gives [1,2,3], and text without the separator gives a single value. An empty
             // part, such as in "1||2", or any non-integer throws ArgumentException carrying the
             // whole text.
-            if (text.Contains(seprator.ToString()))
+            if (text.Contains(separator.ToString()))
             {
-                var split = text.Split(seprator);
+                var split = text.Split(separator);
                 result = new int[split.Length];
                 for (var i = 0; i < split.Length; i++)
                 {
@@ -1238,12 +1238,12 @@ namespace HotFix_Project
 
         public static bool GundamIsOpened(TableGundam.tData data)
         {
-            var mileSeconds = GetServerTime();
+            var serverTime = GetServerTime();
             if (2 == data.Style || 3 == data.Style)
             {
                 var tempActTime = TableManager.Instance.GetActivityGundam(data.id);
-                var mileSeconds2 = ParseTime(tempActTime.Begin);
-                if (mileSeconds2 > mileSeconds)
+                var beginTime = ParseTime(tempActTime.Begin);
+                if (beginTime > serverTime)
                 {
                     return false;
                 }
@@ -1254,12 +1254,12 @@ namespace HotFix_Project
 
         public static bool DriverIsOpened(TableDriver.tData data)
         {
-            var mileSeconds = GetServerTime();
+            var serverTime = GetServerTime();
             if (2 == data.Style || 3 == data.Style)
             {
                 var tempActTime = TableManager.GetDriverSale(data.id);
-                var mileSeconds2 = ParseTime(tempActTime.Begin);
-                if (mileSeconds2 > mileSeconds)
+                var beginTime = ParseTime(tempActTime.Begin);
+                if (beginTime > serverTime)
                 {
                     return false;
                 }
@@ -1378,8 +1378,8 @@ namespace HotFix_Project
             List<string> rewardCountParam = new List<string>();
             // Reflection field order decides how the Content and Count entries line up. Integer
             // fields and empty strings are skipped, so both lists can differ in length.
-            var fileds = data.GetType().GetFields();
-            foreach (var fieldInfo in fileds)
+            var fields = data.GetType().GetFields();
+            foreach (var fieldInfo in fields)
             {
                 //过滤掉整型字段
                 if (fieldInfo.FieldType.Name.Equals("Int32"))
