@@ -98,7 +98,7 @@ namespace HotFix_Project.Activity
             {
                 GameObject mSigned = this.mGained;
                 Transform parent = mSigned.transform.parent;
-                ActivityUtils.SetUIGrayExcpetSpecial(parent.gameObject, mSigned);
+                ActivityUtils.SetUIGrayExceptSpecial(parent.gameObject, mSigned);
             }
             mGained.SetActive(mTask.IsGain);
         }

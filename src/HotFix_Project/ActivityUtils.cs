@@ -1031,7 +1031,7 @@ namespace HotFix_Project
             return new Color((float)r / 255.0f, (float)g / 255.0f, (float)b / 255.0f, (float)a / 255.0f);
         }
 
-        public static Color GetRbgColor(string colorval)
+        public static Color GetRgbColor(string colorval)
         {
             Color newCol;
             // When parsing fails, the out value is the default Color (all zero).
@@ -1039,7 +1039,7 @@ namespace HotFix_Project
             return newCol;
         }
 
-        public static void SetUIGrayExcpetSpecial(GameObject parentGameObject, GameObject special = null)
+        public static void SetUIGrayExceptSpecial(GameObject parentGameObject, GameObject special = null)
         {
             var childArray = parentGameObject.GetComponentsInChildren<Component>(true);
             foreach (var child in childArray)
@@ -1091,7 +1091,7 @@ namespace HotFix_Project
                     if (text.IsGrey == true)
                     {
                         Color color = text.color;
-                        // The factor of 3 reverses SetUIGrayExcpetSpecial. Alpha becomes 1.
+                        // The factor of 3 reverses SetUIGrayExceptSpecial. Alpha becomes 1.
                         text.color = new Color(color.r * 3, color.g * 3, color.b * 3);
                         text.IsGrey = false;
                     }
