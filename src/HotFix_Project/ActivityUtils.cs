@@ -136,9 +136,9 @@ namespace HotFix_Project
             if (Constants.LANG_ENV == Constants.eLanguage.KO)
             {
                 // KO uses a fixed KR zone, not the player's zone.
-                return new DateTime(1970, 1, 1, Constants.KRTimeZone, 0, 0).AddSeconds((double) timestamp);
+                return new DateTime(1970, 1, 1, Constants.KRTimeZone, 0, 0).AddSeconds(timestamp);
             }else            
-                return new DateTime(1970, 1, 1,PlayerManager.Instance.TimeZone,0,0).AddSeconds((double) timestamp);
+                return new DateTime(1970, 1, 1,PlayerManager.Instance.TimeZone,0,0).AddSeconds(timestamp);
         }
 
         private static DateTime GetOpenServerTime()
@@ -299,7 +299,7 @@ namespace HotFix_Project
         public static DateTime GetNowTime(Activity_StartTime startTime)
         {
             // Rule 4 measures time from the role creation date instead of the real time.
-            if (4u == startTime.uiTimeRule)
+            if ((uint)TimeRule.Special == startTime.uiTimeRule)
             {
                 return GetRoleCreateTime();
             }
@@ -365,7 +365,7 @@ namespace HotFix_Project
             
             // Time rule 4 compares against the role creation date at midnight instead of server
             // time.
-            var nowTime = 4==starTime.uiTimeRule?GetRoleCreateTime():serverTime;
+            var nowTime = (uint)TimeRule.Special==starTime.uiTimeRule?GetRoleCreateTime():serverTime;
             // A duration of 0 means the event never ends once started.
             if (starTime.uiDuration == 0)
             {
@@ -413,7 +413,7 @@ namespace HotFix_Project
             
             // Time rule 4 compares against the role creation date at midnight instead of server
             // time.
-            var nowTime = 4==starTime.uiRuleType?GetRoleCreateTime():serverTime;
+            var nowTime = (uint)TimeRule.Special==starTime.uiRuleType?GetRoleCreateTime():serverTime;
             // A uiDay of 0 means the event never ends once started.
             if (starTime.uiDay == 0)
             {
@@ -669,7 +669,7 @@ namespace HotFix_Project
             maxNum = -1;
             description = string.Empty;
             
-            if (4 == apiName)  // 该Api 为折扣道具
+            if ((int)ActivityApi.Api_4 == apiName)  // 该Api 为折扣道具
             {
                 var discount = Hf_ActivityManager.Instance.GetCompositeActivityDiscount(condition0);
                 if (null == discount)
@@ -991,7 +991,7 @@ namespace HotFix_Project
                     {
                         // The payload is handed to byteAction before action runs, so action can
                         // rely on data that byteAction has already parsed.
-                        var rspData = (MsgGame_Call_SC) GameNet.Deserialize<MsgGame_Call_SC>(bytes);
+                        var rspData = GameNet.Deserialize<MsgGame_Call_SC>(bytes);
 
                         if (byteAction != null)
                         {
@@ -1426,8 +1426,7 @@ namespace HotFix_Project
 	    {
 		    var prop = TableManager.GetPropDataInfo(id);
 		    // The prop type is converted as is. Values not defined in EItemType are not rejected.
-		    var state = (UIConst.EItemType)Enum.ToObject(typeof(UIConst.EItemType),prop.type);
-		    return state;
+		    return (UIConst.EItemType)Enum.ToObject(typeof(UIConst.EItemType),prop.type);
 	    }
 	    
         
