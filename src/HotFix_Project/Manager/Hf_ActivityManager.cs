@@ -508,10 +508,10 @@ namespace HotFix_Project.Manager
             // repeated in the time table makes Add throw here, so TabIDs must be unique.
             Dictionary<int, CompositeActivityPaging> pagings = new Dictionary<int, CompositeActivityPaging>();
             {
-                var ecompisteTime = mCompositeTimeData.mData.GetEnumerator();
-                while (ecompisteTime.MoveNext())
+                var timeEnumerator = mCompositeTimeData.mData.GetEnumerator();
+                while (timeEnumerator.MoveNext())
                 {
-                    var data = ecompisteTime.Current.Value;
+                    var data = timeEnumerator.Current.Value;
 
                     CompositeActivity find;
                     if (!dict.TryGetValue(data.ActivityID, out find))
@@ -538,10 +538,10 @@ namespace HotFix_Project.Manager
                 }
             }
             {
-                var ecompisteTaskReward = mCompositeActivityTaskReward.mData.GetEnumerator();
-                while (ecompisteTaskReward.MoveNext())
+                var taskRewardEnumerator = mCompositeActivityTaskReward.mData.GetEnumerator();
+                while (taskRewardEnumerator.MoveNext())
                 {
-                    var data = ecompisteTaskReward.Current.Value;
+                    var data = taskRewardEnumerator.Current.Value;
 
                     CompositeActivityPaging find;
                     if (!pagings.TryGetValue(data.TabID, out find))
@@ -625,14 +625,14 @@ namespace HotFix_Project.Manager
             }
         }
 
-        private void OnUpdateCompositeActivity(CompositeActivity compositeActivity, uint day, uint tabId, uint orderId, bool completd, bool gained, int count)
+        private void OnUpdateCompositeActivity(CompositeActivity compositeActivity, uint day, uint tabId, uint orderId, bool completed, bool gained, int count)
         {
             // The task is located by day, tab and order. Server data for an unknown combination is
             // only logged and does not create a task.
             CompositeActivityTask find = compositeActivity.Find(day, tabId, orderId);
             if (find != null)
             {
-                find.IsCompleted = completd;
+                find.IsCompleted = completed;
                 find.Count = count;
                 find.IsGained = gained;
 
@@ -675,10 +675,10 @@ namespace HotFix_Project.Manager
             mInited = true;
             AdvertisementFinished = false;
             {//活动中心
-                Dictionary<int, ActivityCenterActivity>.Enumerator activiyCenterEnumerator = ActivityCenterActivities.GetEnumerator();
-                while (activiyCenterEnumerator.MoveNext())
+                Dictionary<int, ActivityCenterActivity>.Enumerator activityCenterEnumerator = ActivityCenterActivities.GetEnumerator();
+                while (activityCenterEnumerator.MoveNext())
                 {
-                    var activity = activiyCenterEnumerator.Current.Value;
+                    var activity = activityCenterEnumerator.Current.Value;
                     // Only activity-centre entries with a link are queued as pop-ups.
                     if (!string.IsNullOrEmpty(activity.Data.Link))
                         mAdCenterActivities.Add(activity);
@@ -832,7 +832,7 @@ namespace HotFix_Project.Manager
             SVIPDays = 0;
             AdvertisementFinished = true;
         }
-        bool isLoadOpenSever = false;
+        bool isLoadOpenServer = false;
         public static Hf_ActivityManager Instance
         {
             get { return sInstance; }
@@ -1263,10 +1263,10 @@ namespace HotFix_Project.Manager
                         continue;
                     if (time.uiModuleID == moduleId)
                     {
-                        TableActivityMainTableData.tData mainTable_table = GetMainTableData(time.uiModuleID, time.uiActivityID);
+                        TableActivityMainTableData.tData mainTableData = GetMainTableData(time.uiModuleID, time.uiActivityID);
                         // Entries without a row in the main table are skipped, so an activity is
                         // only created when its ModuleID and ActivityID pair is configured.
-                        if (mainTable_table == null)
+                        if (mainTableData == null)
                             continue;
                         BaseActivity baseActivity = null;
                         switch ((ActivityModule)moduleId)
@@ -1435,7 +1435,7 @@ namespace HotFix_Project.Manager
                         if (baseActivity != null)
                         {
                             baseActivity.Time = time;
-                            baseActivity.Data = mainTable_table;
+                            baseActivity.Data = mainTableData;
                             baseActivity.ModuleId = (int)time.uiModuleID;
                             baseActivity.ActivityId = (int)time.uiActivityID;
                             baseActivity.InitData();
@@ -1679,10 +1679,10 @@ namespace HotFix_Project.Manager
 
             {
                 //为活动添加签到物品
-                var signEnmerator = mMonthSignIn.mData.GetEnumerator();
-                while (signEnmerator.MoveNext())
+                var signEnumerator = mMonthSignIn.mData.GetEnumerator();
+                while (signEnumerator.MoveNext())
                 {
-                    var data = signEnmerator.Current.Value;
+                    var data = signEnumerator.Current.Value;
                     ActivityCenterActivity activity;
                     if (!dict.TryGetValue(data.TabID, out activity))
                     {
@@ -1788,10 +1788,10 @@ namespace HotFix_Project.Manager
         /// <summary>
         /// Unknown tables, or tables without sign-ins, are ignored without logging.
         /// </summary>
-        private void OnActivityCenterMonthSign_Update(int tablId, params Msg_MonthSign[] vecSign)
+        private void OnActivityCenterMonthSign_Update(int tableId, params Msg_MonthSign[] vecSign)
         {
             ActivityCenterActivity find;
-            if (!ActivityCenterActivities.TryGetValue(tablId, out find))
+            if (!ActivityCenterActivities.TryGetValue(tableId, out find))
             {
                 return;
             }
@@ -1816,7 +1816,7 @@ namespace HotFix_Project.Manager
                 find.Refresh();
             }
         }
-        private void OnUpdateActivityCenterFoundation(int id, int TotalCount, bool isBought, List<uint> gainedId, long boughtTimestamp)
+        private void OnUpdateActivityCenterFoundation(int id, int totalCount, bool isBought, List<uint> gainedId, long boughtTimestamp)
         {
             ActivityCenterActivity find;
             if (!ActivityCenterActivities.TryGetValue(id, out find))
@@ -1848,7 +1848,7 @@ namespace HotFix_Project.Manager
                     }
                 }
 
-                reward.TotalCount = TotalCount;
+                reward.TotalCount = totalCount;
                 reward.Bought = isBought;
                 reward.GainedId = gainedId;
                 reward.BoughtTimestamp = boughtTimestamp;
@@ -1982,7 +1982,7 @@ namespace HotFix_Project.Manager
                 StartCoroutine(coroutine);
             }
         }
-        public void SendTouch(ActivityType activityType, int activitId, int taskId, string activityVersion)
+        public void SendTouch(ActivityType activityType, int activityId, int taskId, string activityVersion)
         {
             Main.Push(
                        MsgModule.MsgModuleActivity,
@@ -1990,7 +1990,7 @@ namespace HotFix_Project.Manager
                        new Msg_TouchInterface_PUSH
                        {
                            type = (uint)activityType,
-                           id1 = (uint)activitId,
+                           id1 = (uint)activityId,
                            id2 = (uint)taskId,
                            version = activityVersion
                        }
@@ -2533,12 +2533,12 @@ namespace HotFix_Project.Manager
                 Dictionary<int, TableActivityMainTableData.tData>.Enumerator enumerator = mainTable.mData.GetEnumerator();
                 while (enumerator.MoveNext())
                 {
-                    TableActivityMainTableData.tData mainTable_table = enumerator.Current.Value;
+                    TableActivityMainTableData.tData row = enumerator.Current.Value;
                     // There is no break here, so when several rows share the same module and
                     // activity id, the last one in enumeration order wins.
-                    if (mainTable_table.ModuleID == uiModuleID && mainTable_table.ActivityID == uiActivityID)
+                    if (row.ModuleID == uiModuleID && row.ActivityID == uiActivityID)
                     {
-                        data = mainTable_table;
+                        data = row;
                     }
                 }
                 enumerator.Dispose();
@@ -2546,7 +2546,7 @@ namespace HotFix_Project.Manager
             return data;
         }
 
-        private Activity_StartTime GetStartTime(uint type, string YTD, string time, uint duration, uint lastData, uint timeRule)
+        private Activity_StartTime GetStartTime(uint type, string YTD, string time, uint duration, uint lastDay, uint timeRule)
         {
             Activity_StartTime startTime = new Activity_StartTime
             {
@@ -2554,7 +2554,7 @@ namespace HotFix_Project.Manager
                 strDate = YTD,
                 strTime = time,
                 uiDuration = duration,
-                uiLastDay = lastData,
+                uiLastDay = lastDay,
                 uiTimeRule = timeRule
             };
             return startTime;
