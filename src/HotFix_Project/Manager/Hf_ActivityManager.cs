@@ -601,7 +601,7 @@ namespace HotFix_Project.Manager
                     var vecAct = vo.vecActvity[index];
                     CompositeActivity activity;
 
-                    if (!CompositeActivities.TryGetValue((int)vecAct.id, out activity))
+                    if (!CompositeActivities.TryGetValue(vecAct.id, out activity))
                         continue;
                     for (int index2 = 0; index2 < vecAct.vecTaskDay.Count; index2++)
                     {
@@ -613,7 +613,7 @@ namespace HotFix_Project.Manager
                             {
                                 var task = taskTable.vecTask[index4];
 
-                                OnUpdateCompositeActivity(activity, (uint)taskDay.uiDay, (uint)taskTable.uiTable, task.uiSeq, task.bComplete, task.bGain, (int)task.uiCount);
+                                OnUpdateCompositeActivity(activity, taskDay.uiDay, taskTable.uiTable, task.uiSeq, task.bComplete, task.bGain, (int)task.uiCount);
                             }
                         }
                     }
@@ -658,7 +658,7 @@ namespace HotFix_Project.Manager
                 // The push updates the target reward count before the task update, so the activity
                 // refresh inside OnUpdateCompositeActivity sees the new count.
                 activity.Count = (int)vo.uiTargetReward;
-                OnUpdateCompositeActivity(activity, (uint)vo.uiDay, vo.uiTable, vo.uiSeq, vo.bComplete, vo.bGain, (int)vo.uiCount);
+                OnUpdateCompositeActivity(activity, vo.uiDay, vo.uiTable, vo.uiSeq, vo.bComplete, vo.bGain, (int)vo.uiCount);
             }
         }
 
@@ -1005,8 +1005,7 @@ namespace HotFix_Project.Manager
 
         public static void Update()
         {
-            Hf_ActivityManager hf = sInstance;
-            hf.ILUpdate();
+            sInstance.ILUpdate();
         }
 
         public void ILUpdate()
@@ -2149,92 +2148,91 @@ namespace HotFix_Project.Manager
             {
                 yield return SendNoviceLoginRequest();
             }
-            // The module id is passed as the literal 1 here, while the request below asks for
-            // ActivityModule.TimeGiftBag. TimeGiftBag and NewTimeGiftBag share one load request,
-            // and OnLoadActivityReceived splits the response by activity id.
-            if (RefreshActivityObject(1, TimeGiftBag) || ResetActivity(TimeGiftBag))
+            // TimeGiftBag and NewTimeGiftBag share one module and one load request, and
+            // OnLoadActivityReceived splits the response by activity id.
+            if (RefreshActivityObject((int)ActivityModule.TimeGiftBag, TimeGiftBag) || ResetActivity(TimeGiftBag))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.TimeGiftBag }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.TimeGiftBag }, OnLoadActivityReceived);
             }
-            if (RefreshActivityObject(1, NewTimeGiftBag) || ResetActivity(NewTimeGiftBag))
+            if (RefreshActivityObject((int)ActivityModule.TimeGiftBag, NewTimeGiftBag) || ResetActivity(NewTimeGiftBag))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.TimeGiftBag }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.TimeGiftBag }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.FirstRecharge, FirstRecharge) || ResetActivity(FirstRecharge))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.FirstRecharge }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.FirstRecharge }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.EverydayRecharge, EverydayRecharge) || ResetActivity(EverydayRecharge))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.EverydayRecharge }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.EverydayRecharge }, OnLoadActivityReceived);
             }
             // Worked example for a five-minute interval: a server time of 14:37:52 gives 14:35:00,
             // and 14:40:10 gives 14:40:00. Ticks inside the same slot always give the same value,
             // so the refresh fires at most once per five-minute boundary.
             if (RefreshActivityObject((int)ActivityModule.RechargeExchange, RechargeExchange) || ResetActivity(RechargeExchange))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.RechargeExchange }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.RechargeExchange }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.Accumulation, Accumulation) || ResetActivity(Accumulation))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.Accumulation }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.Accumulation }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.TimeSupply, TimeSupply) || ResetActivity(TimeSupply))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.TimeSupply }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.TimeSupply }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.CommonPVECopy, ActivityCommonPVECopy) || ResetActivity(ActivityCommonPVECopy))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.CommonPVECopy }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.CommonPVECopy }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.ActivityPvE, ActivityPvE) || ResetActivity(ActivityPvE))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.ActivityPvE }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.ActivityPvE }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.Aegis, ActivityAegisHome) || ResetActivity(ActivityAegisHome))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.Aegis }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.Aegis }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.Aegis, ActivityChristmas2020) || ResetActivity(ActivityChristmas2020))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.Aegis }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.Aegis }, OnLoadActivityReceived);
             }
 
             if (RefreshActivityObject((int)ActivityModule.NationalDay2020, NationalDay2020) || ResetActivity(NationalDay2020))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.NationalDay2020 }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.NationalDay2020 }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.ActivityCenterAssemblyWelfare, AssemblyWelfare) || ResetActivity(AssemblyWelfare))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.ActivityCenterAssemblyWelfare }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.ActivityCenterAssemblyWelfare }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.ChallengeCopy, ChallengeCopy) || ResetActivity(ChallengeCopy))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.ChallengeCopy }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.ChallengeCopy }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.Seed, ActivitySeedHome) || ResetActivity(ActivitySeedHome))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.Seed }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.Seed }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.BattleAction, CombatAction) || ResetActivity(CombatAction))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.BattleAction }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.BattleAction }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.BattleAction, GloriousBattle) || ResetActivity(GloriousBattle))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.BattleAction }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.BattleAction }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.InviteFriend, InviteFriendHome) || ResetActivity(InviteFriendHome))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.InviteFriend }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.InviteFriend }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.GameTeam, GameTeamHome) || ResetActivity(GameTeamHome))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.GameTeam }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.GameTeam }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.Questionnaire, Questionnaire) || ResetActivity(Questionnaire))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.Questionnaire }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.Questionnaire }, OnLoadActivityReceived);
             }
             // Drop-item counts are reloaded at most once per local day. mDropItemLastDateTime
             // starts at DateTime.MinValue, so the first pass always loads them.
@@ -2548,7 +2546,7 @@ namespace HotFix_Project.Manager
 
         private Activity_StartTime GetStartTime(uint type, string YTD, string time, uint duration, uint lastDay, uint timeRule)
         {
-            Activity_StartTime startTime = new Activity_StartTime
+            return new Activity_StartTime
             {
                 uiServerType = type,
                 strDate = YTD,
@@ -2557,7 +2555,6 @@ namespace HotFix_Project.Manager
                 uiLastDay = lastDay,
                 uiTimeRule = timeRule
             };
-            return startTime;
         }
         #endregion        
 
@@ -2577,81 +2574,81 @@ namespace HotFix_Project.Manager
             {
                 yield return SendNoviceLoginRequest();
             }
-            if (RefreshActivityObject(1, TimeGiftBag) || ResetActivity(TimeGiftBag))
+            if (RefreshActivityObject((int)ActivityModule.TimeGiftBag, TimeGiftBag) || ResetActivity(TimeGiftBag))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.TimeGiftBag }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.TimeGiftBag }, OnLoadActivityReceived);
             }
-            if (RefreshActivityObject(1, NewTimeGiftBag) || ResetActivity(NewTimeGiftBag))
+            if (RefreshActivityObject((int)ActivityModule.TimeGiftBag, NewTimeGiftBag) || ResetActivity(NewTimeGiftBag))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.TimeGiftBag }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.TimeGiftBag }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.FirstRecharge, FirstRecharge) || ResetActivity(FirstRecharge))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.FirstRecharge }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.FirstRecharge }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.EverydayRecharge, EverydayRecharge) || ResetActivity(EverydayRecharge))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.EverydayRecharge }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.EverydayRecharge }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.RechargeExchange, RechargeExchange) || ResetActivity(RechargeExchange))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.RechargeExchange }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.RechargeExchange }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.Accumulation, Accumulation) || ResetActivity(Accumulation))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.Accumulation }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.Accumulation }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.TimeSupply, TimeSupply) || ResetActivity(TimeSupply))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.TimeSupply }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.TimeSupply }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.CommonPVECopy, ActivityCommonPVECopy) || ResetActivity(ActivityCommonPVECopy))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.CommonPVECopy }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.CommonPVECopy }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.ActivityPvE, ActivityPvE) || ResetActivity(ActivityPvE))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.ActivityPvE }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.ActivityPvE }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.Aegis, ActivityAegisHome) || ResetActivity(ActivityAegisHome))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.Aegis }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.Aegis }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.Aegis, ActivityChristmas2020) || ResetActivity(ActivityChristmas2020))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.Aegis }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.Aegis }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.NationalDay2020, NationalDay2020) || ResetActivity(NationalDay2020))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.NationalDay2020 }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.NationalDay2020 }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.ActivityCenterAssemblyWelfare, AssemblyWelfare) || ResetActivity(AssemblyWelfare))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.ActivityCenterAssemblyWelfare }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.ActivityCenterAssemblyWelfare }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.ChallengeCopy, ChallengeCopy) || ResetActivity(ChallengeCopy))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.ChallengeCopy }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.ChallengeCopy }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.Seed, ActivitySeedHome) || ResetActivity(ActivitySeedHome))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.Seed }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.Seed }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.BattleAction, CombatAction) || ResetActivity(CombatAction))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.BattleAction }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.BattleAction }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.BattleAction, GloriousBattle) || ResetActivity(GloriousBattle))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.BattleAction }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.BattleAction }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.InviteFriend, InviteFriendHome) || ResetActivity(InviteFriendHome))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.InviteFriend }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.InviteFriend }, OnLoadActivityReceived);
             }
             if (RefreshActivityObject((int)ActivityModule.GameTeam, GameTeamHome) || ResetActivity(GameTeamHome))
             {
-                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)(int)ActivityModule.GameTeam }, OnLoadActivityReceived);
+                yield return SendLoadActivityData(MsgModule.MsgModuleGame, MsgGameComponent.MsgId.MsgGameComponentCS_Component_Load, new MsgGame_Load_Activity_CS { uiModuleID = (uint)ActivityModule.GameTeam }, OnLoadActivityReceived);
             }
             if (ActivityUtils.DayDiff(mDropItemLastDateTime, System.DateTime.Now) > 0)
             {
