@@ -269,14 +269,14 @@ namespace HotFix_Project.Hf_RequestManager
         /// Loads a single activity module by id. A failure logs a warning and ends only this
         /// coroutine, so the caller keeps going.
         /// </summary>
-        public IEnumerator SendActivityLoadProto(uint moudleId)
+        public IEnumerator SendActivityLoadProto(uint moduleId)
         {
             var coroutine = Main.Request(MsgModule.GameComponent, MsgGameComponent.MsgId.GameLoadActivity,
-                new MsgGame_Load_Activity_CS() {uiModuleID = moudleId});
+                new MsgGame_Load_Activity_CS() {uiModuleID = moduleId});
             yield return coroutine;
             if (OnRequestError(coroutine.NetResultCode))
             {
-                ILRuntimeUtils.LogWarning("活动协议没有返回: " + moudleId);
+                ILRuntimeUtils.LogWarning("活动协议没有返回: " + moduleId);
                 yield break;
             }
 
