@@ -41,7 +41,7 @@ namespace HotFix_Project.PageSupplyExpansion
             if (Instance.mSupplyJump == null) return;
             // JumpType 2 takes the limited-time supply path, and every other value takes the
             // regular one.
-            if (Instance.mSupplyJump.Data.JumpType == 2)
+            if (Instance.mSupplyJump.Data.JumpType == (int)Hf_ActivityManager.JumpType.LimitTimeSupply)
             {
                 // The panel is used without a null check, so PageSupply must already be open.
                 var sup = GameUi.Instance.GetPanel<PageSupply>();
