@@ -272,18 +272,18 @@ namespace HotFix_Project.Activity
                 var btn = Menu.GetBtn(val.Name);
                 if (btn != null && val.GetBonusTips() > 0)
                 {
-                    if (val.BunsTips == null)
+                    if (val.BonusTips == null)
                     {
                         var bonusTips = CreateListitem<UnitBonusCountTips>(btn.gameObject, null);
-                        val.InitBounsTips(bonusTips);
+                        val.InitBonusTips(bonusTips);
                     }
                     val.UpdateBonusTips();
                 }
                 else if (btn != null && val.GetBonusTips() <= 0)
                 {
-                    if (val.BunsTips != null)
+                    if (val.BonusTips != null)
                     {
-                        val.BunsTips.gameObject.SetActive(false);
+                        val.BonusTips.gameObject.SetActive(false);
                     }
                 }
                 // Challenge-copy sub tabs carry their own tip objects, keyed by sub copy, using
@@ -295,18 +295,18 @@ namespace HotFix_Project.Activity
                          btn = Menu.GetBtn(val.Name, copy);
                          if (btn != null && val.GetSubBonusTips(copy) > 0)
                          {
-                             if (val.GetSubBunsTips(copy) == null)
+                             if (val.FindSubBonusTips(copy) == null)
                              {
                                  var bonusTips = CreateListitem<UnitBonusCountTips>(btn.gameObject, null);
-                                 val.InitSubBounsTips(copy, bonusTips);
+                                 val.InitSubBonusTips(copy, bonusTips);
                              }
                              val.UpdateSubBonusTips(copy);
                          }
                          else if (btn != null && val.GetSubBonusTips(copy) <= 0)
                          {
-                             if (val.GetSubBunsTips(copy) != null)
+                             if (val.FindSubBonusTips(copy) != null)
                              {
-                                 val.GetSubBunsTips(copy).gameObject.SetActive(false);
+                                 val.FindSubBonusTips(copy).gameObject.SetActive(false);
                              }
                          }
                      });
@@ -587,9 +587,9 @@ namespace HotFix_Project.Activity
             CancelInvoke(RefreshBunsTips);
             mMenuListData.ForEach((PagingActivityData val) =>
             {
-                if (val.BunsTips != null)
+                if (val.BonusTips != null)
                 {
-                    BaseObject.Destroy(val.BunsTips);
+                    BaseObject.Destroy(val.BonusTips);
                 }
                 val.Close();
             });

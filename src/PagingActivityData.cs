@@ -9,13 +9,13 @@ namespace HotFix_Project.Activity
 /// </summary>
 public class PagingActivityData
 {
-    private Dictionary<string, UnitBonusCountTips> SubBunsTips;
+    private Dictionary<string, UnitBonusCountTips> SubBonusTips;
 
     public string Name { get; private set; }
 
     public HotFix_Project.Activity.ActivityCenterActivity ActivityCenterActivity { get; private set; }
     public ActivityNoticeConfig ActivityNoticeConfig { get; private set; }
-    public UnitBonusCountTips BunsTips { get; private set; }
+    public UnitBonusCountTips BonusTips { get; private set; }
 
     public void InitUi(HotFix_Project.Activity.ActivityCenterActivity activity)
     {
@@ -25,29 +25,29 @@ public class PagingActivityData
 
     public void UpdateBonusTips()
     {
-        if(BunsTips != null)
-            BunsTips.SetCount(GetBonusTips());
+        if(BonusTips != null)
+            BonusTips.SetCount(GetBonusTips());
     }
     public void UpdateSubBonusTips(string sub)
     {
         // Unregistered sub-tabs are ignored silently.
-        if (SubBunsTips != null && SubBunsTips.ContainsKey(sub)) SubBunsTips[sub].SetCount(GetSubBonusTips(sub));
+        if (SubBonusTips != null && SubBonusTips.ContainsKey(sub)) SubBonusTips[sub].SetCount(GetSubBonusTips(sub));
     }
-    public UnitBonusCountTips GetSubBunsTips(string sub)
+    public UnitBonusCountTips FindSubBonusTips(string sub)
     {
-        if (SubBunsTips != null && SubBunsTips.ContainsKey(sub)) return SubBunsTips[sub];
+        if (SubBonusTips != null && SubBonusTips.ContainsKey(sub)) return SubBonusTips[sub];
         else return null;
     }
 
-    public void InitBounsTips(UnitBonusCountTips bunsTips)
+    public void InitBonusTips(UnitBonusCountTips bonusTips)
     {
-        BunsTips = bunsTips;
+        BonusTips = bonusTips;
     }
-    public void InitSubBounsTips(string sub, UnitBonusCountTips bunsTips)
+    public void InitSubBonusTips(string sub, UnitBonusCountTips bonusTips)
     {
-        if (SubBunsTips == null) SubBunsTips = new Dictionary<string, UnitBonusCountTips>();
+        if (SubBonusTips == null) SubBonusTips = new Dictionary<string, UnitBonusCountTips>();
         // The first badge registered for a sub-tab is kept; later ones are dropped.
-        if (!SubBunsTips.ContainsKey(sub)) SubBunsTips.Add(sub, bunsTips);
+        if (!SubBonusTips.ContainsKey(sub)) SubBonusTips.Add(sub, bonusTips);
 
     }
 
@@ -109,8 +109,8 @@ public class PagingActivityData
     {
         ActivityCenterActivity = null;
         ActivityNoticeConfig = null;
-        // SubBunsTips is kept, so sub-tab badges stay registered after Close.
-        BunsTips = null;
+        // SubBonusTips is kept, so sub-tab badges stay registered after Close.
+        BonusTips = null;
     }
 }
 }

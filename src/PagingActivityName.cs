@@ -47,15 +47,15 @@ namespace HotFix_Project.Activity
             {
                 // The badge is created only once a count is positive; after that it is kept and
                 // updated, even back to zero.
-                if (mBoundTips == null)
+                if (mBonusTips == null)
                 {
-                    mBoundTips = CreateListitem<UnitBonusCountTips>(this.gameObject);
+                    mBonusTips = CreateListitem<UnitBonusCountTips>(this.gameObject);
                 }
             }
 
-            if (mBoundTips != null)
+            if (mBonusTips != null)
             {
-                mBoundTips.SetCount(count);
+                mBonusTips.SetCount(count);
             }
         }
 
@@ -89,7 +89,7 @@ namespace HotFix_Project.Activity
             }
         }
 
-        private UnitBonusTips mBoundTips = null;
+        private UnitBonusTips mBonusTips = null;
 
         protected override void OnClose()
         {
