@@ -21,7 +21,7 @@ namespace HotFix_Project.Activity
         public Dictionary<int, List<ActivityChallengeCommonData>> DatasDic = new Dictionary<int, List<ActivityChallengeCommonData>>();
         public List<TableActivityChallengeMain.tData> MainDataList=new List<TableActivityChallengeMain.tData>();
         public Dictionary<int, bool> HasGundam = new Dictionary<int, bool>();
-        public Dictionary<int, bool> HasPoliter=new Dictionary<int, bool>();
+        public Dictionary<int, bool> HasPilot=new Dictionary<int, bool>();
         public List<string> SubCopys = new List<string>();     //子复制所需机体
 
         // 体力
@@ -147,7 +147,7 @@ namespace HotFix_Project.Activity
                             int id = int.Parse(values[0]);
                             if (item.type == (int)ItemSort.GUNDAM)
                             {
-                                // HasGundam and HasPoliter keep the first ownership state seen per
+                                // HasGundam and HasPilot keep the first ownership state seen per
                                 // reward item, so a later acquisition can be detected as a change.
                                 if (!HasGundam.Keys.ToList().Exists(delegate (int g) { return g == id; }))
                                 {
@@ -155,9 +155,9 @@ namespace HotFix_Project.Activity
                                 }
                             }else if (item.type == (int)ItemSort.PILOT)
                             {
-                                if (!HasPoliter.Keys.ToList().Exists(delegate(int g) { return g == id; }))
+                                if (!HasPilot.Keys.ToList().Exists(delegate(int g) { return g == id; }))
                                 {
-                                    HasPoliter.Add(id, PilotManager.Instance.ExistPilot(item.RelationID));
+                                    HasPilot.Add(id, PilotManager.Instance.ExistPilot(item.RelationID));
                                 }
                             }
                         }
@@ -167,12 +167,12 @@ namespace HotFix_Project.Activity
                 }
             }
         }
-        private void RefreshGundamAndPoliter()
+        private void RefreshGundamAndPilot()
         {
             // Ownership is taken again just before a battle, so CheckRewards compares rewards with
             // what was owned when the fight began.
             HasGundam.Clear();
-            HasPoliter.Clear();
+            HasPilot.Clear();
             Datas.ForEach(delegate (ActivityChallengeCommonData item) {
                 string[] viewItems = item.Data.RewardShow.Split('|');
                 for (int i = 0; i < viewItems.Length; i++)
@@ -189,9 +189,9 @@ namespace HotFix_Project.Activity
                     }
                     else if (table.type == (int)ItemSort.PILOT)
                     {
-                        if (!HasPoliter.ContainsKey(id))
+                        if (!HasPilot.ContainsKey(id))
                         {
-                            HasPoliter.Add(id, PilotManager.Instance.ExistPilot(table.RelationID));
+                            HasPilot.Add(id, PilotManager.Instance.ExistPilot(table.RelationID));
                         }
                     }
                 }
@@ -442,7 +442,7 @@ namespace HotFix_Project.Activity
                 };
                 // Must run before the fight is sent so OnAutoChallenged can spot newly gained
                 // units or pilots.
-                RefreshGundamAndPoliter();
+                RefreshGundamAndPilot();
                 if(isFree)
                     detailTipAction.Invoke();
                 else
@@ -498,14 +498,14 @@ namespace HotFix_Project.Activity
   
                 }else if(data.type==(int)ItemSort.PILOT)
                 {
-                    if (HasPoliter.Keys.ToList().Exists(delegate (int val) { return val == (int)item.uiID; }))
+                    if (HasPilot.Keys.ToList().Exists(delegate (int val) { return val == (int)item.uiID; }))
                     {
-                        if (PilotManager.Instance.ExistPilot(data.RelationID) != HasPoliter[(int)item.uiID])
+                        if (PilotManager.Instance.ExistPilot(data.RelationID) != HasPilot[(int)item.uiID])
                         {
                             var page = GameUi.Instance.CreatePanel<PageSharePilot>(item.uiID);
                             page.SetPilot(data.RelationID);
                             page.CanShare = ShareUtil.EnabelShare;
-                            HasPoliter[(int)item.uiID] = PilotManager.Instance.ExistPilot(data.RelationID);
+                            HasPilot[(int)item.uiID] = PilotManager.Instance.ExistPilot(data.RelationID);
                         }
                     }
                     
