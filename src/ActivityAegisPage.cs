@@ -234,7 +234,7 @@ namespace HotFix_Project.Activity
             if (mSignTip == null)
                 mSignTip = CreateListitem<UnitBonusTips>(mSignTipNode);
 
-            mSignTip.SetCount((int)mActivity.Sign.GetBonusCount());
+            mSignTip.SetCount(mActivity.Sign.GetBonusCount());
         }
 
         void UpdateBattleTips()
@@ -244,7 +244,7 @@ namespace HotFix_Project.Activity
 
             // The daily part counts only rewards on shown missions, while the accumulation part
             // counts all of them.
-            mBattleTip.SetCount(mActivity.EveryDayMission.GetShowDatasBonusCount() + (int)mActivity.AccumulationMission.GetBonusCount());
+            mBattleTip.SetCount(mActivity.EveryDayMission.GetShowDatasBonusCount() + mActivity.AccumulationMission.GetBonusCount());
         }
 
         void UpdatePassTips()
@@ -256,8 +256,8 @@ namespace HotFix_Project.Activity
             if (mPassTip == null)
                 mPassTip = CreateListitem<UnitBonusTips>(mPassTipNode);
 
-            mPassTip.SetCount((int)(mActivity.PassProgress1.GetBonusCount() +
-                mActivity.PassProgress2.GetBonusCount() + mActivity.PassProgress3.GetBonusCount()));
+            mPassTip.SetCount(mActivity.PassProgress1.GetBonusCount() +
+                mActivity.PassProgress2.GetBonusCount() + mActivity.PassProgress3.GetBonusCount());
         }
 
         protected override void OnClose()
@@ -441,7 +441,7 @@ namespace HotFix_Project.Activity
                     {
                         mGainBtn.IsValid = true;
                         // The threshold value doubles as the reward id sent to the claim action.
-                        mGainBtn.OnClick = (btn) => mGainAct(((int)(mFunctionData as ActivityProgressGiftCommonData).Data.Progress), null, null);
+                        mGainBtn.OnClick = (btn) => mGainAct((mFunctionData as ActivityProgressGiftCommonData).Data.Progress, null, null);
                     }
                     else
                         mGainBtn.IsValid = false;

@@ -627,8 +627,7 @@ namespace HotFix_Project.Activity
 
         public override int GetBonusCount()
         {
-            int count = 0;
-            return count;
+            return 0;
         }
     }
 }

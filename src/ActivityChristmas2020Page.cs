@@ -125,8 +125,8 @@ namespace HotFix_Project.Activity
             if (mPassTip == null)
                 mPassTip = CreateListitem<UnitBonusTips>(mPassTipNode);
 
-            mPassTip.SetCount((int)(PassProgress1.GetBonusCount() +
-                PassProgress2.GetBonusCount() + PassProgress3.GetBonusCount()));
+            mPassTip.SetCount(PassProgress1.GetBonusCount() +
+                PassProgress2.GetBonusCount() + PassProgress3.GetBonusCount());
         }
 
         protected virtual ActivityPurchaseCommon Purchase => (mActivity as ActivityChristmas2020).Purchase;

@@ -170,8 +170,7 @@ namespace HotFix_Project.Activity
 
         public override int GetBonusCount()
         {
-            var count = 0;
-            return count;
+            return 0;
         }
         /// <summary>
         /// Same rule as the gift shop: strict bounds, and open when config or either time is

@@ -96,9 +96,8 @@ namespace HotFix_Project.Activity
             // itself.
             if (mTask.IsGain)
             {
-                GameObject mSigned = this.mGained;
-                Transform parent = mSigned.transform.parent;
-                ActivityUtils.SetUIGrayExcpetSpecial(parent.gameObject, mSigned);
+                Transform parent = mGained.transform.parent;
+                ActivityUtils.SetUIGrayExcpetSpecial(parent.gameObject, mGained);
             }
             mGained.SetActive(mTask.IsGain);
         }
