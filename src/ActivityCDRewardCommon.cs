@@ -120,7 +120,7 @@ namespace HotFix_Project.Activity
         /// <summary>
         /// time is sent as uiCount in the complete request.
         /// </summary>
-        public void CompleteDisptach(uint time)
+        public void CompleteDispatch(uint time)
         {
             if (!InTime())
             {

@@ -15,7 +15,7 @@ namespace HotFix_Project.Activity
         public MsgGame_ActivityTime Time;
         public int ModuleId;
         public int ActivityId;
-        public DateTime mLoadSeverTime;
+        public DateTime mLoadServerTime;
         public  Action OnRefresh;
         public  TableActivityMainTableData.tData Data;
         /// <summary>
@@ -157,8 +157,8 @@ namespace HotFix_Project.Activity
 
         internal virtual void OnLoad(byte[] oData, int activityId)
         {
-            // Overrides that do not call the base leave mLoadSeverTime unset.
-            mLoadSeverTime = ActivityUtils.GetServerTime();
+            // Overrides that do not call the base leave mLoadServerTime unset.
+            mLoadServerTime = ActivityUtils.GetServerTime();
         }
 
 

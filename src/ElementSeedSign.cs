@@ -534,11 +534,11 @@ namespace HotFix_Project.Activity
                     if(time > 1)
                         count += Mathf.CeilToInt((float)LotteryCDReward.Datas[0].Data.Time / LotteryCDReward.MainData.CD) * ((int)(time - 1));
 
-                    // CompleteDisptach runs either directly when the spend check passes or from
+                    // CompleteDispatch runs either directly when the spend check passes or from
                     // the check's own callback.
                     if(ItemManager.Instance.CheckSpend(new ProtoMsg.Item() { uiId = 2, uiCount = (uint)count}, 
-                        ()=> LotteryCDReward.CompleteDisptach(time)))
-                        LotteryCDReward.CompleteDisptach(time);
+                        ()=> LotteryCDReward.CompleteDispatch(time)))
+                        LotteryCDReward.CompleteDispatch(time);
                 });
         }
 

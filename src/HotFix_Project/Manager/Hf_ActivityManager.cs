@@ -2488,7 +2488,7 @@ namespace HotFix_Project.Manager
                 // An active activity is reloaded when the server day differs by exactly one from
                 // the day its data was last loaded. A gap of two or more days, or the same day,
                 // does not trigger a reload here.
-                int diff = ActivityUtils.DayDiff(activity.mLoadSeverTime, now);
+                int diff = ActivityUtils.DayDiff(activity.mLoadServerTime, now);
                 return diff == 1;
             }
             return false;
