@@ -82,8 +82,8 @@ namespace HotFix_Project.Activity
                 var data = item.Value;
                 if (data.ModuleID == this.ModuleId && data.ActivityID == this.ActivityId && this.GroupId == data.GroupID)
                 {
-                    var sign = new ActivityLotteryCommonData { Data = data, FType = ActivityFunctionType.Sign, GroupId = data.GroupID };
-                    Datas.Add(sign);
+                    var lottery = new ActivityLotteryCommonData { Data = data, FType = ActivityFunctionType.Sign, GroupId = data.GroupID };
+                    Datas.Add(lottery);
                 }
             }
         }
