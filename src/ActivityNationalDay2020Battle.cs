@@ -17,11 +17,11 @@ namespace HotFix_Project.Activity
         public override void InitData(int module, int activityId)
         {
             base.InitData(module, activityId);
-            DailyTask.Init(ModuleId, ActivityId, 1);
-            ActivityTask.Init(ModuleId, ActivityId, 2);
+            DailyTask.Init(ModuleId, ActivityId, (int)ActivityNationalDay2020.NationalDay2020TaskType.DailyTask);
+            ActivityTask.Init(ModuleId, ActivityId, (int)ActivityNationalDay2020.NationalDay2020TaskType.ActivityTask);
 
-            DailyTask2.Init(ModuleId, ActivityId, 3);
-            ActivityTask2.Init(ModuleId, ActivityId, 4);
+            DailyTask2.Init(ModuleId, ActivityId, (int)ActivityNationalDay2020.NationalDay2020TaskType.DailyTask2);
+            ActivityTask2.Init(ModuleId, ActivityId, (int)ActivityNationalDay2020.NationalDay2020TaskType.ActivityTask2);
         }
 
         /// <summary>

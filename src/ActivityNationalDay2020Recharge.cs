@@ -13,8 +13,8 @@ namespace HotFix_Project.Activity
         public override void InitData(int module, int activityId)
         {
             base.InitData(module, activityId);
-            Mission.Init(module, activityId, 5);
-            Progress.Init(module, activityId, 1);
+            Mission.Init(module, activityId, (int)ActivityNationalDay2020.NationalDay2020TaskType.Recharge);
+            Progress.Init(module, activityId, (int)ActivityNationalDay2020.ProgressType.Recharge);
             Purchase.Init(module, activityId, 3);
         }
         /// <summary>
