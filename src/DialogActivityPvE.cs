@@ -14,10 +14,10 @@ namespace HotFix_Project.Activity
         private List<ElementActivityPvEAutoFight> RewardList = new List<ElementActivityPvEAutoFight>();
 
         [UiBind("当前行动力")]
-        protected UIText Vigure;
+        protected UIText Vigour;
 
         [UiBind("当前行动力图标")]
-        protected UIImage VigureIcon;
+        protected UIImage VigourIcon;
 
 
         [UiBind("充能按钮")]
@@ -49,7 +49,7 @@ namespace HotFix_Project.Activity
         protected UIBtn FightTen;
 
         [UiBind("充能文本")]
-        protected UIText TxtRechare;
+        protected UIText TxtRecharge;
 
         [UiBind("充能价格")]
         protected UIText TxtPrice;
@@ -95,7 +95,7 @@ namespace HotFix_Project.Activity
                     if (!data.SoldOut) Gift.BuyGift(Gift.GetChangePrice(data), data.Data.GoodsID);
                 };
             }
-            TxtRechare.text = TEXT.Activity_Challenge_Recharge;
+            TxtRecharge.text = TEXT.Activity_Challenge_Recharge;
             FightOne.OnClick += (btn) =>
             {
                 // Clicks are dropped while the reward list is still being played, so a new run
@@ -131,13 +131,13 @@ namespace HotFix_Project.Activity
             TxtPrice.text = Gift.GetChangePrice(data1);
             TxtPrice.gameObject.SetActive(!data1.SoldOut);
             CostIcon.gameObject.SetActive(!data1.SoldOut);
-            TxtRechare.gameObject.SetActive(!data1.SoldOut);
+            TxtRecharge.gameObject.SetActive(!data1.SoldOut);
             Recharge.gameObject.SetActive(!data1.SoldOut);
         }
 
         protected virtual void SetSpendItem()
         {
-            VigureIcon.UISetProp(Challenge.VigourPropId);
+            VigourIcon.UISetProp(Challenge.VigourPropId);
             CostImg1.UISetProp(Challenge.VigourPropId);
             CostImg2.UISetProp(Challenge.VigourPropId);
             TxtFight1.text = string.Format(TEXT.Activity_Challenge_AutoFight, 1);
@@ -223,14 +223,14 @@ namespace HotFix_Project.Activity
 
         protected virtual void ChallengeRefresh()
         {
-            Vigure.text = Challenge.Vigour;
+            Vigour.text = Challenge.Vigour;
             // The multi-run button is enabled only while at least one run is possible.
             FightTen.IsValid = MaxCount > 0;
             TxtFight2.text = string.Format(TEXT.Activity_Challenge_AutoFight, MaxCount);
             CostTxt10.text = string.Format(TEXT.Activity_Challenge_Cost, levelData.Data.Energy_Spend * MaxCount);
         }
 
-        protected virtual void ClosePanal()
+        protected virtual void ClosePanel()
         {
             var pve = GameUi.Instance.GetPanel<PageActivityPvE>();
             pve.Enable(true);
@@ -247,7 +247,7 @@ namespace HotFix_Project.Activity
             Challenge.OnRefresh -= ChallengeRefresh;
             
             // Closing this dialog re-enables the PvE page underneath it.
-            ClosePanal();
+            ClosePanel();
         }
     }
 }

@@ -11,14 +11,14 @@ namespace HotFix_Project.Activity
     [UiBind("Other/Activity/ActivityPvE/DialogChallengeConfirm")]
     public class DialogChallengeConfirm : BaseActivityWidget
     {
-        [UiBind("当前行动力")] protected UIText Vigure;
-        [UiBind("当前行动力图标")] protected UIImage VigureIcon;
+        [UiBind("当前行动力")] protected UIText Vigour;
+        [UiBind("当前行动力图标")] protected UIImage VigourIcon;
         [UiBind("充能按钮")] protected UIBtn Recharge;
         [UiBind("消耗图标1")] protected UIImage CostImg1;
         [UiBind("消耗图标2")] protected UIImage CostImg2;
         [UiBind("消耗文本1")] protected UIText CostTxt1;
         [UiBind("消耗文本10")] protected UIText CostTxt10;
-        [UiBind("充能文本")] protected UIText TxtRechare;
+        [UiBind("充能文本")] protected UIText TxtRecharge;
         [UiBind("充能价格")] protected UIText TxtPrice;
         [UiBind("充能消耗图标")] protected UIImage CostIcon;
         [UiBind("自动战斗文本1")] protected UIText TxtFight1;
@@ -34,7 +34,7 @@ namespace HotFix_Project.Activity
             object[] objs = mParam as object[];
             mActivity = objs[0] as BaseActivity;
             int level = (int)objs[1];
-            VigureIcon.UISetProp(Challenge.VigourPropId);
+            VigourIcon.UISetProp(Challenge.VigourPropId);
             CostImg1.UISetProp(Challenge.VigourPropId);
             CostImg2.UISetProp(Challenge.VigourPropId);
             // Throws if no stage has this level, since levelData is used right away.
@@ -68,7 +68,7 @@ namespace HotFix_Project.Activity
                     }
                 };
             }
-            TxtRechare.text = TEXT.Activity_Challenge_Recharge;
+            TxtRecharge.text = TEXT.Activity_Challenge_Recharge;
 
             Challenge.OnRefresh += ChallengeRefresh;
             Gift.OnRefresh += GiftRefresh;
@@ -83,7 +83,7 @@ namespace HotFix_Project.Activity
             TxtPrice.text = Gift.GetChangePrice(gift);
             TxtPrice.gameObject.SetActive(!gift.SoldOut);
             CostIcon.gameObject.SetActive(!gift.SoldOut);
-            TxtRechare.gameObject.SetActive(!gift.SoldOut);
+            TxtRecharge.gameObject.SetActive(!gift.SoldOut);
             Recharge.gameObject.SetActive(!gift.SoldOut);
         }
 
@@ -131,7 +131,7 @@ namespace HotFix_Project.Activity
 
         private void ChallengeRefresh()
         {
-            Vigure.text = Challenge.Vigour;
+            Vigour.text = Challenge.Vigour;
             // The ten-fight button turns off when integer division gives 0 runs.
             FightTen.IsValid = MaxCount > 0;
             TxtFight2.text = string.Format(TEXT.Activity_Challenge_AutoFight, MaxCount);

@@ -20,7 +20,7 @@ namespace HotFix_Project.Activity
 			Recharge.gameObject.SetActive(false); 
 			TxtPrice.gameObject.SetActive(false); 
 			CostIcon.gameObject.SetActive(false); 
-			TxtRechare.gameObject.SetActive(false);
+			TxtRecharge.gameObject.SetActive(false);
 
 			// The refresh animation calls RefreshReward through its event, which hides the
 			// animation again and plays the reward.
@@ -38,7 +38,7 @@ namespace HotFix_Project.Activity
 			mSpendCount = int.Parse(costs[1]);
 
 			UpdateSpendItem();
-			VigureIcon.UISetProp(mSpendId);
+			VigourIcon.UISetProp(mSpendId);
 			CostImg1.UISetProp(mSpendId);
 			CostImg2.UISetProp(mSpendId);
 
@@ -89,7 +89,7 @@ namespace HotFix_Project.Activity
 			// The cached count is what FightOneHandle checks against, so call this again after
 			// items change or the check uses a stale amount.
 			mSpendItemCount = (int)ItemManager.Instance.GetItemCount(mSpendId);
-			Vigure.text = mSpendItemCount;
+			Vigour.text = mSpendItemCount;
 			TxtFight2.text = string.Format(TEXT.Activity_Challenge_AutoFight, MaxCount);
 			CostTxt10.text = string.Format(TEXT.Activity_Challenge_Cost1, mSpendCount * MaxCount);
 		}
@@ -135,7 +135,7 @@ namespace HotFix_Project.Activity
 
 
 		}
-		protected override void ClosePanal()
+		protected override void ClosePanel()
 		{
 		}
 		protected override ElementActivityPvEAutoFight ActivityItem => CreateListitem<ElementActivityChallengeCopy>(Content);

@@ -499,7 +499,7 @@ namespace HotFix_Project.Activity
         /// <summary>
         /// This override is left empty on purpose, so the base close behaviour does not run here.
         /// </summary>
-        protected override void ClosePanal()
+        protected override void ClosePanel()
         {
         }
 
