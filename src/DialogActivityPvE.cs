@@ -85,9 +85,9 @@ namespace HotFix_Project.Activity
                 var data = Gift.Datas[0];
                 // NewPrice is read as "propId#price": the first part picks the cost icon, the
                 // second is shown as the price text.
-                var datas1 = data.Data.NewPrice.Split('#');
-                CostIcon.UISetProp(int.Parse(datas1[0]));
-                TxtPrice.text = datas1[1];
+                var price = data.Data.NewPrice.Split('#');
+                CostIcon.UISetProp(int.Parse(price[0]));
+                TxtPrice.text = price[1];
                 Recharge.OnClick = (UIBtn btn) =>
                 {
                     // A sold-out gift ignores the click; the price sent is taken from
@@ -127,12 +127,12 @@ namespace HotFix_Project.Activity
         void GiftRefresh()
         {
             if (Gift.Datas.Count == 0) return;
-            var data1 = Gift.Datas[0];
-            TxtPrice.text = Gift.GetChangePrice(data1);
-            TxtPrice.gameObject.SetActive(!data1.SoldOut);
-            CostIcon.gameObject.SetActive(!data1.SoldOut);
-            TxtRecharge.gameObject.SetActive(!data1.SoldOut);
-            Recharge.gameObject.SetActive(!data1.SoldOut);
+            var gift = Gift.Datas[0];
+            TxtPrice.text = Gift.GetChangePrice(gift);
+            TxtPrice.gameObject.SetActive(!gift.SoldOut);
+            CostIcon.gameObject.SetActive(!gift.SoldOut);
+            TxtRecharge.gameObject.SetActive(!gift.SoldOut);
+            Recharge.gameObject.SetActive(!gift.SoldOut);
         }
 
         protected virtual void SetSpendItem()
@@ -199,12 +199,12 @@ namespace HotFix_Project.Activity
             RewardList.ForEach(val => val.Close());
             RewardList.Clear();
             mScroll.verticalNormalizedPosition = 1;
-            var rator = Challenge.AutoChallengedRewards.GetEnumerator();
-            while (rator.MoveNext())
+            var enumerator = Challenge.AutoChallengedRewards.GetEnumerator();
+            while (enumerator.MoveNext())
             {
                 yield return 0;
-                int index = rator.Current.Key;
-                var items = rator.Current.Value;
+                int index = enumerator.Current.Key;
+                var items = enumerator.Current.Value;
                 var item= ActivityItem;
                 item.InitData(index, items);
                 RewardList.Add(item);
