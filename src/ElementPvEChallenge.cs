@@ -12,26 +12,26 @@ namespace HotFix_Project.Activity
     public class ElementPvEChallenge : BaseElementChallenge
     {
         [UiBind("通关状态文本")] UIText ChallengeStatus;
-        [UiBind("关卡难度文本1")] UIText TxtDifficuty1;
-        [UiBind("关卡难度文本2")] UIText TxtDifficuty2;
-        [UiBind("关卡难度文本3")] UIText TxtDifficuty3;
-        [UiBind("关卡难度文本4")] UIText TxtDifficuty4;
-        [UiBind("困难等级图标1")] GameObject Difficuty1;
-        [UiBind("困难等级图标2")] GameObject Difficuty2;
-        [UiBind("困难等级图标3")] GameObject Difficuty3;
-        [UiBind("困难等级图标4")] GameObject Difficuty4;
-        [UiBind("自动战斗按钮")] UIBtn ActoFight;
-        [UiBind("机体图")] UIImage CyredexImg;
+        [UiBind("关卡难度文本1")] UIText TxtDifficulty1;
+        [UiBind("关卡难度文本2")] UIText TxtDifficulty2;
+        [UiBind("关卡难度文本3")] UIText TxtDifficulty3;
+        [UiBind("关卡难度文本4")] UIText TxtDifficulty4;
+        [UiBind("困难等级图标1")] GameObject Difficulty1;
+        [UiBind("困难等级图标2")] GameObject Difficulty2;
+        [UiBind("困难等级图标3")] GameObject Difficulty3;
+        [UiBind("困难等级图标4")] GameObject Difficulty4;
+        [UiBind("自动战斗按钮")] UIBtn AutoFight;
+        [UiBind("机体图")] UIImage GundamImg;
         [UiBind("首通文本")] UIText TxtFirstPass;
         [UiBind("战斗掉落文本")] UIText TxtFightDrop;
-        [UiBind("消耗体力文本")] UIText TxtCostVigure;
+        [UiBind("消耗体力文本")] UIText TxtCostVigour;
 
         [UiBind("首通图标")] UIImage FirstPassIcon;
         [UiBind("首通奖励数量")] UIText TxtFirstPassCount;
         [UiBind("战斗掉落图标")] UIImage FightDropIcon;
         [UiBind("战斗掉落数量")] UIText TxtFightDropCount;
-        [UiBind("消耗体力图标")] UIImage CostVigureIcon;
-        [UiBind("消耗体力数量")] UIText TxtCostVigureCount;
+        [UiBind("消耗体力图标")] UIImage CostVigourIcon;
+        [UiBind("消耗体力数量")] UIText TxtCostVigourCount;
         [UiBind("挑战按钮文本")] UIText TxtChallenge;
         [UiBind("自动挑战按钮文本")] UIText TxtAutoChallenge;
         private ActivityPvE mActivity;
@@ -41,13 +41,13 @@ namespace HotFix_Project.Activity
             // The owning activity comes through param; the rest of InitData needs it to be an
             // ActivityPvE.
             mActivity = param as ActivityPvE;
-            TxtDifficuty1.text = TEXT.Activity_Challenge_TxtDifficuty1;
-            TxtDifficuty2.text = TEXT.Activity_Challenge_TxtDifficuty2;
-            TxtDifficuty3.text = TEXT.Activity_Challenge_TxtDifficuty3;
-            TxtDifficuty4.text = TEXT.Activity_Challenge_TxtDifficuty4;
+            TxtDifficulty1.text = TEXT.Activity_Challenge_TxtDifficuty1;
+            TxtDifficulty2.text = TEXT.Activity_Challenge_TxtDifficuty2;
+            TxtDifficulty3.text = TEXT.Activity_Challenge_TxtDifficuty3;
+            TxtDifficulty4.text = TEXT.Activity_Challenge_TxtDifficuty4;
             TxtFirstPass.text = TEXT.Activity_Challenge_FirstPass;
             TxtFightDrop.text = TEXT.Activity_Challenge_FightDrop;
-            TxtCostVigure.text = TEXT.Activity_Challenge_CostVigure;
+            TxtCostVigour.text = TEXT.Activity_Challenge_CostVigure;
             TxtChallenge.text = TEXT.Activity_Challenge_BtnChallenge;
             TxtAutoChallenge.text = TEXT.Activity_Challenge_BtnAutoChallenge;
 
@@ -63,15 +63,15 @@ namespace HotFix_Project.Activity
             FightDropIcon.UISetProp(propId2);
             ActivityUtils.ShowItemTips(FightDropIcon.gameObject, propId2, 0);
             TxtFightDropCount.text = arr2[1];
-            CostVigureIcon.UISetProp(mActivity.Challenge.VigourPropId);
-            ActivityUtils.ShowItemTips(CostVigureIcon.gameObject, mActivity.Challenge.VigourPropId, 0);
-            TxtCostVigureCount.text = mData.Data.Energy_Spend;
+            CostVigourIcon.UISetProp(mActivity.Challenge.VigourPropId);
+            ActivityUtils.ShowItemTips(CostVigourIcon.gameObject, mActivity.Challenge.VigourPropId, 0);
+            TxtCostVigourCount.text = mData.Data.Energy_Spend;
             // Grade picks which of the four badges shows; a grade outside 1 to 4 shows none.
-            Difficuty1.SetActive(mData.Data.Grade == 1);
-            Difficuty2.SetActive(mData.Data.Grade == 2);
-            Difficuty3.SetActive(mData.Data.Grade == 3);
-            Difficuty4.SetActive(mData.Data.Grade == 4);
-            CyredexImg.UISet(mData.Data.PictureShow, "");
+            Difficulty1.SetActive(mData.Data.Grade == (int)Difficulty.Easy);
+            Difficulty2.SetActive(mData.Data.Grade == (int)Difficulty.Common);
+            Difficulty3.SetActive(mData.Data.Grade == (int)Difficulty.Moderate);
+            Difficulty4.SetActive(mData.Data.Grade == (int)Difficulty.Extremely);
+            GundamImg.UISet(mData.Data.PictureShow, "");
             Battle.text = TEXT.Activity_Challenge_RecommonBattle + mData.Data.Battle;
             
             BtnChallenge.OnClick = btn => 
@@ -81,7 +81,7 @@ namespace HotFix_Project.Activity
             };
             // Level is read once, so the dialog gets the level this row was built for.
             object[] objs = new object[] { mActivity, mData.Data.Level };
-            ActoFight.OnClick = btn => 
+            AutoFight.OnClick = btn => 
             {
                 GameUi.Instance.CreatePanel<DialogChallengeConfirm>(objs, true);
             };
@@ -91,7 +91,7 @@ namespace HotFix_Project.Activity
             base.Refresh(param);
             // Automatic fights unlock only after the stage has been cleared once; normal challenge
             // is always on.
-            ActoFight.IsValid = mData.Passed;
+            AutoFight.IsValid = mData.Passed;
             BtnChallenge.IsValid = true;
             ChallengeStatus.text = mData.Passed ? TEXT.Activity_Challenge_Passed : TEXT.Activity_Challenge_UnPassed;
         }

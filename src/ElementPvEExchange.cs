@@ -13,7 +13,7 @@ namespace HotFix_Project.Activity
         [UiBind("道具名称")] UIText GiftName;
         [UiBind("碎片Icon")] GameObject UnitIcon;
         [UiBind("已售罄节点")] GameObject SoldOut;
-        [UiBind("机体图")] UIImage CyredexImg;
+        [UiBind("机体图")] UIImage GundamImg;
 
         public override void InitData(BaseActivityFunctionData data, Action<int, Action, Action> action, object param = null)
         {
@@ -30,20 +30,20 @@ namespace HotFix_Project.Activity
             if (info != null && (info.type == 6 || info.type == 8))
             {
                 UnitIcon.SetActive(true);
-                CyredexImg.UISetProp(mRewards[0]);
-                CyredexImg.gameObject.UIOnClick(_ => 
+                GundamImg.UISetProp(mRewards[0]);
+                GundamImg.gameObject.UIOnClick(_ => 
                 {
                     if (this.mRewards[0] > 0)
                         PageExpressTip.ShowExpressTip(this.mRewards[0]);
                 });
-                CyredexImg.gameObject.SetActive(true);
+                GundamImg.gameObject.SetActive(true);
                 RewardIcon.gameObject.SetActive(false);
             }
             else
             {
                 UnitIcon.SetActive(false);
                 RewardIcon.UISetProp(mRewards[0]);
-                CyredexImg.gameObject.SetActive(false);
+                GundamImg.gameObject.SetActive(false);
                 RewardIcon.gameObject.SetActive(true);
             }
         }
