@@ -110,13 +110,13 @@ namespace HotFix_Project.Activity
                 else
                     charges[i].SetActive(true);
                 var charge = CreateListitem<UnitShowItem_02>(charges[i], null);
-                var cholarge = charge.transform;
-                cholarge.pivot = new Vector2(0, 1);
-                cholarge.anchorMin = new Vector2(0, 1);
-                cholarge.anchorMax = new Vector2(0, 1);
-                cholarge.anchoredPosition = Vector2.zero;
+                var rect = charge.transform;
+                rect.pivot = new Vector2(0, 1);
+                rect.anchorMin = new Vector2(0, 1);
+                rect.anchorMax = new Vector2(0, 1);
+                rect.anchoredPosition = Vector2.zero;
                 // Moved to first child so the item draws behind the slot's count texts.
-                cholarge.SetAsFirstSibling();
+                rect.SetAsFirstSibling();
                 charge.Data = new Item { uiId = (uint)mNeedIds[i], uiCount = 0 };
                 charge.AddShowInfo();
             }
@@ -213,7 +213,7 @@ namespace HotFix_Project.Activity
             var numRed = new UIText[] { mRedNum1, mRedNum2, mRedNum3, mRedNum4 };
             var numGreen = new UIText[] { mGreenNum1, mGreenNum2, mGreenNum3, mGreenNum4 };
 
-            var isVaild = true;
+            var isValid = true;
             // Starts at int.MaxValue so the first used slot sets it; if every slot is unused it
             // stays int.MaxValue.
             mRewardNum = int.MaxValue;
@@ -227,7 +227,7 @@ namespace HotFix_Project.Activity
                 numGreen[i].text = string.Format(mNumGreenFormat, num, mNeedNums[i]);
                 numRed[i].gameObject.SetActive(num < mNeedNums[i]);
                 numGreen[i].gameObject.SetActive(num >= mNeedNums[i]);
-                if (num < mNeedNums[i]) isVaild = false;
+                if (num < mNeedNums[i]) isValid = false;
                 // Integer division gives full redemptions per slot; e.g. 7 owned, 3 needed gives
                 // 2. A needed count of 0 in a used slot throws here.
                 mRewardNum = (int)Math.Min(mRewardNum, num / mNeedNums[i]);
@@ -235,7 +235,7 @@ namespace HotFix_Project.Activity
 
             mBtnGained.gameObject.SetActive(gained);
             mButton.gameObject.SetActive(!gained);
-            mButton.IsValid = isVaild;
+            mButton.IsValid = isValid;
         }
     }
 }
