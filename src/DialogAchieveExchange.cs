@@ -61,7 +61,7 @@ namespace HotFix_Project.Activity
             mCancel.OnClick = (UIBtn btn) => { Close(); };
             mOk.OnClick = OnOkButton;
             mDescription.gameObject.SetActive(false);
-            OnRefrshButton();
+            OnRefreshButton();
         }
 
         /// <summary>
@@ -110,7 +110,7 @@ namespace HotFix_Project.Activity
             {
                 mCurrNum = 1;
             }
-            OnRefrshButton();
+            OnRefreshButton();
         }
 
         private void OnSubtract(UIBtn obj)
@@ -120,14 +120,14 @@ namespace HotFix_Project.Activity
             {
                 mCurrNum = mMaxNum;
             }
-            OnRefrshButton();
+            OnRefreshButton();
         }
 
         /// <summary>
         /// The text is written before clamping, so a value clamped here shows on screen only after
         /// the next refresh; with mMaxNum below 1 the count is forced to 1.
         /// </summary>
-        private void OnRefrshButton()
+        private void OnRefreshButton()
         {
             mNumber.text = mCurrNum;
             mCurrNum = Math.Min(mMaxNum, mCurrNum);
