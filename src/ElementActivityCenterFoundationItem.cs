@@ -51,9 +51,9 @@ namespace HotFix_Project.Activity
             // Subscribed with += but cleared with = null in OnClose, which also drops any other
             // subscriber.
             mItem.OnRefresh += Refresh;
-            var table = TableManager.GetPropDataInfo(mItem.data.Reward);
-            mIconB.UISet(table.SIcon, "Props");
-            mIconY.UISet(table.SIcon, "Props");
+            var propData = TableManager.GetPropDataInfo(mItem.data.Reward);
+            mIconB.UISet(propData.SIcon, "Props");
+            mIconY.UISet(propData.SIcon, "Props");
             mNumB.text = mItem.data.Amount;
             mNumY.text = mItem.data.Amount;
             mProgressNumB.text = mItem.data.Condition;
@@ -82,7 +82,7 @@ namespace HotFix_Project.Activity
             });
 
             // Every 0.1 s the matching fund activity is asked to refresh until the row closes.
-            Invoke(FundationInvoke, 0.1f, 0.1f);
+            Invoke(FoundationInvoke, 0.1f, 0.1f);
 
             Refresh();
         }
@@ -113,21 +113,21 @@ namespace HotFix_Project.Activity
             }
         }
 
-        private void FundationInvoke()
+        private void FoundationInvoke()
         {
             if (Hf_ActivityManager.Instance.ActivityCenterActivities != null)
             {
-                var enumberator = Hf_ActivityManager.Instance.ActivityCenterActivities.GetEnumerator();
-                while (enumberator.MoveNext())
+                var enumerator = Hf_ActivityManager.Instance.ActivityCenterActivities.GetEnumerator();
+                while (enumerator.MoveNext())
                 {
-                    var activity = enumberator.Current.Value;
+                    var activity = enumerator.Current.Value;
                     if(activity.Data.ActivityType == (int)ActivityCenterType.Foundation && activity.Data.TabID == mItem.data.TabID)
                     {
                         activity.Refresh();
                         break;
                     }
                 }
-                enumberator.Dispose();
+                enumerator.Dispose();
             }
         }
 
@@ -145,7 +145,7 @@ namespace HotFix_Project.Activity
         protected override void OnClose()
         {
             base.OnClose();
-            CancelInvoke(FundationInvoke);
+            CancelInvoke(FoundationInvoke);
             mItem.OnRefresh = null;
         }
     }
