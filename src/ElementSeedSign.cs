@@ -234,7 +234,7 @@ namespace HotFix_Project.Activity
             mActivity = (ActivitySeedHome)mParam;
             // Progress fill is set before the nodes are built, and both read
             // LotteryProgress.Datas, which must be non-empty.
-            UpdataProgress();
+            UpdateProgress();
             Rule.UIOnClick(btn => ShowActivityRule(TEXT.Get(Lottery.MainData.Des)));
 
             CreateProgressElement();
@@ -301,7 +301,7 @@ namespace HotFix_Project.Activity
         /// </summary>
         void RefreshProgress()
         {
-            UpdataProgress();
+            UpdateProgress();
             CreateProgressElement();
         }
         protected virtual string RuleStr { get { return TEXT.Get(Lottery.MainData.Des); } }
@@ -403,7 +403,7 @@ namespace HotFix_Project.Activity
         /// <summary>
         /// 刷新进度条
         /// </summary>
-        protected virtual void UpdataProgress()
+        protected virtual void UpdateProgress()
         {
             mProgressTxt.text = LotteryProgress.Progress;
             if (LotteryProgress.Progress == 0)
@@ -544,12 +544,12 @@ namespace HotFix_Project.Activity
 
         private void UpdateCDItem()
         {
-            bool caned = false;
+            bool finished = false;
             if (LotteryCDReward.Datas[0].StartTime > 0)
             {
                 if (LotteryCDReward.Datas[0].IsComplete)
                 {
-                    caned = true;
+                    finished = true;
                     mCDTime = 0;
                 }
                 else
@@ -567,7 +567,7 @@ namespace HotFix_Project.Activity
                     }
                     else
                     {
-                        caned = true;
+                        finished = true;
                         mCDTime = 0;
                     }
                 }
@@ -587,7 +587,7 @@ namespace HotFix_Project.Activity
             }
 
             // A finished dispatch shows only the collect button.
-            if (caned)
+            if (finished)
             {
                 mStartCDBtn.gameObject.SetActive(false);
                 mQuick1CDBtn.gameObject.SetActive(false);
