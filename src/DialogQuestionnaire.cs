@@ -31,10 +31,10 @@ namespace HotFix_Project.Activity
 
             // The reward string is split on '#', with the item at index 0 and the count at index
             // 1.
-            var pMail = ActivityUtils.Split(this.mActivity.Survey.MainData.Data.Reward, '#');
-            mItemImg.UISetProp(pMail[0]);
-            ActivityUtils.ShowItemTips(mItemImg.gameObject, pMail[0], pMail[1]);
-            this.mItemTxt.text = pMail[1];
+            var reward = ActivityUtils.Split(this.mActivity.Survey.MainData.Data.Reward, '#');
+            mItemImg.UISetProp(reward[0]);
+            ActivityUtils.ShowItemTips(mItemImg.gameObject, reward[0], reward[1]);
+            this.mItemTxt.text = reward[1];
 
             ActivityUtils.UpdatePopup((PopupType)this.mActivity.Data.Popup, this.mActivity.GetType(), this.mActivity.Data.Version);
         }
