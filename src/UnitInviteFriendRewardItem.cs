@@ -35,7 +35,7 @@ namespace HotFix_Project.Activity
 
             mMission = data as ActivityMissionCommonData;
             GainAct = action;
-            mMissionDes.text = string.Format(TEXT.Get(mMission.Data.Content), mMission.Data.Count) + string.Format(" ({0}/{1})", mMission.MsgMission?.uiCount ?? 0, mMission.Data.Count); ;
+            mMissionDes.text = string.Format(TEXT.Get(mMission.Data.Content), mMission.Data.Count) + string.Format(" ({0}/{1})", mMission.MsgMission?.uiCount ?? 0, mMission.Data.Count);
 
             // Reward is a list of entries separated by '|', each holding an item and an amount
             // separated by '#'. The first entry goes to the template item and later ones go to
