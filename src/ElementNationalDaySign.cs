@@ -33,7 +33,7 @@ namespace HotFix_Project.Activity
         [UiBind("灰色节点")]
         private GameObject Black;
         [UiBind("过期节点")]
-        private GameObject Yest;
+        private GameObject Expired;
         [UiBind("碎片节点1")]
         private GameObject Unit1;
         [UiBind("碎片节点2")]
@@ -95,7 +95,7 @@ namespace HotFix_Project.Activity
             base.Refresh(curDay,param);
             
             this.Black.SetActive(this.mData.Data.LoginTime < curDay || this.mData.Signed);
-            this.Yest.SetActive(this.mData.Data.LoginTime < curDay && !this.mData.Signed);
+            this.Expired.SetActive(this.mData.Data.LoginTime < curDay && !this.mData.Signed);
             this.Signed.SetActive(this.mData.Signed);
             this.UnCurNode.SetActive(!(this.mData.Data.LoginTime == curDay));
             this.CurNode.SetActive(this.mData.Data.LoginTime == curDay);
