@@ -47,13 +47,13 @@ namespace HotFix_Project.Activity
 
             if (!string.IsNullOrEmpty(mData.Data.OldPrice))
             {
-                var pData = ActivityUtils.Split(this.mData.Data.OldPrice, '#');
+                var oldPrice = ActivityUtils.Split(this.mData.Data.OldPrice, '#');
                 // The old price is hidden when it equals the current price, for example "x#100"
                 // against a price of 100.
-                if (pData[1] == int.Parse(this.mPrice.text.ToString()))
+                if (oldPrice[1] == int.Parse(this.mPrice.text.ToString()))
                     this.mOldPrice.gameObject.SetActive(false);
                 else
-                    this.mOldPrice.text = pData[1];
+                    this.mOldPrice.text = oldPrice[1];
             }
             else
                 this.mOldPrice.gameObject.SetActive(false);
