@@ -27,10 +27,10 @@ namespace HotFix_Project.Activity
         {
             base.OnStart();
             // Every child size fitter is set to fit its preferred width.
-            var listts = gameObject.GetComponentsInChildren<ContentSizeFitter>();
-            for (var i = 0; i < listts.Length; ++i)
+            var fitters = gameObject.GetComponentsInChildren<ContentSizeFitter>();
+            for (var i = 0; i < fitters.Length; ++i)
             {
-                listts[i].horizontalFit = ContentSizeFitter.FitMode.PreferredSize;
+                fitters[i].horizontalFit = ContentSizeFitter.FitMode.PreferredSize;
             }
         }
 
