@@ -113,14 +113,14 @@ namespace HotFix_Project.Activity
             var num = obj.transform.Find("Lbl_").GetComponent<UIText>();
             num.text = count.ToString();
 
-            var TableData = TableManager.GetPropDataInfo(propId);
-            obj.transform.Find("icon (1)").gameObject.SetActive(TableData.type == 6 || TableData.type == 8);
-            obj.transform.Find("icon_see").gameObject.SetActive(TableData.SpecialTips == 1);
+            var propData = TableManager.GetPropDataInfo(propId);
+            obj.transform.Find("icon (1)").gameObject.SetActive(propData.type == 6 || propData.type == 8);
+            obj.transform.Find("icon_see").gameObject.SetActive(propData.SpecialTips == 1);
             
             var cornerIcon = obj.transform.Find("CornerIcon").gameObject;
-            cornerIcon.SetActive(!string.IsNullOrEmpty(TableData.CornerIcon));
-            if (!string.IsNullOrEmpty(TableData.CornerIcon))
-                cornerIcon.GetComponent<UIImage>().UISet(TableData.CornerIcon, "Props");
+            cornerIcon.SetActive(!string.IsNullOrEmpty(propData.CornerIcon));
+            if (!string.IsNullOrEmpty(propData.CornerIcon))
+                cornerIcon.GetComponent<UIImage>().UISet(propData.CornerIcon, "Props");
 
             ActivityUtils.ShowItemTips(obj, propId, count);
         }
