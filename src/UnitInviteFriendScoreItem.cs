@@ -52,7 +52,7 @@ namespace HotFix_Project.Activity
             base.Refresh(param);
 
             // param must be a boxed uint progress value; null or another type throws on this cast.
-            uint Progress = (uint)param;
+            uint progress = (uint)param;
             if ((mFunctionData as ActivityProgressGiftCommonData).Gained)
             {
                 mGained.SetActive(true);
@@ -63,7 +63,7 @@ namespace HotFix_Project.Activity
                 mGained.SetActive(false);
                 // The button is valid once the current progress reaches this tier's threshold. The
                 // claim sends that threshold as the key.
-                if (Progress >= (mFunctionData as ActivityProgressGiftCommonData).Data.Progress)
+                if (progress >= (mFunctionData as ActivityProgressGiftCommonData).Data.Progress)
                 {
                     mGainBtn.IsValid = true;
                     mGainBtn.OnClick = btn => mGainAct?.Invoke((mFunctionData as ActivityProgressGiftCommonData).Data.Progress, null, null);
