@@ -525,7 +525,7 @@ namespace HotFix_Project.Activity
             ItemManager.Instance.UseItemSpendTip(
                 new List<ProtoMsg.Item>
                 {
-                    new ProtoMsg.Item() {uiId = 2, uiCount = (uint)count}
+                    new ProtoMsg.Item() {uiId = (uint)AwardType.Ingot, uiCount = (uint)count}
                 }, TEXT.Activity_TicketAccelerate, () =>
                 {
                     // The cost is recomputed at confirm time because mCDTime keeps ticking while
@@ -536,7 +536,7 @@ namespace HotFix_Project.Activity
 
                     // CompleteDisptach runs either directly when the spend check passes or from
                     // the check's own callback.
-                    if(ItemManager.Instance.CheckSpend(new ProtoMsg.Item() { uiId = 2, uiCount = (uint)count}, 
+                    if(ItemManager.Instance.CheckSpend(new ProtoMsg.Item() { uiId = (uint)AwardType.Ingot, uiCount = (uint)count}, 
                         ()=> LotteryCDReward.CompleteDisptach(time)))
                         LotteryCDReward.CompleteDisptach(time);
                 });
