@@ -52,8 +52,8 @@ namespace HotFix_Project.Activity
         {
             uint hasItemCount = ItemManager.Instance.GetItemCount(CostCurrency);
             // Buy is on only when the player holds enough currency, the item is not sold out and
-            // its requirement is met. Casting to long gives a signed comparison against CostCount.
-            mBuy.IsValid = (long)hasItemCount >= CostCount && !mData.SoldOut && mData.MeetRequirement;
+            // its requirement is met. The uint count and the int CostCount compare as long.
+            mBuy.IsValid = hasItemCount >= CostCount && !mData.SoldOut && mData.MeetRequirement;
             SoldOut.SetActive(mData.SoldOut);
             // Resetting limits use the periodic limit text; others put the plain label in front of
             // "bought/limit".
