@@ -27,7 +27,7 @@ namespace HotFix_Project.Activity
         private ItemPvEAutoFight mReward;
 
         [UiBindAttribute("领取遮罩")]
-        private GameObject mGaineMask;
+        private GameObject mGainMask;
 
         private ActivityProgressGiftCommonData mActivity;
         private uint progress;
@@ -49,8 +49,8 @@ namespace HotFix_Project.Activity
 				   mActivity.Data.Progress.ToString();
 
 			// Reward config is "id#count"; both parts are required.
-			var temp = ActivityUtils.Split(mActivity.Data.Reward, '#');
-			mReward.InitData(temp[0], temp[1]);
+			var reward = ActivityUtils.Split(mActivity.Data.Reward, '#');
+			mReward.InitData(reward[0], reward[1]);
 
 			// The param must be a boxed uint; any other type throws on unboxing.
 			progress = (uint)param;
@@ -75,7 +75,7 @@ namespace HotFix_Project.Activity
 
 			if (progress >= mActivity.Data.Progress && !mActivity.Gained)
 			{
-				mGaineMask.SetActive(true);
+				mGainMask.SetActive(true);
 
 				// The handler is reassigned on every refresh while claimable, replacing the
 				// earlier one. It passes the milestone threshold as the key to claim.
@@ -85,7 +85,7 @@ namespace HotFix_Project.Activity
 				});
 			}
 			else
-				mGaineMask.SetActive(false);
+				mGainMask.SetActive(false);
 		}
 	}
 }
