@@ -28,10 +28,10 @@ namespace HotFix_Project.Activity
         {
             var data=TableManager.GetPropDataInfo(propId);
             // Types 5, 6, 7 and 8 use the GundamIcon image; all other types use the plain Icon.
-            bool ifIcon = data.type == 6 || data.type == 8 || data.type == 5 || data.type == 7;
-            GundamIcon.gameObject.SetActive(ifIcon);
-            Icon.gameObject.SetActive(!ifIcon);
-            if (ifIcon)
+            bool useGundamIcon = data.type == 6 || data.type == 8 || data.type == 5 || data.type == 7;
+            GundamIcon.gameObject.SetActive(useGundamIcon);
+            Icon.gameObject.SetActive(!useGundamIcon);
+            if (useGundamIcon)
             {
                 GundamIcon.UISetProp(propId);
                 ActivityUtils.ShowItemTips(GundamIcon.gameObject, propId, count);
@@ -61,10 +61,10 @@ namespace HotFix_Project.Activity
             if (count.IndexOf('-') == -1)
                 realCount = int.Parse(count);
             var data = TableManager.GetPropDataInfo(propId);
-            bool ifIcon = data.type == 6 || data.type == 8 || data.type == 5 || data.type == 7;
-            GundamIcon.gameObject.SetActive(ifIcon);
-            Icon.gameObject.SetActive(!ifIcon);
-            if (ifIcon)
+            bool useGundamIcon = data.type == 6 || data.type == 8 || data.type == 5 || data.type == 7;
+            GundamIcon.gameObject.SetActive(useGundamIcon);
+            Icon.gameObject.SetActive(!useGundamIcon);
+            if (useGundamIcon)
             {
                 GundamIcon.UISetProp(propId);
                 ActivityUtils.ShowItemTips(GundamIcon.gameObject, propId, realCount);
