@@ -13,7 +13,7 @@ namespace HotFix_Project.Activity
         [UiBind("道具名称")] UIText GiftName;
         [UiBind("碎片Icon")] GameObject UnitIcon;
         [UiBind("已售罄节点")] GameObject SoldOut;
-        [UiBind("机体图")] UIImage CyredexImg;
+        [UiBind("机体图")] UIImage GundamImg;
 
         public override void InitData(BaseActivityFunctionData data, Action<int, Action, Action> action, object param = null)
         {
@@ -30,20 +30,20 @@ namespace HotFix_Project.Activity
             if (info != null && (info.type == 6 || info.type == 8))
             {
                 UnitIcon.SetActive(true);
-                CyredexImg.UISetProp(mRewards[0]);
-                CyredexImg.gameObject.UIOnClick(_ => 
+                GundamImg.UISetProp(mRewards[0]);
+                GundamImg.gameObject.UIOnClick(_ => 
                 {
                     if (this.mRewards[0] > 0)
                         PageExpressTip.ShowExpressTip(this.mRewards[0]);
                 });
-                CyredexImg.gameObject.SetActive(true);
+                GundamImg.gameObject.SetActive(true);
                 RewardIcon.gameObject.SetActive(false);
             }
             else
             {
                 UnitIcon.SetActive(false);
                 RewardIcon.UISetProp(mRewards[0]);
-                CyredexImg.gameObject.SetActive(false);
+                GundamImg.gameObject.SetActive(false);
                 RewardIcon.gameObject.SetActive(true);
             }
         }
@@ -52,8 +52,8 @@ namespace HotFix_Project.Activity
         {
             uint hasItemCount = ItemManager.Instance.GetItemCount(CostCurrency);
             // Buy is on only when the player holds enough currency, the item is not sold out and
-            // its requirement is met. Casting to long gives a signed comparison against CostCount.
-            mBuy.IsValid = (long)hasItemCount >= CostCount && !mData.SoldOut && mData.MeetRequirement;
+            // its requirement is met. The uint count and the int CostCount compare as long.
+            mBuy.IsValid = hasItemCount >= CostCount && !mData.SoldOut && mData.MeetRequirement;
             SoldOut.SetActive(mData.SoldOut);
             // Resetting limits use the periodic limit text; others put the plain label in front of
             // "bought/limit".
