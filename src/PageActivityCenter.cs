@@ -30,14 +30,14 @@ namespace HotFix_Project.Activity
         [UiBind("月签 节点")]
         GameObject mRootActivityMonthSignIn;
         [UiBind("月签 一键补领")]
-        UIBtn mButtonMonthSingIn;
+        UIBtn mButtonMonthSignIn;
         [UiBind("月签 日期 ")]
-        UIText mTitleMonthSigIn;
+        UIText mTitleMonthSignIn;
         [UiBind("月签 内容 ")]
-        GameObject mContentMonthSigIn;
+        GameObject mContentMonthSignIn;
 
         [UiBind("月签 视窗 ")]
-        ScrollRect mScrollRectMonthSigIn;
+        ScrollRect mScrollRectMonthSignIn;
 
         [UiBind("公告 节点")]
         GameObject mRootNotice;
@@ -55,7 +55,7 @@ namespace HotFix_Project.Activity
         ScrollRect mActivityScrollRect;
 
         [UiBind("活动通知 节点")]
-        GameObject mRootActivtyNotice;
+        GameObject mRootActivityNotice;
         [UiBind("活动通知 文本 ")]
         UIText mActivityNoticeText;
         [UiBind("活动 Banner ")]
@@ -125,7 +125,7 @@ namespace HotFix_Project.Activity
                 }, true);
             });
             // The repair button sends the total price of all repairable days in one request.
-            mButtonMonthSingIn.OnClick = (go) => { MonthSignIn.Repair(string.Empty, false, GetRepairPrice()); };
+            mButtonMonthSignIn.OnClick = (go) => { MonthSignIn.Repair(string.Empty, false, GetRepairPrice()); };
             mWelfareBigReward.gameObject.UIOnClick((go) =>
             {
                 OnWelfareBigReward();
@@ -139,7 +139,7 @@ namespace HotFix_Project.Activity
             InitInvitation();
             // Bonus tips are re-evaluated every 0.1 s after a 0.1 s delay. ClearAll cancels this
             // timer, so it has to run before the tips it touches are destroyed.
-            Invoke(RefreshBunsTips, 0.1f, 0.1f);
+            Invoke(RefreshBonusTips, 0.1f, 0.1f);
             if (mSelectedActivity != null)
             {
                 mSelectedActivity.OnRefresh += Refresh;
@@ -207,7 +207,7 @@ namespace HotFix_Project.Activity
                     // rather than leaving an unreachable tab.
                     throw new Exception("Text表里 未填写对应的TabName  OperateSignTask_ID: " + val.Data.ID);
                 }
-                // Titles must be unique because OnMenuSelect and RefreshBunsTips look tabs up by
+                // Titles must be unique because OnMenuSelect and RefreshBonusTips look tabs up by
                 // Name. A duplicate title would always resolve to the first match, so this throws
                 // instead.
                 MenuList.ForEach((UIMenu.Data menuItem) =>
@@ -258,12 +258,12 @@ namespace HotFix_Project.Activity
                 }
                 else
                 {
-                    OnSelectedNoticie(activityData.ActivityNoticeConfig);
+                    OnSelectedNotice(activityData.ActivityNoticeConfig);
                 }
             }
         }
 
-        private void RefreshBunsTips()
+        private void RefreshBonusTips()
         {
             // For each tab the tip is created on demand the first time a count is positive, and
             // later only hidden, never destroyed here. ClearAll destroys it.
@@ -335,7 +335,7 @@ namespace HotFix_Project.Activity
             // compares against the same type, so switching tabs hides the previous page.
             mRootActivityMonthSignIn.SetActive(ActivityCenterConfig == ActivityConfig.MonthSignIn);
             mActivityScrollRect.gameObject.SetActive(ActivityCenterConfig == ActivityConfig.Activity);
-            mRootActivtyNotice.SetActive(ActivityCenterConfig == ActivityConfig.Notice || ActivityCenterConfig == ActivityConfig.DropItem || ActivityCenterConfig == ActivityConfig.CreditsExchange);
+            mRootActivityNotice.SetActive(ActivityCenterConfig == ActivityConfig.Notice || ActivityCenterConfig == ActivityConfig.DropItem || ActivityCenterConfig == ActivityConfig.CreditsExchange);
 
             // The shared activity root, holding the banner and date, stays visible for every type
             // except month sign-in.
@@ -343,13 +343,13 @@ namespace HotFix_Project.Activity
 
             mFoundation.gameObject.SetActive(ActivityCenterConfig == ActivityConfig.Foundation);
 
-            mFirendInvite.SetActive(ActivityCenterConfig == ActivityConfig.Invite);
+            mFriendInvite.SetActive(ActivityCenterConfig == ActivityConfig.Invite);
 
             mAssemblyWelfare.SetShow(ActivityCenterConfig == ActivityConfig.ActivityCenterAssemblyWelfare);
 
             ChallengeCopy.SetShow(ActivityCenterConfig == ActivityConfig.ChallengeCopy);
 
-            mTitleMonthSigIn.text = ActivityUtils.GetActivityTime(val.Data.YTD, val.Data.Time, val.Data.Duration);
+            mTitleMonthSignIn.text = ActivityUtils.GetActivityTime(val.Data.YTD, val.Data.Time, val.Data.Duration);
             mDateActivity.text = ActivityUtils.GetActivityTime(val.Data.YTD, val.Data.Time, val.Data.Duration);
 
             mDateActivity.gameObject.SetActive(val.Data.TimeShow == 1);
@@ -377,7 +377,7 @@ namespace HotFix_Project.Activity
                     while (mitr.MoveNext())
                     {
                         var data = mitr.Current.Value;
-                        var monthSignIn = CreateItem<MonthSignIn>(mContentMonthSigIn);
+                        var monthSignIn = CreateItem<MonthSignIn>(mContentMonthSignIn);
                         monthSignIn.InitData(++index, data);
                         if (data.today)
                         {
@@ -386,7 +386,7 @@ namespace HotFix_Project.Activity
                     }
                     // A normalized position of 1 is the top and 0 is the bottom. Days from index
                     // 14 onward scroll to the bottom so that today is in view.
-                    mScrollRectMonthSigIn.verticalNormalizedPosition = scrollIndex >= 14 ? 0 : 1;
+                    mScrollRectMonthSignIn.verticalNormalizedPosition = scrollIndex >= 14 ? 0 : 1;
                     OnRefreshRepairButton();
                     break;
                 case ActivityConfig.Activity:
@@ -491,7 +491,7 @@ namespace HotFix_Project.Activity
                     mRootNotice.SetActive(false);
                     mRootActivity.SetActive(false);
                     mRootActivityMonthSignIn.SetActive(false);
-                    RefreshInvitate();
+                    RefreshInvitation();
                     // The "my code" tab can be used only at or above the level given by
                     // Invitation.Data.Old.
                     mButtonMyInvitationCode.IsValid = PlayerManager.Instance.Level >= Invitation.Data.Old;
@@ -502,7 +502,7 @@ namespace HotFix_Project.Activity
                     mAssemblyWelfare.InitAssemblyWelfare();
                     break;
                 case ActivityConfig.ChallengeCopy:
-                    ChallengeCopy.InitChallengeCope(subMenu);
+                    ChallengeCopy.InitChallengeCopy(subMenu);
                     break;
             }
         }
@@ -536,7 +536,7 @@ namespace HotFix_Project.Activity
             if (mSelectedActivity != null)
             {
                 // The button is usable only while at least one missed day has a price.
-                mButtonMonthSingIn.IsValid = GetRepairPrice() > 0;
+                mButtonMonthSignIn.IsValid = GetRepairPrice() > 0;
             }
         }
 
@@ -545,7 +545,7 @@ namespace HotFix_Project.Activity
             ChallengeCopy.UpdateSpendCount();
         }
 
-        private void OnSelectedNoticie(ActivityNoticeConfig val)
+        private void OnSelectedNotice(ActivityNoticeConfig val)
         {
             Hf_ActivityManager.Instance.SendTouch(ActivityType.Notice, val.ID, 0, string.Empty);
 
@@ -584,7 +584,7 @@ namespace HotFix_Project.Activity
         /// </summary>
         private void ClearAll()
         {
-            CancelInvoke(RefreshBunsTips);
+            CancelInvoke(RefreshBonusTips);
             mMenuListData.ForEach((PagingActivityData val) =>
             {
                 if (val.BunsTips != null)
@@ -748,7 +748,7 @@ namespace HotFix_Project.Activity
         #endregion 开服基金
         #region 好友邀请
         [UiBind("好友邀请 节点")]
-        GameObject mFirendInvite;
+        GameObject mFriendInvite;
         [UiBind("好友邀请功能 分组")]
         UIToggles mInviteToggles;
         [UiBind("输入邀请码 页签")]
@@ -774,7 +774,7 @@ namespace HotFix_Project.Activity
         [UiBind("邀请 人数")]
         UIText mInvitationNum;
         [UiBind("使用 邀请码")]
-        UIBtn mUseInvitateionCode;
+        UIBtn mUseInvitationCode;
         [UiBind("邀请规则按钮")]
         UIBtn mInvitationRule;
         [UiBind("邀请好友时间限制")]
@@ -785,16 +785,16 @@ namespace HotFix_Project.Activity
 
         private FriendInvitation Invitation;
         private ActivityConfig mActivityConfig;
-        private void RefreshInvitate()
+        private void RefreshInvitation()
         {
             if (Invitation == null) return;
 
             // On the invite tab the reward items are rebuilt from the invitation's goods.
             mInvitationNum.text = Invitation.CodeUseCount;
-            mUseInvitateionCode.IsValid = !Invitation.UseCode;
+            mUseInvitationCode.IsValid = !Invitation.UseCode;
             FriendManager.Instance.UpdateFriendApplyTip();
 
-            RefreshInvitateId();
+            RefreshInvitationId();
 
             if (mActivityConfig == ActivityConfig.Invite)
             {
@@ -810,7 +810,7 @@ namespace HotFix_Project.Activity
                 mOldGoods.ForEach((ElementFriendInvitationRewardItem item) => item.RefreshUI());
         }
 
-        private void RefreshInvitateId()
+        private void RefreshInvitationId()
         {
             // The input field is only rewritten while the "enter code" tab is active. Once a code
             // has been used it is shown read-only.
@@ -859,26 +859,26 @@ namespace HotFix_Project.Activity
 
             mCopyInvitationCode.OnClick = (go) => SdkManager.CopyTextToClipboard(mMyInvitationText.text);
 
-            mUseInvitateionCode.OnClick = (go) => UseInvitateionCodeHandler();
+            mUseInvitationCode.OnClick = (go) => UseInvitationCodeHandler();
             // This subscription is removed in OnClose by nulling OnFresh.
-            Invitation.OnFresh += RefreshInvitate;
+            Invitation.OnFresh += RefreshInvitation;
 
-            // The request is asynchronous, so the first RefreshInvitate shows cached data until
+            // The request is asynchronous, so the first RefreshInvitation shows cached data until
             // the reply arrives and calls Invitation.Refresh.
             FriendInviteAwardReq();
-            RefreshInvitate();
+            RefreshInvitation();
             mInviteToggles.Toggle("Btn_InvitationID");
         }
 
 
         private void OnToggleInvite()
         {
-            // The tab choice is stored on Invitation.type, and RefreshInvitateId reads it to
+            // The tab choice is stored on Invitation.type, and RefreshInvitationId reads it to
             // decide whether to touch the input field.
             Invitation.type = EInviteCodeAwardType.Used;
             mInviteContent.SetActive(true);
             mMyInviteContent.SetActive(false);
-            RefreshInvitateId();
+            RefreshInvitationId();
         }
         private void OnToggleMyInvite()
         {
@@ -949,7 +949,7 @@ namespace HotFix_Project.Activity
             Invitation.Refresh();
         }
 
-        private void UseInvitateionCodeHandler()
+        private void UseInvitationCodeHandler()
         {
             // An empty code is rejected locally without a request.
             if (string.IsNullOrEmpty(mInvitationText.text))

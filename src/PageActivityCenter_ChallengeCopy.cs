@@ -83,7 +83,7 @@ namespace HotFix_Project.Activity
 		private bool mIsClosePilotCD = false;
 		private long mPilotFreeTime = 0;
 
-		public void InitChallengeCope(string copyName)
+		public void InitChallengeCopy(string copyName)
 		{
 			if (Hf_ActivityManager.Instance.ChallengeCopy == null)
 				return;
