@@ -145,7 +145,6 @@ namespace HotFix_Project.Activity
                 mSelectedActivity.OnRefresh += Refresh;
                 mSelectedActivity.Refresh();
             }
-            return;
         }
 
         protected override bool OnApplicationBack()
@@ -176,7 +175,7 @@ namespace HotFix_Project.Activity
         void InitActivities()
         {
             ClearAll();
-            string curata = "";
+            string defaultTitle = "";
             List<KeyValuePair<int, ActivityCenterActivity>> ActivityCenters = new List<KeyValuePair<int, ActivityCenterActivity>>(Hf_ActivityManager.Instance.ActivityCenterActivities);
 
             // Tabs are ordered by ascending TabID. The comparer subtracts, so this relies on
@@ -228,22 +227,22 @@ namespace HotFix_Project.Activity
                 // it overrides whatever was chosen earlier.
                 if (mSelectedActivity != null && mSelectedActivity.Data.ID == val.Data.ID)
                 {
-                    curata = TEXT.Get(val.Data.TabName);
+                    defaultTitle = TEXT.Get(val.Data.TabName);
                 }
                 // When no parameter matched yet, the first added tab becomes the default. For
-                // example, with tabs A, B, C and a parameter pointing at B, curata ends up as B;
+                // example, with tabs A, B, C and a parameter pointing at B, defaultTitle ends up as B;
                 // with no parameter it stays A.
-                if (string.IsNullOrEmpty(curata))
+                if (string.IsNullOrEmpty(defaultTitle))
                 {
-                    curata = TEXT.Get(val.Data.TabName);
+                    defaultTitle = TEXT.Get(val.Data.TabName);
                 }
             }
             // With every activity filtered out, the menu is left unset and nothing is selected.
             if (MenuList.Count > 0)
             {
                 Menu.ShowData = MenuList.ToArray();
-                Menu.Default = curata;
-                Menu.Select(curata);
+                Menu.Default = defaultTitle;
+                Menu.Select(defaultTitle);
             }
         }
         private void OnMenuSelect(string menu, string subMenu)
