@@ -72,21 +72,21 @@ namespace HotFix_Project.Activity
 			// The count is shown digit by digit, zero padded on the left and truncated to its last
 			// digits when longer than the slots. With 5 slots, 123 shows 00123 and 1234567 shows
 			// 34567.
-			var m = mActivity.Progress.Progress.ToString();
+			var digits = mActivity.Progress.Progress.ToString();
 
-			if (m.Length > mPlayNumTxt.Length)
-				m = m.Substring(m.Length - mPlayNumTxt.Length);
+			if (digits.Length > mPlayNumTxt.Length)
+				digits = digits.Substring(digits.Length - mPlayNumTxt.Length);
 
-			int num = mPlayNumTxt.Length - m.Length;
+			int padding = mPlayNumTxt.Length - digits.Length;
 
-			var chars = m.ToCharArray();
+			var chars = digits.ToCharArray();
 
 			for (int i = 0; i < mPlayNumTxt.Length; i++)
 			{
-				if (i < num)
+				if (i < padding)
 					mPlayNumTxt[i].text = "0";
 				else
-					mPlayNumTxt[i].text = chars[i - num];
+					mPlayNumTxt[i].text = chars[i - padding];
 			}
 
 			// Bar fill is the x position on the bar divided by its width. Node positions mark the
@@ -113,11 +113,11 @@ namespace HotFix_Project.Activity
 						var start = i == 0 ? 0 : mProgressNodes[i - 1].anchoredPosition.x;
 
 						// Relies on mProgressNodes having an entry for each milestone index.
-						int num2 = i == 0 ? 0 : mActivity.Progress.Datas[i - 1].Data.Progress;
+						int startProgress = i == 0 ? 0 : mActivity.Progress.Datas[i - 1].Data.Progress;
 
-						var gap = (mProgressNodes[i].anchoredPosition.x - start) * ((mActivity.Progress.Progress - num2) / (float)(mActivity.Progress.Datas[i].Data.Progress - num2)) + start;
+						var fillX = (mProgressNodes[i].anchoredPosition.x - start) * ((mActivity.Progress.Progress - startProgress) / (float)(mActivity.Progress.Datas[i].Data.Progress - startProgress)) + start;
 
-						mRewardImg.fillAmount = gap / mRewardRTF.sizeDelta.x;
+						mRewardImg.fillAmount = fillX / mRewardRTF.sizeDelta.x;
                         break;
 					}
 				}
