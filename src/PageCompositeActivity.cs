@@ -110,7 +110,7 @@ namespace HotFix_Project.Activity
 
             // Touch ids pack the day into the last decimal digit via MakeId; day 0 here stands for
             // the whole activity rather than a tab.
-            Hf_ActivityManager.Instance.SendTouch((ActivityType)ActivityType.CompositeActivity, MakeId(mActivity.Data.ActivityID, 0), 0,mActivity.Data.EditionData);
+            Hf_ActivityManager.Instance.SendTouch(ActivityType.CompositeActivity, MakeId(mActivity.Data.ActivityID, 0), 0,mActivity.Data.EditionData);
 
 
             if (!string.IsNullOrEmpty(mActivity.Data.Banner)) mBanner.UISet(mActivity.Data.Banner, UIConst.ClassType.AD);
@@ -204,8 +204,8 @@ namespace HotFix_Project.Activity
                 var prop = TableManager.GetItem((uint)ProgressRewards[0]);
                 if (prop.type == (int)UIConst.EItemType.T_GundamFragment)
                 {
-                    uint number = ItemManager.Instance.FragmentId2GundamId((uint)prop.ID);
-                    TableGundamPrefab.tData tGundamData = TableManager.GetGundamPrefab((int)number, 0);
+                    uint gundamId = ItemManager.Instance.FragmentId2GundamId((uint)prop.ID);
+                    TableGundamPrefab.tData tGundamData = TableManager.GetGundamPrefab((int)gundamId, 0);
                     mGundamAd.UISet(tGundamData.UiIcon, UIConst.ClassType.Gundam);
                     mGundamAd.gameObject.SetActive(true);
                     mPortraitAd.gameObject.SetActive(false);
@@ -251,16 +251,16 @@ namespace HotFix_Project.Activity
                 mGroupBonusTips[index].SetCount(paging.GetBonusCount());
             }
 
-            // Despite the name this is a count of claimable rewards: finished minus already
+            // A count of claimable rewards: finished minus already
             // claimed, e.g. 5 done and 3 claimed gives 2 and enables the button.
-            var isGained = mActivity.Count - mActivity.GainedCount;
-            var count2 = mActivity.Count;
-            mGained.IsValid = isGained>0;
-            mRewardNum.text = isGained;
+            var claimableCount = mActivity.Count - mActivity.GainedCount;
+            var finishedCount = mActivity.Count;
+            mGained.IsValid = claimableCount>0;
+            mRewardNum.text = claimableCount;
 
-            mRewardProgress.text = string.Format("<color=yellow>{0}</color>/{1}", count2, mActivity.MaxCount);
+            mRewardProgress.text = string.Format("<color=yellow>{0}</color>/{1}", finishedCount, mActivity.MaxCount);
             // MaxCount is the divisor, so a zero MaxCount gives an infinite or NaN fill.
-            mRewardProgressimg.fillAmount = (float)count2/mActivity.MaxCount;
+            mRewardProgressimg.fillAmount = (float)finishedCount/mActivity.MaxCount;
         }
 
         protected  override  void OnClose()
@@ -292,7 +292,7 @@ namespace HotFix_Project.Activity
             }
             mElements.Clear();
             mCompositeActivityDay = day;
-            Hf_ActivityManager.Instance.SendTouch((ActivityType)ActivityType.CompositeActivity, MakeId(mActivity.Data.ActivityID, day.Day), 0, mActivity.Data.EditionData);
+            Hf_ActivityManager.Instance.SendTouch(ActivityType.CompositeActivity, MakeId(mActivity.Data.ActivityID, day.Day), 0, mActivity.Data.EditionData);
 
             var enumerator = day.Pagings.GetEnumerator();
             UIBtn[] groups = new UIBtn[] { 
@@ -345,7 +345,7 @@ namespace HotFix_Project.Activity
                     groupCNs[index].text = TEXT.Get(paging.Data.TabNameCN);
                     groupENs[index].text = paging.Data.TabNameEN;
                     mGroupBonusTips[index].SetCount(paging.GetBonusCount());
-                    group.OnClick = (UIBtn go) => OnToggledPading(paging);
+                    group.OnClick = (UIBtn go) => OnToggledPaging(paging);
                 }
             }
             // After the loop index points one past the last filled slot; remaining group buttons
@@ -361,16 +361,16 @@ namespace HotFix_Project.Activity
                 CompositeActivityPaging paging = day.Pagings.Values.ToList()[int.Parse(btn.name)];
                 if (paging != null)
                 {
-                    OnToggledPading(paging);
+                    OnToggledPaging(paging);
                 }
             };
             mToggles.Rebuild();
             // firstValidToggle stays null when every group is locked.
             mToggles.Toggle(firstValidToggle);
         }
-        void OnToggledPading(CompositeActivityPaging paging)
+        void OnToggledPaging(CompositeActivityPaging paging)
         {
-            Hf_ActivityManager.Instance.SendTouch((ActivityType)ActivityType.CompositeActivity, MakeId(mActivity.Data.ActivityID, paging.Data.Data), paging.Data.ID, mActivity.Data.EditionData);
+            Hf_ActivityManager.Instance.SendTouch(ActivityType.CompositeActivity, MakeId(mActivity.Data.ActivityID, paging.Data.Data), paging.Data.ID, mActivity.Data.EditionData);
             foreach (ListitemHandler e in mElements)
             {
                 e.Close();
