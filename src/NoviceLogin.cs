@@ -117,7 +117,7 @@ namespace HotFix_Project.Activity
             mNoviceLogin = mParam as NoviceLogin;
             mNoviceLogin.OnRefresh += OnRefresh;
 
-            Hf_ActivityManager.Instance.SendTouch((ActivityType)ActivityType.NoviceLogin, mNoviceLogin.Data.ID, 0, mNoviceLogin.Data.EditionData);
+            Hf_ActivityManager.Instance.SendTouch(ActivityType.NoviceLogin, mNoviceLogin.Data.ID, 0, mNoviceLogin.Data.EditionData);
             mFDay.OnClick = (UIBtn btn) => { OnFDayHandler(); };
             mSDay.OnClick = (UIBtn btn) => { OnSDayHandler(); };
             mGained.OnClick = (UIBtn go) => { OnButtonClick(); };
