@@ -18,7 +18,7 @@ namespace HotFix_Project.Activity
         [UiBind] UIBtn BtnShare_SaveLocal;
         [UiBind]  Camera ShotCamera;
         [UiBind] UIImage ShareImage;
-        [UiBind("邀请码")] UIText InvoteCode;
+        [UiBind("邀请码")] UIText InviteCode;
 
         [UiBind ("二维码")]GameObject QRCode;
         [UiBind("Logo")]GameObject Logo;
@@ -34,7 +34,7 @@ namespace HotFix_Project.Activity
 
         string mBGurl;
 
-        string mInvitateionCode;
+        string mInvitationCode;
         protected override void OnStart()
         {
             // mParam is "backgroundUrl" or "backgroundUrl,inviteCode"; a null parameter throws at
@@ -43,14 +43,14 @@ namespace HotFix_Project.Activity
             string[] param = parms.Split(',');
             mBGurl = param[0];
  
-            InvoteCode.gameObject.SetActive(false);
+            InviteCode.gameObject.SetActive(false);
 
             // With an invite code the code text is shown, and the QR code and logo are hidden.
             if (param.Length>1)
             {
-                mInvitateionCode = param[1];
-                InvoteCode.gameObject.SetActive(true);
-                InvoteCode.text = string.Format("{0}{1}",TEXT.Activity_Friendinvitation_Share,mInvitateionCode);
+                mInvitationCode = param[1];
+                InviteCode.gameObject.SetActive(true);
+                InviteCode.text = string.Format("{0}{1}",TEXT.Activity_Friendinvitation_Share,mInvitationCode);
                 QRCode.SetActive(false);
                 Logo.SetActive(false);
 
@@ -107,7 +107,7 @@ namespace HotFix_Project.Activity
             // The type is reset on every call because the shared message object is reused between
             // shares.
             ShareNotification.eType = EGloryType.EGLORYTYPE_FACEBOOK;
-            if (!string.IsNullOrEmpty(mInvitateionCode))
+            if (!string.IsNullOrEmpty(mInvitationCode))
             {
                 // A share with an invite code is reported as an invitation instead of a plain
                 // Facebook share.
