@@ -59,8 +59,8 @@ namespace HotFix_Project.Activity
             DateTime endTime = startTime.AddDays(mActivity.Time.uiDay);
             mEndDate.text = string.Format(TEXT.ActivityTimeFormart, endTime.Month, endTime.Day, endTime.Hour, endTime.Minute);
 
-            // Language environment 3 shows the end time one hour later.
-            if (3 == (int)Constants.LANG_ENV)
+            // The Korean build shows the end time one hour later.
+            if (Constants.LANG_ENV == Constants.eLanguage.KO)
             {
                 endTime = endTime.AddHours(1);
                 mEndDate.text = string.Format(TEXT.ActivityTimeFormart, endTime.Month, endTime.Day, endTime.Hour, endTime.Minute);
