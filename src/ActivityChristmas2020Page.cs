@@ -291,7 +291,7 @@ namespace HotFix_Project.Activity
             GameUi.Instance.CreatePanel<PageChristmas2020Pass>(mActivity);
         }
 
-        protected override Type GetAotuFightType()
+        protected override Type GetAutoFightType()
         {
             return typeof(DialogChristmas2020CopyChallengeConfirm);
         }
@@ -312,7 +312,7 @@ namespace HotFix_Project.Activity
         /// <summary>
         /// The confirm dialog opens the Christmas auto-fight dialog rather than the base one.
         /// </summary>
-        protected override Type GetAotuFightType()
+        protected override Type GetAutoFightType()
         {
             return typeof(DialogChristmas2020Copy);
         }

@@ -7,7 +7,7 @@ namespace HotFix_Project.Activity
     [UiBind("Other/Activity/Aegis/DialogAegisCopyChallengeConfirm")]
     public class DialogAegisCopyChallengeConfirm : DialogCommonPVECopyChallengeConfirm
     {
-        protected override System.Type GetAotuFightType()
+        protected override System.Type GetAutoFightType()
         {
             return typeof(DialogAegisCopy);
         }

@@ -47,11 +47,11 @@ namespace HotFix_Project.Activity
             {
                 // After the server agrees, this dialog closes and the result dialog opens with the
                 // same params.
-                Challenge.ChallengeLevel(level, true, 1, false, () => { this.Close(); GameUi.Instance.CreatePanel(GetAotuFightType(), objs, true); });
+                Challenge.ChallengeLevel(level, true, 1, false, () => { this.Close(); GameUi.Instance.CreatePanel(GetAutoFightType(), objs, true); });
             };
             FightTen.OnClick = btn => 
             {
-                Challenge.ChallengeLevel(level, true, MaxCount, false, () => { this.Close(); GameUi.Instance.CreatePanel(GetAotuFightType(), objs, true); });
+                Challenge.ChallengeLevel(level, true, MaxCount, false, () => { this.Close(); GameUi.Instance.CreatePanel(GetAutoFightType(), objs, true); });
             };
             if (Gift.Datas.Count > 0)
             {
@@ -105,7 +105,7 @@ namespace HotFix_Project.Activity
             }
         }
 
-        protected virtual Type GetAotuFightType()
+        protected virtual Type GetAutoFightType()
         {
             return typeof(DialogActivityPvE);
         }

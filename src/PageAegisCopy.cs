@@ -62,7 +62,7 @@ namespace HotFix_Project.Activity
         /// <summary>
         /// The auto-fight flow opens this activity's confirm dialog.
         /// </summary>
-        protected override System.Type GetAotuFightType()
+        protected override System.Type GetAutoFightType()
         {
             return typeof(DialogAegisCopyChallengeConfirm);
         }

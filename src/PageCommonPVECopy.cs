@@ -267,7 +267,7 @@ namespace HotFix_Project.Activity
                 // The confirm dialog receives the activity and the level id, in this order, as its
                 // param array.
                 object[] param = { mActivity, mData.Data.Level };
-                GameUi.Instance.CreatePanel(GetAotuFightType(), param, true);
+                GameUi.Instance.CreatePanel(GetAutoFightType(), param, true);
             }
         }
 
@@ -354,7 +354,7 @@ namespace HotFix_Project.Activity
         }
 
 
-        protected virtual Type GetAotuFightType()
+        protected virtual Type GetAutoFightType()
         {
             return typeof(DialogCommonPVECopyChallengeConfirm);
         }
@@ -389,7 +389,7 @@ namespace HotFix_Project.Activity
     [UiBind("Other/Activity/CommonPVECopy/DialogCommonPVECopyChallengeConfirm")]
     public class DialogCommonPVECopyChallengeConfirm : DialogChallengeConfirm
     {
-        protected override Type GetAotuFightType()
+        protected override Type GetAutoFightType()
         {
             return typeof(DialogCommonPVECopy);
         }

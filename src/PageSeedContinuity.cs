@@ -109,7 +109,7 @@ namespace HotFix_Project.Activity
             GameUi.Instance.CreatePanel<PageSeedPass>(mActivity);
         }
 
-        protected override Type GetAotuFightType()
+        protected override Type GetAutoFightType()
         {
             return typeof(DialogSeedCopyChallengeConfirm);
         }
@@ -125,7 +125,7 @@ namespace HotFix_Project.Activity
     [UiBind("Other/Activity/Seed/DialogSeedCopyChallengeConfirm")]
     public class DialogSeedCopyChallengeConfirm : DialogCommonPVECopyChallengeConfirm
     {
-        protected override Type GetAotuFightType()
+        protected override Type GetAutoFightType()
         {
             return typeof(DialogSeedCopy);
         }
