@@ -49,7 +49,7 @@ namespace HotFix_Project.Activity
             InitProgress();
             mActivity.Mission.OnRefresh = RefreshMission;
             mActivity.Progress.OnRefresh = RefreshProgress;
-            mActivity.Purchase.OnRefresh = RefreshPurchse;
+            mActivity.Purchase.OnRefresh = RefreshPurchase;
             mActivity.Mission.Refresh();
             mActivity.Progress.Refresh();
             mActivity.Purchase.Refresh();
@@ -60,7 +60,7 @@ namespace HotFix_Project.Activity
         /// target as well. From the target on, an unsold pack therefore shows both the price and
         /// an active button.
         /// </summary>
-        private void RefreshPurchse()
+        private void RefreshPurchase()
         {
             var purchase = mActivity.Purchase.Datas[0];
             var data = mActivity.Progress.Datas[0];

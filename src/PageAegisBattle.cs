@@ -18,7 +18,7 @@ namespace HotFix_Project.Activity
 
 
         [UiBind("任务切换")]
-        protected UIToggles missonToggle;
+        protected UIToggles missionToggle;
 
         [UiBind("滚动框")]
         protected UnityEngine.UI.ScrollRect mScrollRect;
@@ -45,7 +45,7 @@ namespace HotFix_Project.Activity
             base.OnStart();
             mActivity = (BaseActivity)mParam;
             InitRule(Rule, EveryDayMission.MainData.Des);
-            missonToggle.OnToggled = ChangeMission;
+            missionToggle.OnToggled = ChangeMission;
             EveryDayMission.OnRefresh += RefreshEveryDay;
             AccumulationMission.OnRefresh += RefreshAccumulation;
             mPassBtn.OnClick = GoPass;
@@ -165,7 +165,7 @@ namespace HotFix_Project.Activity
 
         void RefreshItems(string type)
         {
-            if ("btn1".Equals(type) && "btn1".Equals(missonToggle.ToggledName))
+            if ("btn1".Equals(type) && "btn1".Equals(missionToggle.ToggledName))
             {
                 // The day offset compares only the day of the month, so it also changes at a month
                 // boundary without a full day passing.

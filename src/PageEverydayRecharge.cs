@@ -63,13 +63,13 @@ namespace HotFix_Project.Activity
             UpdatePurchase();
             InitProgress();
             ProgressRefresh();
-            IntScrollPosition();
+            InitScrollPosition();
 
             mEverydayRecharge.Progress.OnRefresh += ProgressRefresh;
             mEverydayRecharge.Mission.OnRefresh += RefreshRecharge;
         }
 
-        private void IntScrollPosition()
+        private void InitScrollPosition()
         {
             int completed = 0;
             for (int i = 0; i < mEverydayRecharge.Mission.Datas.Count; i++)

@@ -404,13 +404,13 @@ namespace HotFix_Project.Activity
                 else
                 {
                     mInputInviteCode.SetActive(true);
-                    mInputInviteCodeConfirmBtn.OnClick = go => UseInvitateionCodeHandler();
+                    mInputInviteCodeConfirmBtn.OnClick = go => UseInvitationCodeHandler();
                     mBindPlayer.SetActive(false);
                 }
             }
         }
 
-        void UseInvitateionCodeHandler()
+        void UseInvitationCodeHandler()
         {
             // An empty code is stopped on the client with a tip and no request is sent.
             if (string.IsNullOrEmpty(mInviteCodeInput.text))

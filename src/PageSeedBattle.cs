@@ -19,7 +19,7 @@ namespace HotFix_Project.Activity
         [UiBind("规则")]
         protected GameObject Rule;
         [UiBind("任务切换")]
-        protected UIToggles missonToggle;
+        protected UIToggles missionToggle;
         [UiBind("滚动框")]
         protected ScrollRect mScrollRect;
         [UiBind("通行证")]
@@ -51,7 +51,7 @@ namespace HotFix_Project.Activity
             base.OnStart();
             this.mActivity = (ActivitySeedHome)this.mParam;
             this.InitRule(this.Rule, EveryDayMission.MainData.Des);
-            this.missonToggle.OnToggled = this.ChangeMission;
+            this.missionToggle.OnToggled = this.ChangeMission;
             EveryDayMission.OnRefresh += this.RefreshEveryDay;
             AccumulationMission.OnRefresh += this.RefreshAccumulation;
             mPassBtn.OnClick = GoPass;
@@ -156,7 +156,7 @@ namespace HotFix_Project.Activity
         /// </summary>
         private void RefreshItems(string type)
         {
-            if ("btn_top".Equals(type) && "btn_top".Equals(this.missonToggle.ToggledName))
+            if ("btn_top".Equals(type) && "btn_top".Equals(this.missionToggle.ToggledName))
             {
                 int curDay = ActivityUtils.GetServerTime().Day - ActivityUtils.ParseTime(EveryDayMission.MainData.StartTime).Day;
                 if (curDay != this.mCurDailyDay)

@@ -169,7 +169,7 @@ namespace HotFix_Project.Activity
                     weaponReward = mCurPurchase.Data.Reward;
                     itemReward = mCurPurchase.Data.RewardBG;
                     limit = mCurPurchase.Data.Limit;
-                    mResrt = mCurPurchase.Data.Reset;
+                    mReset = mCurPurchase.Data.Reset;
                     curbuy = (int)mCurPurchase.GainedCount;
 
                     // RechargeID 0 means no currency amount is added to the reward tiles.
@@ -184,7 +184,7 @@ namespace HotFix_Project.Activity
                     mCurGift = mActivity.Gift.Datas[mCurIndex - mActivity.Purchase.Datas.Count];
                     weaponReward = mCurGift.Data.Reward;
                     limit = mCurGift.Data.Limit;
-                    mResrt = mCurGift.Data.Reset;
+                    mReset = mCurGift.Data.Reset;
                     curbuy = (int)mCurGift.GainedCount;
                     // Only the first entry of the gift price is shown as its cost.
                     var item = Utils.GetReward(mCurGift.Data.NewPrice)[0];
@@ -255,7 +255,7 @@ namespace HotFix_Project.Activity
             if (limit > 0)
             {
                 mLimitTipNode.gameObject.SetActive(true);
-                mLimitTipNode.text = mResrt ? TEXT.MALL_LIMIT_BUY_DAY : TEXT.Activity_LimitBuy;
+                mLimitTipNode.text = mReset ? TEXT.MALL_LIMIT_BUY_DAY : TEXT.Activity_LimitBuy;
                 mLimitTxt.text = $"{curbuy}/{limit}";
                 mPriceNode.SetActive(curbuy < limit);
                 mSellOutNode.SetActive(curbuy >= limit);
@@ -283,7 +283,7 @@ namespace HotFix_Project.Activity
         List<ItemPvEAutoFight> mAllItems = new List<ItemPvEAutoFight>();
         int limit = 0;
         int curbuy = 0;
-        bool mResrt = false;
+        bool mReset = false;
     }
 
 
