@@ -68,22 +68,22 @@ namespace HotFix_Project.Activity
             var rewardsStr = Purchase.Datas[0].Data.Reward.Split('|');
             // The recharge amount without gift is merged into the reward with item id 2, or added
             // as its own tile if no such reward exists.
-            var wordPrice = TableManager.GetRechargeData(Purchase.Datas[0].Data.RechargeID).AmountWithoutGift;
+            var amountWithoutGift = TableManager.GetRechargeData(Purchase.Datas[0].Data.RechargeID).AmountWithoutGift;
             for (int i = 0; i < rewardsStr.Length; i++)
             {
                 var item = CreateListitem<ItemPvEAutoFight>(BuyContainer);
                 var reward = ActivityUtils.Split(rewardsStr[i], '#');
                 if (reward[0] == 2)
                 {
-                    item.InitData(reward[0], reward[1] + wordPrice);
-                    wordPrice = 0;
+                    item.InitData(reward[0], reward[1] + amountWithoutGift);
+                    amountWithoutGift = 0;
                 }
                 else
                     item.InitData(reward[0], reward[1]);
             }
 
-            if (wordPrice > 0)
-                CreateListitem<ItemPvEAutoFight>(BuyContainer).InitData(2, wordPrice);
+            if (amountWithoutGift > 0)
+                CreateListitem<ItemPvEAutoFight>(BuyContainer).InitData(2, amountWithoutGift);
 
             //任务
             mCurTime = PlayerManager.Instance.CurServerSecond; 

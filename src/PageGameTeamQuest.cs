@@ -203,22 +203,22 @@ namespace HotFix_Project.Activity
         {
             if (mIsInitExchange) return;
             mIsInitExchange = true;
-            UnitGameTeamExchangeItem sele = null;
+            UnitGameTeamExchangeItem firstItem = null;
             for (int i = 0; i < mActivity.ExchangeGift.Datas.Count; i++)
             {
                 if (exchangeItems.Count == 0)
                 {
-                    sele = CreateListitem<UnitGameTeamExchangeItem>(mExchangeContainer);
-                    exchangeItems.Add(sele);
+                    firstItem = CreateListitem<UnitGameTeamExchangeItem>(mExchangeContainer);
+                    exchangeItems.Add(firstItem);
                 }
                 else
                 {
-                    UnitGameTeamExchangeItem item = CloneListitem(sele, mExchangeContainer);
+                    UnitGameTeamExchangeItem item = CloneListitem(firstItem, mExchangeContainer);
                     item.InitData(mActivity.ExchangeGift.Datas[i], mActivity.ExchangeGift.BuyGift);
                     exchangeItems.Add(item);
                 }
             }
-            if (sele != null) sele.InitData(mActivity.ExchangeGift.Datas[0], mActivity.ExchangeGift.BuyGift);
+            if (firstItem != null) firstItem.InitData(mActivity.ExchangeGift.Datas[0], mActivity.ExchangeGift.BuyGift);
             // The currency id is the part before '#' in the first gift's price, and every gift is
             // assumed to share it. An empty gift list would throw here.
             mPriceID = int.Parse(mActivity.ExchangeGift.Datas[0].Data.NewPrice.Split('#')[0]);

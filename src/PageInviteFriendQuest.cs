@@ -10,7 +10,7 @@ namespace HotFix_Project.Activity
     public class PageInviteFriendQuest : BaseActivityWidget
     {
         [UiBind("活动切换 节点")]
-        private UIToggles uIToggles;
+        private UIToggles mActivityToggles;
         [UiBind("邀请码奖励 节点")]
         private GameObject mInviteReward;
         [UiBind("积分奖励 节点")]
@@ -45,7 +45,7 @@ namespace HotFix_Project.Activity
         {
             base.OnStart();
 
-            uIToggles.OnToggled = ToggleHandle;    //按钮点击事件 
+            mActivityToggles.OnToggled = ToggleHandle;    //按钮点击事件 
             object[] param = mParam as object[];
             mActivity = param[0] as ActivityInviteFriendHome;
 
@@ -57,7 +57,7 @@ namespace HotFix_Project.Activity
 
             // Toggling here invokes ToggleHandle, which relies on mCurToggle already being set on
             // the line above.
-            uIToggles.Toggle(mCurToggle);
+            mActivityToggles.Toggle(mCurToggle);
 
             // Every handler added here is removed in OnClose; adding one without its matching
             // removal would keep this page alive after it closes.
@@ -271,23 +271,23 @@ namespace HotFix_Project.Activity
         /// </summary>
         void ChangeMission(UIBtn btn)
         {
-            ActivityMissionCommon datas;
+            ActivityMissionCommon mission;
             List<ActivityMissionCommonData> shows = null;
            
             if (mCurToggle == "Button0")
             {
                 if ("Button3".Equals(btn.name))
                 {
-                    datas = mActivity.MyCodeEveryDayMission;
-                    shows = datas.ShowDatas;
+                    mission = mActivity.MyCodeEveryDayMission;
+                    shows = mission.ShowDatas;
                 }
                 else
                 {
-                    datas = mActivity.MyCodeAccumulationMission;
+                    mission = mActivity.MyCodeAccumulationMission;
                     // Cumulative tasks are ordered unclaimed first, with completed before
                     // incomplete inside that group, then by ascending ID. For example, states
                     // (claimed, 1), (done, 5), (open, 2) end up as done 5, open 2, claimed 1.
-                    datas.Datas.Sort((l, r) =>
+                    mission.Datas.Sort((l, r) =>
                     {
                         if (l.Gained != r.Gained)
                             return l.Gained ? 1 : -1;
@@ -295,20 +295,20 @@ namespace HotFix_Project.Activity
                             return l.Complete ? -1 : 1;
                         return l.Data.ID - r.Data.ID;
                     });
-                    shows = datas.Datas;
+                    shows = mission.Datas;
                 }
             }
             else
             {
                 if ("Button3".Equals(btn.name))
                 {
-                    datas = mActivity.InputCodeEveryDayMission;
-                    shows = datas.ShowDatas;
+                    mission = mActivity.InputCodeEveryDayMission;
+                    shows = mission.ShowDatas;
                 }
                 else
                 {
-                    datas = mActivity.InputCodeAccumulationMission;
-                    datas.Datas.Sort((l, r) =>
+                    mission = mActivity.InputCodeAccumulationMission;
+                    mission.Datas.Sort((l, r) =>
                     {
                         if (l.Gained != r.Gained)
                             return l.Gained ? 1 : -1;
@@ -316,7 +316,7 @@ namespace HotFix_Project.Activity
                             return l.Complete ? -1 : 1;
                         return l.Data.ID - r.Data.ID;
                     });
-                    shows = datas.Datas;
+                    shows = mission.Datas;
                 }
             }
             // Rows are reused by index: new rows are created only past the current count, and
@@ -327,12 +327,12 @@ namespace HotFix_Project.Activity
             {
                 if (i >= elements.Count)
                 {
-                    var item = CreateListitem<UnitInviteFriendRewardItem>(mInviteRewardContainer, shows[i], datas.Gained);
+                    var item = CreateListitem<UnitInviteFriendRewardItem>(mInviteRewardContainer, shows[i], mission.Gained);
                     elements.Add(item);
                 }
                 else if (i < shows.Count)
                 {
-                    elements[i].InitData(shows[i], datas.Gained);
+                    elements[i].InitData(shows[i], mission.Gained);
                     elements[i].SetShow(true);
                 }
                 else
