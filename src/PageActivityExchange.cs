@@ -61,9 +61,9 @@ namespace HotFix_Project.Activity
             DateTime endTime = startTime.AddDays(mActivity.Time.uiDay);
             mEndDate.text = string.Format(TEXT.ActivityTimeFormart, endTime.Month, endTime.Day, endTime.Hour, endTime.Minute);
 
-            // For language environment 3 the shown end time is pushed one hour later; the
+            // For the Korean language environment the shown end time is pushed one hour later; the
             // underlying activity time is unchanged.
-            if (3 == (int)Constants.LANG_ENV)
+            if (Constants.LANG_ENV == Constants.eLanguage.KO)
             {
                 endTime = endTime.AddHours(1);
                 mEndDate.text = string.Format(TEXT.ActivityTimeFormart, endTime.Month, endTime.Day, endTime.Hour, endTime.Minute);

@@ -145,8 +145,7 @@ namespace HotFix_Project.Activity
 
         protected UnitSeedBattleElement GetBattleItem(ActivityMissionCommonData data, Action<int, Action, Action> request)
         {
-            UnitSeedBattleElement item = this.CreateListitem<UnitSeedBattleElement>(this.Node, data, request);
-            return item;
+            return this.CreateListitem<UnitSeedBattleElement>(this.Node, data, request);
         }
         
         /// <summary>

@@ -108,7 +108,7 @@ namespace HotFix_Project.Activity
                 }
                 else
                 {
-                    var element = CreateListitem<ElementActivitySupply>(Node) as ElementActivitySupply;
+                    var element = CreateListitem<ElementActivitySupply>(Node);
                     element.InitData(data, mActivity.Gift.BuyGift);
                     SupplyElements.Add(element);
                 }
