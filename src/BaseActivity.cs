@@ -85,7 +85,7 @@ namespace HotFix_Project.Activity
 
 
         //不同模块处理不同协议
-        public void DistributProto(int protoId, byte[] data, int groupId = 0)
+        public void DistributeProto(int protoId, byte[] data, int groupId = 0)
         {
             switch ((MsgGameComponent.MsgId) protoId)
             {

@@ -1287,7 +1287,7 @@ namespace HotFix_Project.Manager
                             case ActivityModule.TimeGiftBag:
                                 // Activity id 1 goes to TimeGiftBag and any other id to
                                 // NewTimeGiftBag, the same split as OnLoadActivityReceived and
-                                // DistributProto.
+                                // DistributeProto.
                                 if (time.uiActivityID == 1)
                                 {
                                     if (TimeGiftBag == null)
@@ -1342,7 +1342,7 @@ namespace HotFix_Project.Manager
                                 break;
                             case ActivityModule.Aegis:
                                 // Aegis hosts Christmas 2020 too (same load message): odd ids go to
-                                // ActivityAegisHome, even ids to ActivityChristmas2020, as in DistributProto.
+                                // ActivityAegisHome, even ids to ActivityChristmas2020, as in DistributeProto.
                                 if (time.uiActivityID % 2 == 1)
                                 {
                                     if (ActivityAegisHome == null)
@@ -1381,7 +1381,7 @@ namespace HotFix_Project.Manager
                             case ActivityModule.BattleAction:
                                 // BattleAction hosts two activities in one module, split by the
                                 // parity of the activity id. Odd ids go to CombatAction and even
-                                // ids go to GloriousBattle. DistributProto uses the same rule, so
+                                // ids go to GloriousBattle. DistributeProto uses the same rule, so
                                 // the two places must stay in step.
                                 if (time.uiActivityID % 2 == 1)
                                 {
@@ -2376,7 +2376,7 @@ namespace HotFix_Project.Manager
             }
         }
 
-        private void DistributProto(uint module, uint activityId, int protoId, byte[] data, int groupId = 0)
+        private void DistributeProto(uint module, uint activityId, int protoId, byte[] data, int groupId = 0)
         {
             BaseActivity baseActivity = null;
             switch ((ActivityModule)module)
@@ -2449,7 +2449,7 @@ namespace HotFix_Project.Manager
             // module. Pushes for an older or different activity of the same module are dropped.
             if (baseActivity != null && baseActivity.ActivityId == activityId)
             {
-                baseActivity.DistributProto(protoId, data, groupId);
+                baseActivity.DistributeProto(protoId, data, groupId);
 
             }
 
@@ -2462,7 +2462,7 @@ namespace HotFix_Project.Manager
             MsgGame_Update_PUSH vo = Deserialize<MsgGame_Update_PUSH>(data);
             if (vo != null)
             {
-                DistributProto(vo.uiModuleID, vo.uiActivityID, (int)vo.uiMsgID, vo.oData, (int)vo.uiGroupID);
+                DistributeProto(vo.uiModuleID, vo.uiActivityID, (int)vo.uiMsgID, vo.oData, (int)vo.uiGroupID);
             }
         }
 
